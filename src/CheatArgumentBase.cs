@@ -1,0 +1,8 @@
+/// <summary>
+/// Named value shown in the cheat menu.
+/// </summary>
+public abstract class CheatArgumentBase {
+
+    public string Key;
+
+}

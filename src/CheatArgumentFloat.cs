@@ -1,0 +1,8 @@
+/// <summary>
+/// Float argument; null means no value was given.
+/// </summary>
+public class CheatArgumentFloat : CheatArgumentBase {
+
+    public float? Value;
+
+}

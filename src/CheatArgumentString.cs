@@ -1,0 +1,8 @@
+/// <summary>
+/// String cheat menu argument.
+/// </summary>
+public class CheatArgumentString : CheatArgumentBase {
+
+    public string Value;
+
+}

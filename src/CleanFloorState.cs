@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker for the animator state; inherits item display and finish callback.
+/// </summary>
+public class CleanFloorState : GenericAnimationStateBehaviour
+{
+ 
+}

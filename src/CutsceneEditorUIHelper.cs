@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CutsceneEditorUIHelper 
+{
+    /// <summary>
+    /// Returns options.Count when no option matches, which is one past the last valid index.
+    /// </summary>
+    public static int GetDropdownIndex(Dropdown dd, string value)
+    {
+        int index = 0;
+        foreach(Dropdown.OptionData cd in dd.options)
+        {
+            if(cd.text == value)
+                break;
+            ++index;
+        }
+        return index;
+    }    
+}

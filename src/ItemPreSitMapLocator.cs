@@ -1,0 +1,6 @@
+/// <summary>
+/// A type marker for the spot a character uses before sitting.
+/// </summary>
+public class ItemPreSitMapLocator : ReservableMapLocator
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A type marker for the seat position itself.
+/// </summary>
+public class ItemSitMapLocator : ReservableMapLocator
+{
+}

@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using Zenject;
+using UnityEngine;
+
+/// <summary>
+/// Instantiates each area's locator prefab and indexes the controller by area template name.
+/// </summary>
+public class LocatorLoader
+{
+    public const string postFix = "_Locators";
+
+    [Inject]
+    private AreaDataManager areaDataManager;
+
+    private Dictionary<string, MapAreaLocatorController> mapLocatorGroupDict = new Dictionary<string, MapAreaLocatorController>();
+
+    public void LoadLocators(AreaData area)
+    {
+        string templateName = area.templateName + postFix;
+
+        // An area without a locator prefab is skipped, and later lookups then return null or
+        // empty.
+        GameObject locator = area.GetLocator();
+
+        if (locator == null)
+        {
+            return;
+        }
+        
+        GameObject go = GameObject.Instantiate(locator) as GameObject;
+        // The instance is named "<template>_Locators" for the scene hierarchy.
+        go.name = templateName;
+        // Loading the same area again replaces the entry, but the earlier instance stays in the
+        // scene.
+        mapLocatorGroupDict[area.templateName] = go.GetComponent<MapAreaLocatorController>();
+    }
+
+    public MapAreaLocatorController GetLocatorGroup(AreaData area)
+    {
+        if (mapLocatorGroupDict != null && mapLocatorGroupDict.ContainsKey(area.templateName))
+        {
+            return mapLocatorGroupDict[area.templateName];
+        }
+        return null;
+    }
+
+    public List<MapLocatorGroupComponent> GetLocatorGroupList(int areaId, LocatorTypeDefinitions.LocatorGroupTypes type)
+    {
+        AreaData data = areaDataManager.GetAreaById(areaId);
+        MapAreaLocatorController controller = GetLocatorGroup(data);
+        if (controller != null)
+        {
+            // An unloaded area gives an empty list instead of null.
+            return controller.GetLocatorGroupList(type);
+        }
+        return new List<MapLocatorGroupComponent>();
+    }
+
+    public MapLocator GetLocator(int areaId, string locatorName)
+    {
+        AreaData data = areaDataManager.GetAreaById(areaId);
+        MapAreaLocatorController controller = GetLocatorGroup(data);
+        // Unlike the other lookups, this does not check for a null controller, so it throws for an
+        // area that has not been loaded.
+        MapLocator locator = controller.GetLocator(locatorName);
+        return locator;
+    }
+
+    public List<MapLocator> GetLocators(int areaId)
+    {
+        AreaData data = areaDataManager.GetAreaById(areaId);
+        MapAreaLocatorController controller = GetLocatorGroup(data);
+        if (controller != null)
+        {
+            return controller.GetLocators();
+        }
+        // Logs the missing controller but still returns an empty list, so callers can continue.
+        Debug.LogError("Cannot find MapAreaLocatorController for area:" + areaId);
+        return new List<MapLocator>();
+    }
+}

@@ -1,0 +1,69 @@
+using UnityEngine;
+using com.calnero.managers.inventoryManager;
+using com.calnero.managers.exchangeManager;
+using cs;
+using cs.EDITOR;
+using com.calnero.puzzlecafe.EDITOR;
+
+/// <summary>
+/// Score currencies may not go negative; only Life has an upper bound.
+/// </summary>
+internal class ScoreInventoryHandler : IInventoryHandler {
+
+    public ExchangeType Type {
+        get { return ExchangeType.Score; }
+    }
+    
+    public bool IsValid(int amount, ExchangeData exchange, int reasonId, int reasonItemId) {
+        if (amount + exchange.Value < 0) {
+            return false;
+        }
+
+        return true;
+    }
+
+    public int Clamp(int amount, ExchangeData exchange, int reasonId, int reasonItemId) {
+        int result = 0;
+        switch ((ScoreType) exchange.SubType) {
+            case ScoreType.Life:
+                // 5 matches LifeManager.MaxLife; change both together.
+                result = Mathf.Clamp(amount + exchange.Value, 0, 5);
+                break;
+            default:
+                result = amount + exchange.Value;
+                break;
+        }
+
+        return result;
+    }
+
+    /// <summary>
+    /// Subtype numbers 1, 2 and 3 must stay in step with the ScoreType values.
+    /// </summary>
+    public int GetDiffType(int subType) {
+        switch (subType) {
+            // Coin
+            case 1:
+                return (int) DiffChosenElement.Coin;
+            // Gem
+            case 2:
+                return (int) DiffChosenElement.Gem;
+            // Life
+            case 3:
+                return (int) DiffChosenElement.Life;
+            default:
+                return (int) DiffChosenElement.None;
+        }
+    }
+
+    public void OnProcessed(int amount, ExchangeData exchange, int reasonId, int reasonItemId) {
+        Debug.Log("OnProcessed Score : subType : " + exchange.SubType + " value : " + amount);
+    }
+}
+
+public static class InventoryManagerScoreExtension {
+
+    public static int GetValue(this InventoryManager im, ExchangeType type, ScoreType subType) {
+        return im.GetValue(type, (int) subType);
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker for the animator state; inherits item display and finish callback.
+/// </summary>
+public class SitEatState : GenericAnimationStateBehaviour
+{
+}

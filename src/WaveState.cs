@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Animator state behaviour with no members of its own.
+/// </summary>
+public class WaveState : GenericAnimationStateBehaviour {
+}
