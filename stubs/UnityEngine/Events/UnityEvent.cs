@@ -1,0 +1,38 @@
+// Stand-in for Unity's engine (UnityEngine.Events): events with runtime listeners.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        public void RemoveAllListeners() => Clear();
+        protected abstract void Clear();
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        readonly List<UnityAction> _listeners = new List<UnityAction>();
+        public void AddListener(UnityAction a) => _listeners.Add(a);
+        public void RemoveListener(UnityAction a) => _listeners.Remove(a);
+        public void Invoke() { foreach (var l in _listeners.ToList()) l(); }
+        protected override void Clear() => _listeners.Clear();
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> a) => _listeners.Add(a);
+        public void RemoveListener(UnityAction<T0> a) => _listeners.Remove(a);
+        public void Invoke(T0 arg) { foreach (var l in _listeners.ToList()) l(arg); }
+        protected override void Clear() => _listeners.Clear();
+    }
+}

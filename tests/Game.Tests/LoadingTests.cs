@@ -1,0 +1,50 @@
+using Host;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Zenject;
+
+public class LoadingTests
+{
+    /// <summary>A host started on a fresh data folder.</summary>
+    public static GameHost StartHost(string firstScene = GameHost.FirstScene)
+    {
+        var host = new GameHost(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N")));
+        host.Start(firstScene);
+        return host;
+    }
+
+    [Fact]
+    public void LoadSwapsScenesBehindTheCurtainAndOpensItWhenTheNewSceneIsReady()
+    {
+        var host = StartHost();
+        LoadingManager.Instance.Load("MainScene");
+        host.Wait(2);
+
+        Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
+        Assert.False(SceneManager.GetSceneByName("PreLoader").IsValid());
+        var curtain = Object.FindObjectOfType<LoadingAnimation>();
+        Assert.True(curtain.Closed);
+        Assert.True(LoadingManager.Instance.IsLoading());
+
+        host.Container.Resolve<SceneReadySignal>().Fire();
+        host.Wait(1);
+
+        Assert.False(SceneManager.GetSceneByName("LoadingScene").IsValid());
+        Assert.False(curtain.Closed);
+        Assert.False(LoadingManager.Instance.IsLoading());
+        Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void LoadIsIgnoredWhileALoadIsRunning()
+    {
+        var host = StartHost();
+        LoadingManager.Instance.Load("MainScene");
+        LoadingManager.Instance.Load("PreLoader");
+        host.Wait(2);
+
+        Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
+        Assert.Equal("PreLoader", LoadingManager.Instance.PreviousScene);
+    }
+}
