@@ -4,6 +4,8 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Backend;
+using FluxCore;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -17,6 +19,15 @@ namespace Host
         public const string FirstScene = "PreLoader";
 
         readonly string _dataFolder;
+
+        /// <summary>The backend stand-in this run talks to (null when started offline).</summary>
+        public BackendServer Backend { get; private set; }
+
+        /// <summary>Starts with no backend reachable, as a player without a connection.</summary>
+        public bool Offline;
+
+        /// <summary>The backend stand-in's clock for the next start (null: this machine's).</summary>
+        public Func<DateTime> BackendClock;
 
         public GameHost(string dataFolder)
         {
@@ -34,9 +45,30 @@ namespace Host
             PlayerPrefs.Folder = _dataFolder;
             Application.persistentDataPath = _dataFolder;
             Scenes.Register();
+            Backend?.Stop();
+            Backend = null;
+            if (Offline) FluxSettings.ServerUrl = ClosedAddress();
+            else
+            {
+                Backend = new BackendServer(Path.Combine(_dataFolder, "backend"));
+                if (BackendClock != null) Backend.Clock = BackendClock;
+                Backend.Start();
+                FluxSettings.ServerUrl = Backend.Url;
+            }
+            // Unity makes the project context while it loads the first scene, before the first frame.
             ProjectContext.Create(PuzzleCafe.Installer.ProjectInstaller.Install);
             SceneManager.LoadScene(firstScene);
-            Engine.Step();
+            SceneManager.ProcessOperations();
+        }
+
+        /// <summary>An address on this machine where nothing listens.</summary>
+        static string ClosedAddress()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return $"http://127.0.0.1:{port}/";
         }
 
         public void Frames(int count)
@@ -66,7 +98,7 @@ namespace Host
                     field.Type(typed.Length > 1 ? typed[1] : "");
                     Engine.Step();
                     break;
-                case "quit": Application.Quit(); return false;
+                case "quit": Application.Quit(); Backend?.Stop(); return false;
                 default: throw new ArgumentException("unknown command: " + parts[0] + " (wait S, frames N, print, click NAME, tap NAME|X Y, swipe X1 Y1 X2 Y2, type NAME TEXT, quit)");
             }
             return true;

@@ -10,6 +10,7 @@ namespace Host
         {
             var input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
             var host = new GameHost(Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Environment.CurrentDirectory, ".gamedata"));
+            host.Offline = Environment.GetEnvironmentVariable("GAME_BACKEND") == "off";
             host.Start();
             string line;
             while ((line = input.ReadLine()) != null)

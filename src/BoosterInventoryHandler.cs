@@ -1,10 +1,7 @@
-using cs.EDITOR;
 using Match3;
 using UnityEngine;
-using com.calnero.puzzlecafe.EDITOR;
 using com.calnero.managers.inventoryManager;
 using com.calnero.managers.exchangeManager;
-using cs;
 
 /// <summary>
 /// Booster counts never go below zero: IsValid rejects a change that would, and Clamp caps known

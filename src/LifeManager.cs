@@ -3,11 +3,9 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using com.calnero.managers;
-using Calnero.PuzzleCafe;
 using com.calnero.managers.inventoryManager;
 using com.calnero.managers.exchangeManager;
 using Zenject;
-using cs;
 
 /// <summary>
 /// Refills one life every LifeAddPeriod from a persisted timer start, runs unlimited-life periods,

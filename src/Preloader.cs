@@ -19,7 +19,6 @@ using Calnero.AssetBundles.ConditionalLoader;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
-using DG.Tweening.Plugins.Options;
 using OneSignal;
 using UiParticles;
 

@@ -1,9 +1,6 @@
 using UnityEngine;
 using com.calnero.managers.inventoryManager;
 using com.calnero.managers.exchangeManager;
-using cs;
-using cs.EDITOR;
-using com.calnero.puzzlecafe.EDITOR;
 
 /// <summary>
 /// Score currencies may not go negative; only Life has an upper bound.

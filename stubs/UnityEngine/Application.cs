@@ -6,7 +6,7 @@ namespace UnityEngine
     public enum RuntimePlatform { WindowsEditor, LinuxPlayer, Android, IPhonePlayer, OSXEditor }
     public enum ApplicationInstallMode { Unknown, Store, DeveloperBuild, Adhoc, Enterprise, Editor }
     public enum SystemLanguage { English, German, French, Spanish, Italian, Portuguese, Russian, Turkish, Unknown }
-    public enum SleepTimeout { NeverSleep = -1, SystemSetting = -2 }
+    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public static class Application
     {

@@ -67,6 +67,7 @@ namespace UnityEngine
         public static void Reset()
         {
             Resetting?.Invoke();
+            foreach (var go in Live.Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
             foreach (var go in Live.ToList()) go._destroyed = true;
             Live.Clear(); _deferred.Clear(); _deferDepth = 0; _destroyQueue.Clear(); _coroutines.Clear(); _invokes.Clear();
             SceneManager.ResetScenes();

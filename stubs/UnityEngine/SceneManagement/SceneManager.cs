@@ -123,7 +123,8 @@ namespace UnityEngine.SceneManagement
             sceneUnloaded?.Invoke(new Scene(scene));
         }
 
-        internal static void ProcessOperations()
+        /// <summary>Runs the pending loads and unloads (the engine does at the end of each frame; the host once for the first scene).</summary>
+        public static void ProcessOperations()
         {
             var batch = _pending.ToList();
             _pending.Clear();

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// One tip entry of the cookbook.
+/// </summary>
+public class CookbookTip : MonoBehaviour
+{
+}

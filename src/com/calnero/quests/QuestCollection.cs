@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace com.calnero.quests
+{
+    /// <summary>
+    /// All quests of the game.
+    /// </summary>
+    public class QuestCollection : ScriptableObject
+    {
+        public List<Quest> quests = new List<Quest>();
+
+        /// <summary>
+        /// Null when no quest has that id.
+        /// </summary>
+        public Quest FindQuestById(int id)
+        {
+            return quests.Find(q => q.id == id);
+        }
+    }
+}

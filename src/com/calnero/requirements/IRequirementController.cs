@@ -1,0 +1,9 @@
+namespace com.calnero.requirements
+{
+    /// <summary>
+    /// Checks the requirements quests and unlocks ask for.
+    /// </summary>
+    public interface IRequirementController
+    {
+    }
+}

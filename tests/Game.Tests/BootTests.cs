@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using FluxCore;
+using Host;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class BootTests
+{
+    /// <summary>Collects the Debug.Log lines of a run.</summary>
+    public static List<string> CaptureLogs()
+    {
+        var logs = new List<string>();
+        Debug.Sink = (type, text) => logs.Add(text);
+        return logs;
+    }
+
+    [Fact]
+    public void BootLoadsMainSceneThenUnloadsThePreloaderAndLogsTheLoadStatistics()
+    {
+        var logs = CaptureLogs();
+        var host = LoadingTests.StartHost();
+        host.Wait(3);
+
+        Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
+        Assert.True(SceneManager.GetSceneByName("PreLoader").isLoaded);
+        Assert.True(host.Container.Resolve<FluxManager>().BrandNewUser);
+
+        // As the main scene does once it is set up.
+        host.Container.Resolve<SceneReadySignal>().Fire();
+        host.Frames(2);
+
+        Assert.False(SceneManager.GetSceneByName("PreLoader").IsValid());
+        Assert.Contains(logs, l => l.StartsWith("log action 10300") && l.Contains("IsNewUser"));
+        Assert.Contains("10300", host.Backend.Read(s => s["logs"].ToString()));
+    }
+
+    [Fact]
+    public void ASecondStartFindsTheSamePlayer()
+    {
+        var host = LoadingTests.StartHost();
+        host.Wait(1);
+        var uid = host.Container.Resolve<FluxManager>().GetFluxAppUID();
+
+        host.Start();
+        host.Wait(1);
+
+        var flux = host.Container.Resolve<FluxManager>();
+        Assert.False(flux.BrandNewUser);
+        Assert.Equal(uid, flux.GetFluxAppUID());
+    }
+
+    [Fact]
+    public void WithNoConnectionWhileSigningInTheNoConnectionPopupIsShown()
+    {
+        var host = new GameHost(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"))) { Offline = true };
+        host.Start();
+        host.Wait(1);
+
+        Assert.NotNull(host.Find("NoConnectionPopup"));
+        Assert.False(host.Container.Resolve<FluxManager>().IsReady());
+        Assert.Equal("PreLoader", SceneManager.GetActiveScene().name);
+    }
+}
