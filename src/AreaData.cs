@@ -39,15 +39,6 @@ public class AreaData
         }
     }
 
-    public GameObject GetTemplate()
-    {
-        if (_template == null)
-        {
-            _template = Resources.Load<GameObject>(TemplateFolder + templateName);
-        }
-        return _template;
-    }
-
     /// <summary>
     /// The area's locator prefab, or null when the area has none.
     /// </summary>

@@ -25,10 +25,5 @@ namespace com.calnero.managers
             if (_badges.Add(key))
                 PlayerPrefs.SetString(BadgesKey, string.Join(",", _badges));
         }
-
-        public bool HasBadge(string key)
-        {
-            return _badges.Contains(key);
-        }
     }
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace com.calnero.core.objective
 {
     /// <summary>
-    /// Makes tasks by their type name from the classes registered for those names.
+    /// The task classes registered by their type names.
     /// </summary>
     public static class TaskFactory
     {
@@ -13,11 +13,6 @@ namespace com.calnero.core.objective
         public static void RegisterTaskType(string typeName, Type type)
         {
             TaskTypes[typeName] = type;
-        }
-
-        public static object CreateTask(string typeName)
-        {
-            return Activator.CreateInstance(TaskTypes[typeName]);
         }
     }
 }
