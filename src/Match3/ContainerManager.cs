@@ -1,6 +1,5 @@
 using FluxCore;
 using System;
-using TrashGame;
 using UnityEngine;
 using Balancer.Models;
 using System.Collections.Generic;

@@ -135,3 +135,17 @@ namespace UnityEngine
     public class Material : Object { }
     public class Mesh : Object { }
 }
+
+namespace UnityEngine
+{
+    /// <summary>A bundle of art: every asset asked of it is a blank placeholder named after it.</summary>
+    public class AssetBundle : Object
+    {
+        public T LoadAsset<T>(string name) where T : Object
+        {
+            var asset = (T)Activator.CreateInstance(typeof(T), true);
+            asset.name = name;
+            return asset;
+        }
+    }
+}

@@ -11,7 +11,14 @@ namespace UnityEngine
         Transform _parent;
 
         public Vector3 localPosition { get; set; }
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        Quaternion _localRotation = Quaternion.identity;
+
+        /// <summary>A zero quaternion (default) reads as identity, as in Unity.</summary>
+        public Quaternion localRotation
+        {
+            get => _localRotation;
+            set => _localRotation = value.x == 0 && value.y == 0 && value.z == 0 && value.w == 0 ? Quaternion.identity : value;
+        }
         public Vector3 localScale { get; set; } = Vector3.one;
 
         internal void CopyFrom(Transform t)
