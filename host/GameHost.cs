@@ -59,6 +59,7 @@ namespace Host
             ProjectContext.Create(PuzzleCafe.Installer.ProjectInstaller.Install);
             SceneManager.LoadScene(firstScene);
             SceneManager.ProcessOperations();
+            Engine.Step();
         }
 
         /// <summary>An address on this machine where nothing listens.</summary>
