@@ -108,8 +108,7 @@ namespace Host
         static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
         /// <summary>An active object by name or path.</summary>
-        public GameObject Find(string name) =>
-            GameObject.Find(name) ?? UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+        public GameObject Find(string name) => GameObject.Find(name);
 
         GameObject Require(string name) => Find(name) ?? throw new ArgumentException("no active object named " + name);
 

@@ -38,22 +38,24 @@ namespace UnityEngine
         public static void Step()
         {
             Time.Advance();
-            foreach (var b in Behaviours().Where(b => !b._started).ToList())
+            // Behaviours made during this frame are not started yet, so one list serves the whole frame.
+            var behaviours = Behaviours().ToList();
+            foreach (var b in behaviours)
             {
-                if (!b._started && b.isActiveAndEnabled && b._awoken)
+                if (!b._started && !b._destroyed && b.isActiveAndEnabled && b._awoken)
                 {
                     b._started = true;
                     var r = Call(b, "Start");
                     if (r is IEnumerator e) b.StartCoroutine(e);
                 }
             }
-            foreach (var b in Behaviours().ToList()) if (b._started && b.isActiveAndEnabled) Call(b, "Update");
+            foreach (var b in behaviours) if (Running(b)) Call(b, "Update");
             RunCoroutines();
             RunInvokes();
             foreach (var a in Live.SelectMany(g => g.Components).OfType<Animator>().ToList())
                 if (a.isActiveAndEnabled) a.Update(Time.deltaTime);
             Frame?.Invoke();
-            foreach (var b in Behaviours().ToList()) if (b._started && b.isActiveAndEnabled) Call(b, "LateUpdate");
+            foreach (var b in behaviours) if (Running(b)) Call(b, "LateUpdate");
             RunDestroys();
             SceneManager.ProcessOperations();
         }
@@ -75,6 +77,8 @@ namespace UnityEngine
         }
 
         static IEnumerable<MonoBehaviour> Behaviours() => Live.SelectMany(g => g.Components).OfType<MonoBehaviour>();
+
+        static bool Running(MonoBehaviour b) => b._started && !b._destroyed && b.isActiveAndEnabled;
 
         // --- lifecycle ---
 

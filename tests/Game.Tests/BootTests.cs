@@ -53,7 +53,8 @@ public class BootTests
     [Fact]
     public void WithNoConnectionWhileSigningInTheNoConnectionPopupIsShown()
     {
-        var host = new GameHost(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"))) { Offline = true };
+        var host = LoadingTests.NewHost();
+        host.Offline = true;
         host.Start();
         host.Wait(1);
 

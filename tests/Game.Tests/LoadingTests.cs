@@ -6,11 +6,14 @@ using Zenject;
 
 public class LoadingTests
 {
-    /// <summary>A host started on a fresh data folder.</summary>
-    public static GameHost StartHost(string firstScene = GameHost.FirstScene)
+    /// <summary>A host on a fresh data folder.</summary>
+    public static GameHost NewHost() =>
+        new GameHost(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N")));
+
+    public static GameHost StartHost()
     {
-        var host = new GameHost(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N")));
-        host.Start(firstScene);
+        var host = NewHost();
+        host.Start();
         return host;
     }
 

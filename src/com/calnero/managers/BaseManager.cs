@@ -29,7 +29,6 @@ namespace com.calnero.managers
             {
                 DontDestroyOnLoad(go);
             }
-            Instance = manager;
             go.SetActive(true);
             return manager;
         }
