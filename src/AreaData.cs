@@ -40,6 +40,14 @@ public class AreaData
     }
 
     /// <summary>
+    /// The template LazyLoadTemplate cached, or null before it ran.
+    /// </summary>
+    public GameObject GetTemplate()
+    {
+        return _template;
+    }
+
+    /// <summary>
     /// The area's locator prefab, or null when the area has none.
     /// </summary>
     public GameObject GetLocator()

@@ -1,4 +1,3 @@
-using ProjectBradevio;
 using UnityEngine;
 using Zenject;
 

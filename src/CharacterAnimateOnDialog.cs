@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using ProjectBradevio;
 using UnityEngine;
 using Zenject;
 

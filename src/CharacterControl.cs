@@ -6,13 +6,8 @@ using DG.Tweening;
 using Debug = UnityEngine.Debug;
 using Object = UnityEngine.Object;
 using UnityEngine;
-using SpanCheck;
 using UnityEngine.AI;
-using UnityStandardAssets.CrossPlatformInput;
-using Net.Mostlyoriginal.Api;
-using ModestTree;
 using Random = UnityEngine.Random;
-using ProjectBradevio;
 
 [RequireComponent(typeof(NavMeshAgent), typeof(Rigidbody))]
 public class CharacterControl : MonoBehaviour {

@@ -22,7 +22,7 @@ public class CharacterSpeechBalloon : CutsceneCommand
         string translatedStr = LocalizationManager.Instance.GetLocalizedString(_translationKey, new []{"PlayerName",data.Name,"PetName",data.PetName});
 
         // Completes when the balloon finishes showing after the given duration.
-        character.SpeechBalloon.Show(translatedStr, duration: _duration, showingComplete: () => { Complete(); });
+        character.SpeechBalloon.Show(translatedStr, duration: _duration, callback: () => { Complete(); });
     }
     public override void ProcessCommandData()
     {

@@ -3,17 +3,12 @@ using System.Diagnostics;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using ModestTree;
-using Net.Mostlyoriginal.Api;
-using SpanCheck;
 using Debug = UnityEngine.Debug;
 using Object = UnityEngine.Object;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.EventSystems;
-using UnityStandardAssets.CrossPlatformInput;
 using Random = UnityEngine.Random;
-using ProjectBradevio;
 using Zenject;
 
 /// <summary>

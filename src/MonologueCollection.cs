@@ -9,7 +9,7 @@ public class Monologue
     public string Name;
     public string Type;
 
-    public List<Sentence> Sentences = new List<Sentence>();
+    public List<SentenceData> Sentences = new List<SentenceData>();
 
     private int _totalWeight;
 
@@ -20,7 +20,7 @@ public class Monologue
     public void OnAfterDeserialize()
     {
         _totalWeight = 0;
-        foreach (Sentence sentence in Sentences)
+        foreach (SentenceData sentence in Sentences)
         {
             _totalWeight += sentence.Weight; 
             sentence.CumulativeWeight = _totalWeight;
@@ -38,7 +38,7 @@ public class Monologue
         });
     }
 
-    public Sentence GetWeightedRandomSentence()
+    public SentenceData GetWeightedRandomSentence()
     {
         // Draws from 1 to _totalWeight inclusive, because the int overload of Range excludes its
         // maximum. An empty Sentences list throws on the fallback return.
@@ -61,7 +61,7 @@ public class Monologue
 }
 
 [Serializable]
-public class Sentence
+public class SentenceData
 {
     public int Id;
     public string Text;

@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using FluxCore;
 using FluxCore.DataGenerator;
 using UnityEngine;
-using FluxCore.UI;
 using UnityEngine.SceneManagement;
 using Zenject;
-using LogManager = FluxCore.Logger.LogManager;
 
 public class OfflineConflictResolver : SingletonComponent<OfflineConflictResolver>
 {

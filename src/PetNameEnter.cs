@@ -1,7 +1,5 @@
 using FluxCore;
 using FluxCore.DataGenerator;
-using FluxCore.ReporterSystem;
-using FluxCore.SaveLoadSystem;
 using RSG;
 using UnityEngine;
 using Zenject;

@@ -10,6 +10,11 @@ namespace UnityEngine
     {
         public string DefaultState;
         public readonly List<AnimatorState> States = new List<AnimatorState>();
+        /// <summary>The parameters' default values, as the controller asset holds them.</summary>
+        public readonly Dictionary<string, object> Parameters = new Dictionary<string, object>();
+
+        /// <summary>One clip a state, named after it.</summary>
+        public AnimationClip[] animationClips => States.Select(s => new AnimationClip { name = s.Name, length = s.Length }).ToArray();
 
         public AnimatorState State(string name) => States.FirstOrDefault(s => s.Name == name);
 
@@ -48,6 +53,11 @@ namespace UnityEngine
             Transitions.Add(new AnimatorTransition { Target = state, Bool = parameter, BoolValue = value });
             return this;
         }
+    }
+
+    public class AnimationClip : Object
+    {
+        public float length { get; set; }
     }
 
     public class AnimatorTransition
@@ -102,11 +112,13 @@ namespace UnityEngine
         public void SetTrigger(string name) => _triggers.Add(name);
         public void ResetTrigger(string name) => _triggers.Remove(name);
         public void SetBool(string name, bool v) => _params[name] = v;
-        public bool GetBool(string name) => _params.TryGetValue(name, out var v) && v is bool b && b;
+        public bool GetBool(string name) => Param(name) is bool b && b;
         public void SetFloat(string name, float v) => _params[name] = v;
-        public float GetFloat(string name) => _params.TryGetValue(name, out var v) && v is float f ? f : 0f;
+        public float GetFloat(string name) => Param(name) is float f ? f : 0f;
         public void SetInteger(string name, int v) => _params[name] = v;
-        public int GetInteger(string name) => _params.TryGetValue(name, out var v) && v is int i ? i : 0;
+        public int GetInteger(string name) => Param(name) is int i ? i : 0;
+
+        object Param(string name) => _params.TryGetValue(name, out var v) ? v : m_Controller != null && m_Controller.Parameters.TryGetValue(name, out v) ? v : null;
 
         List<StateMachineBehaviour> BehavioursOf(AnimatorState s)
         {

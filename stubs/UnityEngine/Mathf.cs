@@ -22,6 +22,7 @@ namespace UnityEngine
         public static float Min(float a, float b) => a < b ? a : b;
         public static float Min(params float[] v) { var m = v[0]; foreach (var f in v) m = Math.Min(m, f); return m; }
         public static int Min(int a, int b) => a < b ? a : b;
+        public static int Min(params int[] v) { var m = v[0]; foreach (var i in v) m = Math.Min(m, i); return m; }
         public static float Max(float a, float b) => a > b ? a : b;
         public static float Max(params float[] v) { var m = v[0]; foreach (var f in v) m = Math.Max(m, f); return m; }
         public static int Max(int a, int b) => a > b ? a : b;

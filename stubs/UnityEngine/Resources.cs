@@ -20,7 +20,7 @@ namespace UnityEngine
         /// <summary>Registers a prefab, controller or asset under a resource path (the host's part; not a Unity API).</summary>
         public static void Register(string path, Object asset) => _registered[path] = asset;
 
-        static bool IsArt(Type t) => typeof(Sprite).IsAssignableFrom(t) || typeof(AudioClip).IsAssignableFrom(t) || typeof(Font).IsAssignableFrom(t) || typeof(Texture).IsAssignableFrom(t);
+        static bool IsArt(Type t) => typeof(Sprite).IsAssignableFrom(t) || typeof(U2D.SpriteAtlas).IsAssignableFrom(t) || typeof(AudioClip).IsAssignableFrom(t) || typeof(Font).IsAssignableFrom(t) || typeof(Texture).IsAssignableFrom(t);
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
@@ -29,6 +29,8 @@ namespace UnityEngine
         public static Object Load(string path, Type type)
         {
             if (_registered.TryGetValue(path, out var reg) && type.IsInstanceOfType(reg)) return reg;
+            // A prefab asked for by one of its components, as Resources.Load<SomeBehaviour> does.
+            if (reg is GameObject prefab && typeof(Component).IsAssignableFrom(type)) return prefab.GetComponent(type);
             if (_loaded.TryGetValue((path, type), out var done)) return done;
             Object result = null;
             if (IsArt(type))
@@ -69,9 +71,7 @@ namespace UnityEngine
         /// <summary>Reads an asset's serialized fields from JSON, as Unity's serializer does.</summary>
         public static object FromJson(string json, Type type)
         {
-            var obj = JsonConvert.DeserializeObject(json, type, Settings);
-            if (obj is ISerializationCallbackReceiver r) r.OnAfterDeserialize();
-            return obj;
+            return JsonConvert.DeserializeObject(json, type, Settings);
         }
 
         static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
@@ -96,6 +96,9 @@ namespace UnityEngine
             protected override JsonObjectContract CreateObjectContract(Type type)
             {
                 var c = base.CreateObjectContract(type);
+                // As Unity does, every serialized object that asks for it hears when it is read, nested ones too.
+                if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(type))
+                    c.OnDeserializedCallbacks.Add((o, context) => ((ISerializationCallbackReceiver)o).OnAfterDeserialize());
                 if (typeof(Object).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null && !type.IsValueType)
                     c.DefaultCreator = () => Activator.CreateInstance(type, true);
                 return c;
@@ -129,7 +132,7 @@ namespace UnityEngine
 
     public class Texture : Object { public int width => 1; public int height => 1; }
     public class Texture2D : Texture { }
-    public class Sprite : Object { public Rect rect => new Rect(0, 0, 1, 1); public Texture2D texture => null; }
+    public class Sprite : Object { public Rect rect => new Rect(0, 0, 1, 1); public Bounds bounds => new Bounds(Vector3.zero, Vector3.one); public Texture2D texture => null; }
     public class AudioClip : Object { public float length => 1f; }
     public class Font : Object { }
     public class Material : Object { }

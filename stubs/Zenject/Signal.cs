@@ -69,4 +69,25 @@ namespace Zenject
             return (TDerived)signal;
         }
     }
+
+    public abstract class Signal<TDerived, TParam1, TParam2> where TDerived : Signal<TDerived, TParam1, TParam2>
+    {
+        readonly List<Action<TParam1, TParam2>> _listeners = new List<Action<TParam1, TParam2>>();
+
+        public void Listen(Action<TParam1, TParam2> listener)
+        {
+            if (_listeners.Contains(listener)) throw new ZenjectException($"'{listener.Method.Name}' already listens to {GetType().Name}");
+            _listeners.Add(listener);
+        }
+
+        public void Unlisten(Action<TParam1, TParam2> listener)
+        {
+            if (!_listeners.Remove(listener)) throw new ZenjectException($"'{listener.Method.Name}' was not listening to {GetType().Name}");
+        }
+
+        public void Fire(TParam1 p1, TParam2 p2)
+        {
+            foreach (var listener in _listeners.ToArray()) listener(p1, p2);
+        }
+    }
 }

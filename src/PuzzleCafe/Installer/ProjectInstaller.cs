@@ -33,6 +33,15 @@ namespace PuzzleCafe.Installer
       Container.Bind<MessageManager>().FromMethod(MessageManager.Inject).AsSingle().NonLazy();
       Container.Bind<SocialInteractionManager>().FromMethod(SocialInteractionManager.Inject).AsSingle().NonLazy();
       Container.Bind<com.calnero.managers.BadgeManager>().FromMethod(com.calnero.managers.BadgeManager.Inject).AsSingle().NonLazy();
+      Container.Bind<SkinInfoManager>().FromMethod(SkinInfoManager.Inject).AsSingle().NonLazy();
+      Container.Bind<UnlockManager>().FromMethod(UnlockManager.Inject).AsSingle().NonLazy();
+      Container.Bind<Match3.TutorialManager>().FromMethod(Match3.TutorialManager.Inject).AsSingle().NonLazy();
+      Container.Bind<Match3ResultTracker>().FromMethod(Match3ResultTracker.Inject).AsSingle().NonLazy();
+      Container.Bind<Match3.LevelManager>().FromMethod(Match3.LevelManager.Inject).AsSingle().NonLazy();
+      Container.Bind<FoodManager>().FromMethod(FoodManager.Inject).AsSingle().NonLazy();
+      Container.Bind<MonologueManager>().FromMethod(MonologueManager.Inject).AsSingle().NonLazy();
+      Container.Bind<com.calnero.RateApp.RateAppManager>().AsSingle();
+      Container.Bind<OfflineConflictResolver>().FromMethod(OfflineConflictResolver.Inject).AsSingle().NonLazy();
     }
   }
 }

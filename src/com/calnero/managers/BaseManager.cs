@@ -131,6 +131,27 @@ namespace com.calnero.managers
             });
         }
 
+        /// <summary>
+        /// Hands the named asset bundle to onLoaded once the bundles are up to date; the manager counts
+        /// as waiting for an asset until then.
+        /// </summary>
+        protected void GetAssetBundleLocked(string bundleName, string owner, Action<AssetBundle> onLoaded)
+        {
+            _waitingAssets++;
+            StartCoroutine(LoadBundle(bundleName, onLoaded));
+        }
+
+        private IEnumerator LoadBundle(string bundleName, Action<AssetBundle> onLoaded)
+        {
+            var bundles = FindObjectOfType<Calnero.AssetBundles.ConditionalLoader.AssetBundleManager>();
+            if (bundles != null)
+            {
+                yield return bundles.WaitForActivation();
+            }
+            onLoaded(bundles != null ? new AssetBundle { name = bundleName } : null);
+            _waitingAssets--;
+        }
+
         public void CallAfterNFrame(int frames, Action action)
         {
             StartCoroutine(AfterFrames(frames, action));

@@ -4,11 +4,12 @@ using UnityEngine;
 namespace com.calnero.quests
 {
     /// <summary>
-    /// All quests of the game.
+    /// All quests of the game, in the order they are given, and their episodes.
     /// </summary>
     public class QuestCollection : ScriptableObject
     {
         public List<Quest> quests = new List<Quest>();
+        public List<EpisodeData> episodes = new List<EpisodeData>();
 
         /// <summary>
         /// Null when no quest has that id.
