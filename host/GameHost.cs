@@ -1,5 +1,6 @@
 // The host's loop: the project context, the first scene, frames, and the input lines a player types.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -40,6 +41,8 @@ namespace Host
         public void Start(string firstScene = FirstScene)
         {
             Engine.Reset();
+            // A new process: no handler of an earlier start is left.
+            FluxCore.DataGenerator.DataManager.DataSelectionFunction = null;
             UnityEngine.Random.InitState(1);
             Directory.CreateDirectory(_dataFolder);
             PlayerPrefs.Folder = _dataFolder;
@@ -93,6 +96,8 @@ namespace Host
                 case "click": Click(Require(arg)); break;
                 case "tap": Tap(arg); break;
                 case "swipe": Swipe(arg.Split(' ').Select(Number).ToArray()); break;
+                case "hold": Hold(arg); break;
+                case "pinch": Pinch(arg.Split(' ').Select(Number).ToArray()); break;
                 case "type":
                     var typed = arg.Split(' ', 2);
                     var field = Require(typed[0]).GetComponent<InputField>() ?? throw new ArgumentException(typed[0] + " has no input field");
@@ -100,7 +105,7 @@ namespace Host
                     Engine.Step();
                     break;
                 case "quit": Application.Quit(); Backend?.Stop(); return false;
-                default: throw new ArgumentException("unknown command: " + parts[0] + " (wait S, frames N, print, click NAME, tap NAME|X Y, swipe X1 Y1 X2 Y2, type NAME TEXT, quit)");
+                default: throw new ArgumentException("unknown command: " + parts[0] + " (wait S, frames N, print, click NAME, tap NAME|X Y, hold NAME|X Y [S], swipe X1 Y1 X2 Y2, pinch X Y D1 D2, type NAME TEXT, quit)");
             }
             return true;
         }
@@ -124,29 +129,81 @@ namespace Host
             EventSystem.PointerTarget = null;
         }
 
+        /// <summary>A tap on a UI object clicks it; on an object of the map, or at X Y, it is a touch on the screen.</summary>
         void Tap(string arg)
         {
-            var xy = arg.Split(' ');
-            if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var x))
-                Swipe(new[] { x, Number(xy[1]), x, Number(xy[1]) });
-            else Click(Require(arg));
+            var p = Point(arg, out _);
+            if (p == null) Click(Require(arg));
+            else Swipe(new[] { p.Value.x, p.Value.y, p.Value.x, p.Value.y });
+        }
+
+        /// <summary>The screen point of "X Y [rest]" or of a map object's collider ("NAME [rest]"); null for a UI object.</summary>
+        Vector2? Point(string arg, out string rest)
+        {
+            var words = arg.Split(' ');
+            if (words.Length >= 2 && float.TryParse(words[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var x))
+            {
+                rest = string.Join(" ", words.Skip(2));
+                return new Vector2(x, Number(words[1]));
+            }
+            rest = string.Join(" ", words.Skip(1));
+            var collider = Require(words[0]).GetComponentInChildren<Collider>();
+            if (collider == null || Require(words[0]).GetComponent<RectTransform>() != null) return null;
+            var screen = Camera.main.WorldToScreenPoint(collider.bounds.center);
+            return new Vector2(screen.x, screen.y);
         }
 
         /// <summary>A touch that begins at the first point, moves to the second over a few frames, then ends.</summary>
         public void Swipe(float[] p)
         {
             const int steps = 5;
-            for (int i = 0; i <= steps + 1; i++)
+            var frames = new List<Vector2[]>();
+            for (int i = 0; i <= steps; i++)
             {
-                var t = Math.Min(i, steps) / (float)steps;
-                var phase = i == 0 ? TouchPhase.Began : i > steps ? TouchPhase.Ended : TouchPhase.Moved;
-                var pos = new Vector2(p[0] + (p[2] - p[0]) * t, p[1] + (p[3] - p[1]) * t);
+                var t = i / (float)steps;
+                frames.Add(new[] { new Vector2(p[0] + (p[2] - p[0]) * t, p[1] + (p[3] - p[1]) * t) });
+            }
+            Touches(frames);
+        }
+
+        /// <summary>A finger pressed at a point (or on a map object) for S seconds (1 by default), then lifted.</summary>
+        void Hold(string arg)
+        {
+            var p = Point(arg, out var rest) ?? throw new ArgumentException("hold needs a map object or X Y");
+            var seconds = rest.Length > 0 ? Number(rest) : 1f;
+            Touches(Enumerable.Repeat(new[] { p }, 1 + (int)Math.Round(seconds / Time.FrameStep)).ToList());
+        }
+
+        /// <summary>Two fingers on a horizontal line centred at X Y, moving from D1 apart to D2 apart.</summary>
+        void Pinch(float[] p)
+        {
+            const int steps = 5;
+            var frames = new List<Vector2[]>();
+            for (int i = 0; i <= steps; i++)
+            {
+                var half = (p[2] + (p[3] - p[2]) * i / steps) / 2;
+                frames.Add(new[] { new Vector2(p[0] - half, p[1]), new Vector2(p[0] + half, p[1]) });
+            }
+            Touches(frames);
+        }
+
+        /// <summary>Runs a frame for each set of finger positions (the first begins the touches), then one where they end; the mouse follows the first finger.</summary>
+        void Touches(List<Vector2[]> frames)
+        {
+            for (int i = 0; i <= frames.Count; i++)
+            {
+                var fingers = frames[Math.Min(i, frames.Count - 1)];
                 Input.Touches.Clear();
-                Input.Touches.Add(new Touch { fingerId = 0, position = pos, phase = phase, tapCount = 1 });
-                Input.mousePosition = pos;
-                Input.MouseButtons[0] = phase != TouchPhase.Ended;
-                Input.MouseDown[0] = phase == TouchPhase.Began;
-                Input.MouseUp[0] = phase == TouchPhase.Ended;
+                for (int f = 0; f < fingers.Length; f++)
+                {
+                    var delta = i == 0 || i == frames.Count ? Vector2.zero : fingers[f] - frames[i - 1][f];
+                    var phase = i == 0 ? TouchPhase.Began : i == frames.Count ? TouchPhase.Ended : delta == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
+                    Input.Touches.Add(new Touch { fingerId = f, position = fingers[f], deltaPosition = delta, phase = phase, tapCount = 1 });
+                }
+                Input.mousePosition = fingers[0];
+                Input.MouseButtons[0] = i < frames.Count;
+                Input.MouseDown[0] = i == 0;
+                Input.MouseUp[0] = i == frames.Count;
                 Engine.Step();
             }
             Input.Touches.Clear();
@@ -161,15 +218,19 @@ namespace Host
             {
                 var scene = SceneManager.GetSceneAt(i);
                 sb.AppendLine($"== {scene.name}{(scene == SceneManager.GetActiveScene() ? " (active)" : "")}");
-                foreach (var root in scene.GetRootGameObjects()) Describe(root, 1, sb);
+                foreach (var root in scene.GetRootGameObjects()) Describe(root, 1, sb, true);
             }
             return sb.ToString();
         }
 
-        static void Describe(GameObject go, int depth, StringBuilder sb)
+        static void Describe(GameObject go, int depth, StringBuilder sb, bool root = false)
         {
             if (!go.activeSelf) return;
             var shown = new StringBuilder(go.name);
+            // Where the scene's world objects stand, and how far the camera sees.
+            if (root && !(go.transform is RectTransform) && go.transform.position != Vector3.zero)
+                shown.Append(" @" + go.transform.position.ToString("0.#"));
+            if (go.GetComponent<Camera>() is Camera c && c.orthographic) shown.Append($" size {c.orthographicSize.ToString("0.##", CultureInfo.InvariantCulture)}");
             foreach (var text in go.GetComponents<Text>().Where(t => t.enabled)) shown.Append($" \"{text.text}\"");
             foreach (var image in go.GetComponents<Image>().Where(t => t.enabled && t.sprite != null)) shown.Append($" [{image.sprite.name}]");
             if (go.GetComponent<Button>() is Button b) shown.Append(b.interactable ? " (button)" : " (button, off)");

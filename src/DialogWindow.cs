@@ -69,6 +69,7 @@ public class DialogWindow : MonoBehaviour
         
         var commonData = DataManager.Instance.GetFluxData<FluxCommonData>("Common");
         instance.Speech.Fill(LocalizationManager.Instance.GetLocalizedString(speech.text, "PlayerName",commonData.Name,"PetName", commonData.PetName), speech.side);
+        if (string.IsNullOrEmpty(speech.BackgroundName)) instance.RightBackground.Hide(); else instance.RightBackground.Fill(speech.BackgroundName);
 
         // Takes the number after the first underscore of the text key for logging, e.g. "D_12_a"
         // gives 12. A key with no underscore throws here.
@@ -147,6 +148,7 @@ public class DialogWindow : MonoBehaviour
     private void Show()
     {
         DebugTitle.SetText(dialogId);
+        RightBackground.Activate();
         Speech.Enter(() =>
         {
             // Clears first because SetCallBack adds to the delegate instead of replacing it.

@@ -7,8 +7,10 @@ using Zenject;
 
 /// <summary>
 /// Opens popups from their prefabs (resource "Popups/" + type name) on a canvas in the active scene,
-/// injected by that scene's container. While any queue lock is held new popups wait, and they open
-/// in order once the last lock is removed. Escape goes to the top open popup.
+/// injected by that scene's container. A popup shown with data is asked for by the flow that runs (a
+/// cutscene's name entry, the tasks) and opens at once; while any queue lock is held the others
+/// (notices) wait, and they open in order once the last lock is removed. Escape goes to the top open
+/// popup.
 /// </summary>
 public class PopupManager : BaseManager<PopupManager>
 {
@@ -55,7 +57,7 @@ public class PopupManager : BaseManager<PopupManager>
         T popup = go.GetComponent<T>();
         popup.Data = data;
 
-        if (_queueLocks.Count > 0)
+        if (data == null && _queueLocks.Count > 0)
         {
             _queuedPopups.Add(popup);
         }

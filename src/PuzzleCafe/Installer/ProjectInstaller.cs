@@ -17,6 +17,7 @@ namespace PuzzleCafe.Installer
       TorrerenInstaller.Install(Container);
 
       Container.DeclareSignal<SceneReadySignal>();
+      Container.DeclareSignal<MainSceneLoaderCompleteSignal>();
       Container.DeclareSignal<AssetBundleManagerStatusSignal>();
       Container.Bind<LoadingManager>().AsSingle().NonLazy();
       Container.Bind<AssetBundleManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
