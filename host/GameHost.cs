@@ -112,8 +112,9 @@ namespace Host
 
         static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-        /// <summary>An active object by name or path.</summary>
-        public GameObject Find(string name) => GameObject.Find(name);
+        /// <summary>An active object by name or path, or else the button that reads that name.</summary>
+        public GameObject Find(string name) => GameObject.Find(name)
+            ?? UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.GetComponentInChildren<Text>()?.text == name)?.gameObject;
 
         GameObject Require(string name) => Find(name) ?? throw new ArgumentException("no active object named " + name);
 

@@ -274,7 +274,7 @@ namespace Host
         static GameObject CafeLocators()
         {
             var root = new GameObject("Cafe_Locators", typeof(MapAreaLocatorController));
-            foreach (var (name, position) in new[] { ("Door", new Vector3(-4, 0, 4)), ("Counter", new Vector3(2, 0, -1)), ("Center", Vector3.zero), ("Window", new Vector3(3, 0, 1)) })
+            foreach (var (name, position) in new[] { ("Door", new Vector3(-4, 0, 4)), ("CounterFront", new Vector3(2, 0, -1)), ("Center", Vector3.zero), ("Window", new Vector3(3, 0, 1)) })
                 World(name, root, position, typeof(MapLocator));
             void Walk(string name, LocatorTypeDefinitions.LocatorGroupTypes type, Vector3 position) =>
                 Group(World(name, root, position), type, ("Spot", typeof(IdleWalkMapLocator), Vector3.zero));

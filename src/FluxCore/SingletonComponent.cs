@@ -25,7 +25,8 @@ namespace FluxCore
         }
 
         /// <summary>
-        /// Zenject FromMethod: makes the component's GameObject and injects it before Awake.
+        /// Zenject FromMethod: makes the component's GameObject and injects it before Awake; it lives in the
+        /// scene of the context that binds it, or across scenes when the project binds it.
         /// </summary>
         public static T Inject(InjectContext context)
         {
@@ -33,6 +34,15 @@ namespace FluxCore
             go.SetActive(false);
             var component = go.AddComponent<T>();
             context.Container.Inject(component);
+            var sceneContext = context.Container.TryResolve<SceneContext>();
+            if (sceneContext != null)
+            {
+                UnityEngine.SceneManagement.SceneManager.MoveGameObjectToScene(go, sceneContext.gameObject.scene);
+            }
+            else
+            {
+                DontDestroyOnLoad(go);
+            }
             _instance = component;
             go.SetActive(true);
             return component;

@@ -49,6 +49,7 @@ namespace UnityEngine
                     if (r is IEnumerator e) b.StartCoroutine(e);
                 }
             }
+            MouseEvents.Send();
             foreach (var b in behaviours) if (Running(b)) Call(b, "Update");
             RunCoroutines();
             RunInvokes();
@@ -73,6 +74,7 @@ namespace UnityEngine
             foreach (var go in Live.ToList()) go._destroyed = true;
             Live.Clear(); _deferred.Clear(); _deferDepth = 0; _destroyQueue.Clear(); _coroutines.Clear(); _invokes.Clear();
             SceneManager.ResetScenes();
+            MouseEvents.Reset();
             Time.Reset();
         }
 

@@ -52,6 +52,9 @@ namespace Zenject
 
         public T Resolve<T>() => (T)Resolve(typeof(T));
 
+        /// <summary>The bound instance, or null when nothing is bound for T.</summary>
+        public T TryResolve<T>() where T : class => (T)Resolve(new InjectContext(this, typeof(T)) { Optional = true });
+
         public object Resolve(Type type) => Resolve(new InjectContext(this, type));
 
         internal object Resolve(InjectContext context)

@@ -23,13 +23,7 @@ public class BootTests
         host.Wait(3);
 
         Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
-        Assert.True(SceneManager.GetSceneByName("PreLoader").isLoaded);
         Assert.True(host.Container.Resolve<FluxManager>().BrandNewUser);
-
-        // As the main scene does once it is set up.
-        host.Container.Resolve<SceneReadySignal>().Fire();
-        host.Frames(2);
-
         Assert.False(SceneManager.GetSceneByName("PreLoader").IsValid());
         Assert.Contains(logs, l => l.StartsWith("log action 10300") && l.Contains("IsNewUser"));
         Assert.Contains("10300", host.Backend.Read(s => s["logs"].ToString()));

@@ -72,6 +72,8 @@ namespace UnityEngine.SceneManagement
             return true;
         }
 
+        public static void MoveGameObjectToScene(GameObject go, Scene scene) => go.MoveToScene(scene.Data);
+
         public static void LoadScene(string name, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(name, mode);
 
         public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode = LoadSceneMode.Single)

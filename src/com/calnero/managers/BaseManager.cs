@@ -17,7 +17,8 @@ namespace com.calnero.managers
         private int _waitingAssets;
 
         /// <summary>
-        /// Zenject FromMethod: makes the manager's GameObject, injects it before Awake.
+        /// Zenject FromMethod: makes the manager's GameObject, injects it before Awake. A manager that is
+        /// not persistent lives in the scene of the context that binds it.
         /// </summary>
         public static T Inject(InjectContext context)
         {
@@ -25,9 +26,14 @@ namespace com.calnero.managers
             go.SetActive(false);
             var manager = go.AddComponent<T>();
             context.Container.Inject(manager);
+            var sceneContext = context.Container.TryResolve<SceneContext>();
             if (manager.IsPersistent)
             {
                 DontDestroyOnLoad(go);
+            }
+            else if (sceneContext != null)
+            {
+                UnityEngine.SceneManagement.SceneManager.MoveGameObjectToScene(go, sceneContext.gameObject.scene);
             }
             go.SetActive(true);
             return manager;
