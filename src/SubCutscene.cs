@@ -45,6 +45,7 @@ public class SubCutscene : CutsceneCommand, IExecuteOnStartup
         foreach (var c in cs.commandList)
         {
             if(c is IExecuteOnStartup) {
+                c.ProcessCommandData ();
                 (c as IExecuteOnStartup).ExecuteInstant ();
             }
         }

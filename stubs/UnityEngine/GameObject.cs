@@ -124,15 +124,18 @@ namespace UnityEngine
         {
             if (name.Contains('/'))
             {
-                var parts = name.Trim('/').Split(new[] { '/' }, 2);
-                foreach (var root in Engine.Live.Where(g => g.transform.parent == null && g.name == parts[0] && g.activeInHierarchy))
-                {
-                    var found = root.transform.Find(parts[1]);
-                    if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
-                }
-                return null;
+                // A path from a root ("/A/B"), or the end of any object's path ("A/B").
+                var parts = name.Trim('/').Split('/');
+                return Engine.Live.FirstOrDefault(g => g.activeInHierarchy && PathEndsWith(g.transform, parts, name.StartsWith("/")));
             }
             return Engine.Live.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        }
+
+        static bool PathEndsWith(Transform t, string[] parts, bool fromRoot)
+        {
+            for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
+                if (t == null || t.name != parts[i]) return false;
+            return !fromRoot || t == null;
         }
 
         public static GameObject FindWithTag(string tag) => Engine.Live.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);

@@ -34,7 +34,8 @@ public class HomeSceneTests
         return host;
     }
 
-    public static DiContainer Scene => UnityEngine.Object.FindObjectOfType<SceneContext>().Container;
+    public static DiContainer SceneContainer =>
+        UnityEngine.Object.FindObjectsOfType<SceneContext>().First(c => c.gameObject.scene == SceneManager.GetActiveScene()).Container;
 
     /// <summary>Runs frames until the condition holds; false when it did not within the seconds.</summary>
     public static bool WaitFor(GameHost host, Func<bool> condition, float seconds)
@@ -54,7 +55,7 @@ public class HomeSceneTests
         Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
         Assert.False(SceneManager.GetSceneByName("PreLoader").IsValid());
         foreach (var area in new[] { "Cafe", "Kitchen", "Garden" }) Assert.NotNull(GameObject.Find("ItemRoot/" + area));
-        var sofa = Scene.Resolve<AreaLoader>().GetItem(Scene.Resolve<ItemDataManager>().GetItemById(8));
+        var sofa = SceneContainer.Resolve<AreaLoader>().GetItem(SceneContainer.Resolve<ItemDataManager>().GetItemById(8));
         Assert.Equal("Sofa_Skin_1", sofa.VisualController.SkinController.Skins.Single(s => s.gameObject.activeSelf).name);
         Assert.NotNull(Character("MegFinal"));
         Assert.Null(Character("Bruno"));
@@ -87,7 +88,7 @@ public class HomeSceneTests
     public void CustomersSitAtFreeTablesEatAndLeaveAndWalkingOnesGoWhenACutsceneStarts()
     {
         var host = Home();
-        var customers = Scene.Resolve<CustomerManager>();
+        var customers = SceneContainer.Resolve<CustomerManager>();
         Assert.True(WaitFor(host, () => UnityEngine.Object.FindObjectsOfType<CustomerAI>().Length > 0, 40));
         var guest = UnityEngine.Object.FindObjectsOfType<CustomerAI>()[0];
         Assert.True(WaitFor(host, () => guest.GetCurrentLocator() != null && guest.GetCurrentLocator().HasSitLocator() && !guest.IsMoving(), 10));
@@ -102,7 +103,7 @@ public class HomeSceneTests
         host.Frames(2);
         var walking = UnityEngine.Object.FindObjectsOfType<CustomerAI>().Except(before).ToList();
         Assert.NotEmpty(walking);
-        Scene.Resolve<CutsceneManager>().PlayCutsceneByName("KyleIdle");
+        SceneContainer.Resolve<CutsceneManager>().PlayCutsceneByName("KyleIdle");
         host.Frames(2);
         Assert.All(walking, g => Assert.True(g == null));
         var count = UnityEngine.Object.FindObjectsOfType<CustomerAI>().Length;
@@ -115,7 +116,7 @@ public class HomeSceneTests
     {
         var host = Home();
         ItemInteractionData clicked = null;
-        Scene.Resolve<ItemInteractionManager>().interactionSignal += d => clicked = d;
+        SceneContainer.Resolve<ItemInteractionManager>().interactionSignal += d => clicked = d;
 
         host.Execute("tap RoomFloor");
         Assert.Null(clicked);
@@ -196,7 +197,7 @@ public class HomeSceneTests
     {
         var host = Home(accepted: new[] { 1, 29, 94 }, completed: new[] { 1, 29 });
         var inventory = host.Container.Resolve<com.calnero.managers.inventoryManager.InventoryManager>();
-        var quests = Scene.Resolve<ExtendedQuestManager>();
+        var quests = SceneContainer.Resolve<ExtendedQuestManager>();
         var quest = quests.GetActiveQuests(QuestStateType.Active).Single();
         Assert.Equal(94, quest.quest.id);
         Assert.False(quests.CompleteQuest(quest));
