@@ -17,6 +17,9 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> _registered = new Dictionary<string, Object>();
         static readonly Dictionary<(string, Type), Object> _loaded = new Dictionary<(string, Type), Object>();
 
+        // A new start reads the data afresh, as a new process would.
+        static Resources() => Engine.Resetting += _loaded.Clear;
+
         /// <summary>Registers a prefab, controller or asset under a resource path (the host's part; not a Unity API).</summary>
         public static void Register(string path, Object asset) => _registered[path] = asset;
 

@@ -78,10 +78,72 @@ public class HomeSceneTests
         Assert.True(comment == "Great job, !" || comment == "That was quick, !", comment);
         Assert.True(host.Container.Resolve<Match3ResultTracker>().megCommented);
 
+
         var brunoSpots = new[] { new Vector3(2, 0, 0), new Vector3(1, 0, -3) };
         var bruno = Character("Bruno");
         Assert.True(WaitFor(host, () => brunoSpots.Any(p => Vector3.Distance(bruno.transform.position, p) < 0.2f), 15));
         Assert.True(WaitFor(host, () => meg.GetComponent<MegAI>().GetCurrentLocator() != null, 20));
+
+        // Kyle, once a cutscene leaves him in the café, loops his own cutscene.
+        var cutscenes = SceneContainer.Resolve<CutsceneManager>();
+        cutscenes.PlayCutsceneByName("quest94_done");
+        Assert.True(WaitFor(host, () => !cutscenes.IsAnyCutsceneRunning(), 3));
+        var kyle = Character("Kyle");
+        Assert.True(WaitFor(host, () => kyle.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("WorkStand"), 2));
+        Assert.True(WaitFor(host, () => kyle.SpeechBalloon.GetComponentInChildren<Text>(true).text == "Almost done here.", 4));
+    }
+
+    [Fact]
+    public void ALocatorGroupIsHeldByOneCharacterAndOnlyItsHolderFreesIt()
+    {
+        Home(accepted: new[] { 1, 94 });
+        var duck = Character("Duck").GetComponent<CharacterAI>();
+        var janet = SceneContainer.Resolve<CharacterManager>().CreateNewInstanceOfCharacter("Janet");
+        var seat = GameObject.Find("ChairA1").GetComponentInChildren<MapLocatorGroupComponent>();
+        var sofa = GameObject.Find("Sofa").GetComponentInChildren<MapLocatorGroupComponent>();
+        Assert.Equal(seat.GetPreSitLocator().transform, seat.GetMoveLocation());
+
+        duck.SetCurrentLocator(seat);
+        Assert.True(seat.IsReserved());
+        seat.RelaseAll(janet);
+        Assert.True(seat.IsReserved());
+        duck.SetCurrentLocator(sofa);
+        Assert.False(seat.IsReserved());
+        Assert.True(sofa.IsReserved());
+        duck.RemoveCurrentLocator();
+        Assert.False(sofa.IsReserved());
+    }
+
+    [Fact]
+    public void TheCustomerLimitIsTheLeastOfHeadroomFreeTablesAndFreeGroupsAndAFullCafeGetsNone()
+    {
+        var host = Home();
+        var customers = SceneContainer.Resolve<CustomerManager>();
+        customers.DestroyAllCustomers();
+        customers.Pause();
+        host.Frames(1);
+        Assert.Equal(2, customers.CalculateCustomerLimit());
+        Assert.Equal(1, customers.CalculateCustomerLimit(1));
+        Assert.InRange(customers.GetSpawnPeriod(), 10, 20);
+
+        var meg = Character("MegFinal");
+        var seats = new[] { "ChairA1", "ChairB1" }.Select(c => GameObject.Find(c).GetComponentInChildren<MapLocatorGroupComponent>()).ToList();
+        seats[0].ReserveAll(meg);
+        Assert.Equal(2, customers.CalculateCustomerLimit());
+        seats[1].ReserveAll(meg);
+        Assert.Equal(0, customers.CalculateCustomerLimit());
+        customers.ForceSpawnCustomerGroup(true);
+        host.Frames(1);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<CustomerAI>());
+
+        seats.ForEach(s => s.RelaseAll(meg));
+        customers.ForceSpawnCustomerGroup(true);
+        customers.ForceSpawnCustomerGroup(true);
+        host.Frames(2);
+        var guests = UnityEngine.Object.FindObjectsOfType<CustomerAI>().Length;
+        Assert.InRange(guests, 2, 3);
+        customers.Resume();
+        Assert.InRange(customers.GetSpawnPeriod(), guests * 25, guests * 35);
     }
 
     [Fact]
