@@ -185,7 +185,11 @@ public class HomeSceneTests
 
         host.Execute("tap Counter");
         Assert.Equal("Counter", clicked.itemRegister.mainController.GetComponentInParent<MapItem>().name);
-        Assert.NotNull(clicked.itemRegister.mainController.GetLastActiveGroupComponent(clicked.itemRegister.lastActiveVisual));
+        var counter = clicked.itemRegister.mainController.GetLastActiveGroupComponent(clicked.itemRegister.lastActiveVisual);
+        host.Frames(1);
+        Assert.True(clicked.itemRegister.lastActiveVisual.InteractionGameObject.transform.localScale.y < 1);
+        var meg = Character("MegFinal").GetComponent<MegAI>();
+        Assert.True(WaitFor(host, () => meg.GetCurrentLocator() == counter, 15));
 
         clicked = null;
         host.Execute("hold Sofa 1");
