@@ -24,6 +24,9 @@ namespace Host
         /// <summary>The backend stand-in this run talks to (null when started offline).</summary>
         public BackendServer Backend { get; private set; }
 
+        /// <summary>The content server stand-in the editor tools talk to.</summary>
+        public ContentServer.ContentServer Content { get; private set; }
+
         /// <summary>Starts with no backend reachable, as a player without a connection.</summary>
         public bool Offline;
 
@@ -58,6 +61,10 @@ namespace Host
                 Backend.Start();
                 FluxSettings.ServerUrl = Backend.Url;
             }
+            Content?.Stop();
+            Content = new ContentServer.ContentServer(Path.Combine(_dataFolder, "content"));
+            Content.Start();
+            FluxSettings.ContentServerUrl = Content.Url;
             // Unity makes the project context while it loads the first scene, before the first frame.
             ProjectContext.Create(PuzzleCafe.Installer.ProjectInstaller.Install);
             SceneManager.LoadScene(firstScene);
@@ -104,10 +111,32 @@ namespace Host
                     field.Type(typed.Length > 1 ? typed[1] : "");
                     Engine.Step();
                     break;
-                case "quit": Application.Quit(); Backend?.Stop(); return false;
-                default: throw new ArgumentException("unknown command: " + parts[0] + " (wait S, frames N, print, click NAME, tap NAME|X Y, hold NAME|X Y [S], swipe X1 Y1 X2 Y2, pinch X Y D1 D2, type NAME TEXT, quit)");
+                case "choose":
+                    var chosen = arg.Split(' ', 2);
+                    var dropdown = Require(chosen[0]).GetComponent<Dropdown>() ?? throw new ArgumentException(chosen[0] + " has no dropdown");
+                    var option = dropdown.options.FindIndex(o => o.text == (chosen.Length > 1 ? chosen[1] : ""));
+                    dropdown.value = option >= 0 ? option : throw new ArgumentException(chosen[0] + " has no option " + (chosen.Length > 1 ? chosen[1] : ""));
+                    Engine.Step();
+                    break;
+                case "menu": Menu(arg.Split(' ', 2)); break;
+                case "quit": Application.Quit(); Backend?.Stop(); Content?.Stop(); return false;
+                default: throw new ArgumentException("unknown command: " + parts[0] + " (wait S, frames N, print, click NAME, tap NAME|X Y, hold NAME|X Y [S], swipe X1 Y1 X2 Y2, pinch X Y D1 D2, type NAME TEXT, choose NAME OPTION, menu NAME ITEM, quit)");
             }
             return true;
+        }
+
+        /// <summary>Runs the context menu item of that name on a component of the object, as the editor's menu does.</summary>
+        void Menu(string[] words)
+        {
+            var item = words.Length > 1 ? words[1] : "";
+            var method = Require(words[0]).GetComponents<MonoBehaviour>()
+                .SelectMany(c => c.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                    .Where(m => m.GetCustomAttributes(typeof(ContextMenu), true).Cast<ContextMenu>().Any(a => a.menuItem == item))
+                    .Select(m => (c, m)))
+                .FirstOrDefault();
+            if (method.m == null) throw new ArgumentException(words[0] + " has no menu item " + item);
+            method.m.Invoke(method.c, null);
+            Engine.Step();
         }
 
         static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
@@ -237,6 +266,8 @@ namespace Host
             if (go.GetComponent<Button>() is Button b) shown.Append(b.interactable ? " (button)" : " (button, off)");
             if (go.GetComponent<Slider>() is Slider s) shown.Append($" <{s.value.ToString("0.##", CultureInfo.InvariantCulture)}>");
             if (go.GetComponent<InputField>() is InputField f) shown.Append($" [field: {f.text}]");
+            if (go.GetComponent<Dropdown>() is Dropdown d) shown.Append($" [{string.Join(" | ", d.options.Select((o, i) => i == d.value ? "*" + o.text : o.text))}]");
+            if (go.GetComponent<Toggle>() is Toggle t) shown.Append(t.isOn ? " [on]" : " [off]");
             sb.Append(' ', depth * 2).AppendLine(shown.ToString());
             foreach (Transform child in go.transform) Describe(child.gameObject, depth + 1, sb);
         }

@@ -1,4 +1,3 @@
-using Puzzlecafe.Enums;
 using System.Collections.Generic;
 using FluxCore.Adaptors;
 using Newtonsoft.Json;

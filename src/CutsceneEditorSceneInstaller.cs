@@ -38,6 +38,7 @@ public class CutsceneEditorSceneInstaller : MonoInstaller<MainSceneInstaller>
 
     Container.
       Bind<ItemDataManager>()
+      .FromMethod(ItemDataManager.Inject)
       .AsSingle()
       .NonLazy();
 
@@ -47,6 +48,8 @@ public class CutsceneEditorSceneInstaller : MonoInstaller<MainSceneInstaller>
       .NonLazy();
 
     Container.Bind<LocatorLoader>().AsSingle().NonLazy();
+
+    Container.Bind<SceneResourceHolder>().FromMethod(SceneResourceHolder.Inject).AsSingle().NonLazy();
 
     // Resolved from a component already placed in the scene hierarchy, so the scene must contain
     // one or resolution fails.

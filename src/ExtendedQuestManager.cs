@@ -87,6 +87,30 @@ public class ExtendedQuestManager : BaseManager<ExtendedQuestManager>
     }
 
     /// <summary>
+    /// The cutscenes the player has seen by the time the quest is given, in order: those of the
+    /// quests before it, accepted and completed, and the quest's own when includeQuest.
+    /// </summary>
+    public List<Cutscene> GetBackTraceCutScenes(int questId, bool includeQuest)
+    {
+        List<string> names = new List<string>();
+        foreach (Quest quest in Quests)
+        {
+            if (quest.id == questId)
+            {
+                if (includeQuest)
+                {
+                    names.Add(quest.cutscene);
+                }
+                break;
+            }
+            names.Add(quest.cutscene);
+            names.Add(quest.completeCutscene);
+        }
+
+        return names.Where(n => !string.IsNullOrEmpty(n)).Select(_cutsceneManager.GetCutscene).Where(c => c != null).ToList();
+    }
+
+    /// <summary>
     /// Spends the quest's stars and completes it; false when the player has too few.
     /// </summary>
     public bool CompleteQuest(ActiveQuest activeQuest)

@@ -129,13 +129,17 @@ namespace UnityEngine
 
         internal static void Sleep(GameObject go)
         {
-            foreach (var c in go.Components.OfType<Behaviour>().ToList()) Disable(c);
+            foreach (var c in go.Components.OfType<Behaviour>().ToList())
+            {
+                // Deactivating an object stops its coroutines; disabling a behaviour does not.
+                if (c is MonoBehaviour mb) StopCoroutines(mb);
+                Disable(c);
+            }
             foreach (var child in go.transform.Children.ToList()) Sleep(child.gameObject);
         }
 
         static void Disable(Behaviour b)
         {
-            if (b is MonoBehaviour mb) StopCoroutines(mb);
             if (!b._enabledCalled) return;
             b._enabledCalled = false;
             if (b is MonoBehaviour) Call(b, "OnDisable");

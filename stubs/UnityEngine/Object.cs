@@ -12,7 +12,7 @@ namespace UnityEngine
         internal bool _destroyed;
         string _name;
 
-        public virtual string name { get => _name ?? ""; set => _name = value; }
+        [Newtonsoft.Json.JsonIgnore] public virtual string name { get => _name ?? ""; set => _name = value; }
 
         public int GetInstanceID() => _id;
 

@@ -56,7 +56,7 @@ namespace UnityEngine
             var found = new List<T>();
             var prefix = path.TrimEnd('/') + "/";
             foreach (var p in _registered.Keys.Where(k => k.StartsWith(prefix) || path == ""))
-                if (_registered[p] is T t) found.Add(t);
+                if (Load(p, typeof(T)) is T t) found.Add(t);
             var dir = Path.Combine(Root, path);
             if (Directory.Exists(dir))
                 foreach (var f in Directory.GetFiles(dir, "*.json", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))

@@ -24,7 +24,7 @@ namespace FluxCore.Adaptors
 
         public RestClient(string baseUrl)
         {
-            _baseUri = new Uri(baseUrl.TrimEnd('/') + "/");
+            _baseUri = new Uri(FluxSettings.Resolve(baseUrl).TrimEnd('/') + "/");
         }
 
         public IRestResponse Execute(RestRequest request, int timeout = DefaultTimeout)

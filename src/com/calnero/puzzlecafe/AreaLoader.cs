@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.U2D;
 using Zenject;
@@ -19,31 +20,41 @@ namespace com.calnero.puzzlecafe
         [Inject] private AreaDataManager _areaDataManager;
         [Inject] private ItemDataManager _itemDataManager;
         [Inject] private LocatorLoader _locatorLoader;
-        [Inject] private SceneResourceHolder _sceneResourceHolder;
+        [Inject(Optional = true)] private SceneResourceHolder _sceneResourceHolder;
         [Inject] private SkinInfoManager _skinInfoManager;
         [Inject] private ItemInteractionManager _itemInteractionManager;
         [Inject] private AtlasManager _atlasManager;
 
         private readonly Dictionary<string, MapArea> _areas = new Dictionary<string, MapArea>();
 
+        /// <summary>
+        /// Loads the areas one after another, each template a frame after the one before.
+        /// </summary>
         public IEnumerator LoadAllAreas()
         {
             foreach (AreaData area in _areaDataManager.GetAreaList())
             {
-                yield return LoadArea(area);
+                yield return area.LazyLoadTemplate(null);
+                LoadArea(area);
             }
         }
 
-        public IEnumerator LoadArea(AreaData area)
+        /// <summary>
+        /// Builds the area at once, reading its template now if it is not read yet.
+        /// </summary>
+        public void LoadArea(AreaData area)
         {
-            yield return area.LazyLoadTemplate(null);
+            for (IEnumerator load = area.LazyLoadTemplate(null); load.MoveNext();)
+            {
+            }
+
             if (area.GetTemplate() == null)
             {
                 Debug.LogError("AreaLoader: no template for area " + area.templateName);
-                yield break;
+                return;
             }
 
-            GameObject go = Object.Instantiate(area.GetTemplate(), _sceneResourceHolder.ItemRoot, false);
+            GameObject go = Object.Instantiate(area.GetTemplate(), _sceneResourceHolder != null ? _sceneResourceHolder.ItemRoot : null, false);
             go.name = area.templateName;
             _container.InjectGameObject(go);
             MapArea mapArea = go.GetComponent<MapArea>();
@@ -86,6 +97,21 @@ namespace com.calnero.puzzlecafe
                 if (spriteRenderer.sprite == null)
                 {
                     spriteRenderer.sprite = atlas.GetSprite(spriteRenderer.name);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Brings the map to where those cutscenes leave it: what of them can run at once runs at once.
+        /// </summary>
+        public void ProcessMap(List<Cutscene> cutscenes)
+        {
+            foreach (CutsceneCommand command in cutscenes.SelectMany(c => c.commandList))
+            {
+                if (command is IExecuteOnStartup)
+                {
+                    command.ProcessCommandData();
+                    ((IExecuteOnStartup) command).ExecuteInstant();
                 }
             }
         }
