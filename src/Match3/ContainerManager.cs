@@ -1,7 +1,6 @@
 using FluxCore;
 using System;
 using UnityEngine;
-using Balancer.Models;
 using System.Collections.Generic;
 
 namespace Match3

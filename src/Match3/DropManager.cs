@@ -1,5 +1,4 @@
 using UnityEngine;
-using Overby.Extensions;
 using System.Collections.Generic;
 using System;
 

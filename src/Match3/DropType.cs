@@ -1,7 +1,7 @@
 namespace Match3
 {
     /// <summary>
-    /// The kinds of pieces on the board: the colours, the cookies, the power-ups and the special drops.
+    /// The kinds of pieces on the board: the colours, the cookies, the power-ups and the special drops (almonds; the cookie animals are the teacups).
     /// </summary>
     public enum DropType
     {
@@ -21,7 +21,6 @@ namespace Match3
         FireworkVertical,
         Rainbow,
         Plane,
-        Almond,
-        Teacup
+        Almond
     }
 }

@@ -18,7 +18,7 @@ namespace Match3
                 return false;
 
             // A square whose type is None is a gap in the board and cannot take a piece.
-            if (target.type == DropType.None)
+            if (target.type == SquareType.None)
                 return false;
 
             if (BoardManager.Instance.IsLocked(target.pos) == true)

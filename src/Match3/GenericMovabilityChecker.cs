@@ -19,7 +19,7 @@ namespace Match3
             if (from == null)
                 return false;
 
-            if (from.type == DropType.None)
+            if (from.type == SquareType.None)
                 return false;
 
             if (from.CanMove() == false)

@@ -1,6 +1,6 @@
+using ActionMode = Match3.DebugActionMode;
 using UnityEngine;
 using System.Collections;
-using Match3.Tutorial.Manager;
 
 namespace Match3 {
     /// <summary>

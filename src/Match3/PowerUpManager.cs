@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using DG.Tweening;
-using Match3.Data.Model;
 
 namespace Match3 {
 

@@ -1,5 +1,7 @@
+using com.calnero.localization;
 using UnityEngine;
 using UnityEngine.UI;
+using Zenject;
 
 namespace Match3
 {
@@ -8,7 +10,18 @@ namespace Match3
     /// </summary>
     public class TutorialBubbleController : MonoBehaviour
     {
+        [Inject] private LocalizationManager _localizationManager;
+
         public Text text;
+
+        /// <summary>
+        /// Places the bubble and writes the translation of the key in it.
+        /// </summary>
+        public void Show(string translationKey, Vector2 position)
+        {
+            transform.localPosition = position;
+            text.text = _localizationManager.GetLocalizedString(translationKey);
+        }
 
         public void Clear()
         {

@@ -12,6 +12,8 @@ namespace Match3
         BoosterRainbowClaim,
         BoosterRainbowHammerClaim,
         BoosterBombFireworkClaim,
-        BoosterDoublePlaneClaim
+        BoosterDoublePlaneClaim,
+        SwapTutorial,
+        DoubleClickTutorial
     }
 }

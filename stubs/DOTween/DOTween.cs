@@ -84,6 +84,8 @@ namespace DG.Tweening
 
     public static class DOVirtual
     {
+        public static Sequence DelayedCall(float delay, TweenCallback callback) => DOTween.Sequence().AppendInterval(delay).OnComplete(callback);
+
         public static Tweener Float(float from, float to, float duration, TweenCallback<float> onVirtualUpdate)
         {
             float value = from;

@@ -38,6 +38,14 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform t, float endValue, float duration) =>
             t.DOScale(new Vector3(endValue, endValue, endValue), duration);
 
+        /// <summary>Scales out by punch and back to where it was.</summary>
+        public static Tweener DOPunchScale(this Transform t, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+        {
+            var start = t.localScale;
+            float k = 0;
+            return F(t, () => k, x => { k = x; t.localScale = start + punch * Mathf.Sin(Mathf.PI * x); }, 1f, duration);
+        }
+
         public static Tweener DOScaleY(this Transform t, float endValue, float duration) =>
             F(t, () => t.localScale.y, y => { var s = t.localScale; s.y = y; t.localScale = s; }, endValue, duration);
 

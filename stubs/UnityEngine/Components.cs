@@ -24,6 +24,7 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
+    public class TextMesh : Component { public string text { get; set; } }
     public class SkinnedMeshRenderer : Renderer { }
 
     public class CanvasGroup : Behaviour

@@ -1,0 +1,10 @@
+namespace Match3
+{
+    /// <summary>
+    /// Fires one kind of power-up and its combos.
+    /// </summary>
+    public interface IPowerUpConsumer
+    {
+        void Clear();
+    }
+}
