@@ -119,8 +119,19 @@ namespace Host
                     Engine.Step();
                     break;
                 case "menu": Menu(arg.Split(' ', 2)); break;
+                case "board": Console.Write(Match3Scene.Board()); break;
+                case "square":
+                    var tapped = SquareOnScreen(arg.Split(' ').Select(Number).ToArray(), 0);
+                    Swipe(new[] { tapped.x, tapped.y, tapped.x, tapped.y });
+                    break;
+                case "swap":
+                    var ends = arg.Split(' ').Select(Number).ToArray();
+                    var from = SquareOnScreen(ends, 0);
+                    var to = SquareOnScreen(ends, 2);
+                    Swipe(new[] { from.x, from.y, to.x, to.y });
+                    break;
                 case "quit": Application.Quit(); Backend?.Stop(); Content?.Stop(); return false;
-                default: throw new ArgumentException("unknown command: " + parts[0] + " (wait S, frames N, print, click NAME, tap NAME|X Y, hold NAME|X Y [S], swipe X1 Y1 X2 Y2, pinch X Y D1 D2, type NAME TEXT, choose NAME OPTION, menu NAME ITEM, quit)");
+                default: throw new ArgumentException("unknown command: " + parts[0] + " (wait S, frames N, print, click NAME, tap NAME|X Y, hold NAME|X Y [S], swipe X1 Y1 X2 Y2, pinch X Y D1 D2, type NAME TEXT, choose NAME OPTION, menu NAME ITEM, board, square C R, swap C1 R1 C2 R2, quit)");
             }
             return true;
         }
@@ -138,6 +149,10 @@ namespace Host
             method.m.Invoke(method.c, null);
             Engine.Step();
         }
+
+        /// <summary>The screen point of the board square at column, row (from index i of the numbers).</summary>
+        static Vector3 SquareOnScreen(float[] numbers, int i) =>
+            Camera.main.WorldToScreenPoint(Match3.BoardManager.Instance.SquarePositionToRealGlobalPosition((int)numbers[i], (int)numbers[i + 1]));
 
         static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 

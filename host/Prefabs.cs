@@ -80,6 +80,7 @@ namespace Host
                 return popup;
             }));
             Popups();
+            Match3Scene.Popups();
         }
 
         static GameObject Asset(Func<GameObject> build) => Engine.BuildAsset(build);
@@ -376,7 +377,7 @@ namespace Host
 
         // --- popups ---
 
-        static void Popup<T>(Action<GameObject, T> fill) where T : BasePopup
+        public static void Popup<T>(Action<GameObject, T> fill) where T : BasePopup
         {
             Resources.Register("Popups/" + typeof(T).Name, Asset(() =>
             {

@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Match3
 {
     /// <summary>
-    /// A piece can move one step when it exists, is a real square, can move, and the target square
-    /// would accept it.
+    /// A piece can move one step when there is one, it can move, and the target square would accept
+    /// it; a new piece made above the board moves in from there.
     /// </summary>
     public class GenericMovabilityChecker : IMovabiltyChecker
     {
@@ -19,7 +19,7 @@ namespace Match3
             if (from == null)
                 return false;
 
-            if (from.type == SquareType.None)
+            if (from.IsEmpty())
                 return false;
 
             if (from.CanMove() == false)

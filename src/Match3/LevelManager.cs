@@ -33,23 +33,18 @@ namespace Match3
 
         protected override IEnumerator InitializeManager()
         {
+            // Read at once, so a match-3 scene opened first finds its level on its first frame.
             levelMap.Init();
-            ReadCollection<TextAsset>(LevelFolder + "LevelInfos", asset =>
+            var asset = Resources.Load<TextAsset>(LevelFolder + "LevelInfos");
+            foreach (var levelInfo in JsonConvert.DeserializeObject<LevelInfoCollection>(asset.text).levelInfos)
             {
-                foreach (var levelInfo in JsonConvert.DeserializeObject<LevelInfoCollection>(asset.text).levelInfos)
-                {
-                    levelInfo.testGroup = TestGroupUtility.Parse(levelInfo.group);
-                    levelMap.Get(levelInfo.type).Prepare(levelInfo.levelNo);
-                    levelMap.Get(levelInfo.type).Get(levelInfo.levelNo).Add(levelInfo);
-                }
-            });
-
-            while (IsWaitingAnyAsset())
-            {
-                yield return null;
+                levelInfo.testGroup = TestGroupUtility.Parse(levelInfo.group);
+                levelMap.Get(levelInfo.type).Prepare(levelInfo.levelNo);
+                levelMap.Get(levelInfo.type).Get(levelInfo.levelNo).Add(levelInfo);
             }
 
             SetManagerReady();
+            yield break;
         }
 
         /// <summary>

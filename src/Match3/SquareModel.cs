@@ -39,7 +39,7 @@ namespace Match3
         /// </summary>
         public bool CanMove()
         {
-            return type != SquareType.None && container != null && container.CanMoveObstacle();
+            return container != null && container.CanMoveObstacle();
         }
 
         /// <summary>
