@@ -337,7 +337,7 @@ namespace Host
                 item.countText = button.GetComponentInChildren<Text>();
                 item.hint = Node("Hint", button.gameObject, typeof(Image));
                 item.hint.SetActive(false);
-                button.onClick.AddListener(item.OnClick);
+                button.onClick.AddPersistentListener(item, nameof(item.OnClick));
                 return item;
             }
             boosters.hammerUIitem = Booster("HammerButton", BoosterType.Hammer);
@@ -355,7 +355,7 @@ namespace Host
             boosters.rainbowNotUsableTween = Engine.BuildAsset(() => Node("RainbowNotUsable", null, typeof(Image)));
 
             var settings = Node("SettingsPanel", canvas);
-            Button(settings, "BackButton", "Back").onClick.AddListener(() => StateManager.Instance.ShowQuitPopup());
+            Button(settings, "BackButton", "Back").onClick.AddPersistentListener(managers.GetComponent<StateManager>(), nameof(StateManager.ShowQuitPopup));
             return canvas;
         }
 
@@ -422,9 +422,9 @@ namespace Host
                     item.targetView.transform.SetParent(item.transform, false);
                     return item.gameObject;
                 }).GetComponent<LevelQuitPopupTargetItem>();
-                Button(go, "ContinueButton", "Continue").onClick.AddListener(p.ContinueButtonClick);
-                Button(go, "QuitButton", "Quit").onClick.AddListener(p.QuitButtonClick);
-                Button(go, "CloseButton", "Close").onClick.AddListener(p.CloseButtonClick);
+                Button(go, "ContinueButton", "Continue").onClick.AddPersistentListener(p, nameof(p.ContinueButtonClick));
+                Button(go, "QuitButton", "Quit").onClick.AddPersistentListener(p, nameof(p.QuitButtonClick));
+                Button(go, "CloseButton", "Close").onClick.AddPersistentListener(p, nameof(p.CloseButtonClick));
             });
             Popup<LevelEnterPopup>((go, p) =>
             {
@@ -433,8 +433,8 @@ namespace Host
                 p.bombAndFireworkToggle = Toggle("BombAndFireworkToggle");
                 p.rainbowToggle = Toggle("RainbowToggle");
                 p.doublePlanesToggle = Toggle("DoublePlanesToggle");
-                Button(go, "PlayButton", "Play").onClick.AddListener(p.PlayButtonClick);
-                Button(go, "CloseButton", "Close").onClick.AddListener(p.CloseButtonClick);
+                Button(go, "LevelPlayButton", "Play level").onClick.AddPersistentListener(p, nameof(p.PlayButtonClick));
+                Button(go, "CloseButton", "Close").onClick.AddPersistentListener(p, nameof(p.CloseButtonClick));
             });
             Popup<LevelSuccessPopup>((go, p) =>
             {
@@ -484,7 +484,7 @@ namespace Host
             Popup<ActionSelectionPopup>((go, p) => p.modeDropdown = Node("Mode", go, typeof(Dropdown)).GetComponent<Dropdown>());
         }
 
-        /// <summary>The board as text, top row first: each square's piece, and what lies on it.</summary>
+        /// <summary>The board as text, top row first: each square's piece (colours 1-6; B bomb, H and V fireworks, R rainbow, P plane), and what lies on it.</summary>
         public static string Board()
         {
             var level = LevelManager.Instance?.currentLevel;
@@ -505,6 +505,7 @@ namespace Host
             var cell = !square.HasDrop() ? "." : square.container.drop.type switch
             {
                 >= DropType.Color1 and <= DropType.Color6 => ((int)square.container.drop.type - (int)DropType.Color1 + 1).ToString(),
+                DropType.Bomb => "B", DropType.FireworkHorizontal => "H", DropType.FireworkVertical => "V", DropType.Rainbow => "R", DropType.Plane => "P",
                 var t => t.ToString()
             };
             if (square.container != null)

@@ -27,6 +27,12 @@ public class MainSceneEventListener : MonoBehaviour
     
     private void OnDestroy()
     {
+        // A cutscene cut short by leaving the scene never ends, so its lock goes with the scene.
+        if (_popupManager != null)
+        {
+            _popupManager.RemoveQueueLock("cutscene");
+        }
+
         if (_extendedQuestManager != null)
         {
             _extendedQuestManager.OnAreaComplete -= OnAreaComplete;

@@ -4,7 +4,8 @@ using UnityEngine;
 namespace Match3
 {
     /// <summary>
-    /// An almond, collected at the bottom: its destroy hands the almond to the target's tween first.
+    /// An almond, collected at an exit point at the bottom: its destroy hands the almond to the target's
+    /// tween first.
     /// </summary>
     public class AlmondDropController : DropController
     {

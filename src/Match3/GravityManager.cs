@@ -466,8 +466,8 @@ namespace Match3
         }
 
         /// <summary>
-        /// Returns true when the piece left the cell, either as a cookie drop at an exit point or
-        /// through a portal.
+        /// Returns true when the piece left the cell, either as a cookie drop or an almond at an exit
+        /// point or through a portal.
         /// </summary>
         public bool CheckExitPoint(SquarePosition pos)
         {
@@ -489,6 +489,23 @@ namespace Match3
                         () => { });
 
 					teaCupExitAudio.PlayAudio ();
+
+                    return true;
+                }
+
+                // An almond leaves at an exit point the same way, flying to its target.
+                if (square.HasDrop() && square.container.drop.type == DropType.Almond)
+                {
+                    BoardManager.Instance.LockSquare(square.pos, square.pos.ToString() + " Almond");
+                    TargetManager.Instance.CreateDropTween(square.pos, DropType.Almond, 0, 0);
+                    DropManager.Instance.DestroyAlmond(square.pos,
+                        () =>
+                        {
+                            BoardManager.Instance.UnlockSquare(square.pos, square.pos.ToString() + " Almond");
+                            Instance.CheckSquareGravity(square.pos);
+                        },
+                        almondObj => { },
+                        () => { });
 
                     return true;
                 }

@@ -20,6 +20,7 @@ namespace Match3
         Firework = 12,
         Rainbow = 14,
         Plane = 15,
+        Almond = 16,
         AnyPowerUp = 100,
         Box = 101,
         Biscuit = 102,

@@ -87,7 +87,10 @@ namespace UnityEngine
                 case null: return null;
                 case Object o: return map.TryGetValue(o, out var n) ? n : o;
                 case string _: return v;
-                case Events.UnityEventBase _: return Activator.CreateInstance(v.GetType());
+                case Events.UnityEventBase e:
+                    var copied = (Events.UnityEventBase)Activator.CreateInstance(v.GetType());
+                    foreach (var (target, method) in e.Persistent) copied.AddPersistentListener((Object)Remap(target, map, depth + 1), method);
+                    return copied;
                 case Array a:
                     var arr = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                     for (int i = 0; i < a.Length; i++) arr.SetValue(Remap(a.GetValue(i), map, depth + 1), i);

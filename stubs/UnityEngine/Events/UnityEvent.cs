@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (UnityEngine.Events): events with runtime listeners.
+// Stand-in for Unity's engine (UnityEngine.Events): events with runtime listeners, and the persistent calls a scene or prefab holds.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +12,21 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
+        internal readonly List<(Object target, string method)> Persistent = new List<(Object, string)>();
+
+        /// <summary>A call the scene or prefab file holds: a method of an object, re-pointed at the copy when the object is instantiated (the host's part; not a Unity API).</summary>
+        public void AddPersistentListener(Object target, string method) => Persistent.Add((target, method));
+
+        protected void InvokePersistent(params object[] args)
+        {
+            foreach (var (target, method) in Persistent.ToList())
+            {
+                if (target == null) continue;
+                var m = target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                m.Invoke(target, m.GetParameters().Length == 0 ? null : args);
+            }
+        }
+
         public void RemoveAllListeners() => Clear();
         protected abstract void Clear();
     }
@@ -22,7 +37,7 @@ namespace UnityEngine.Events
         readonly List<UnityAction> _listeners = new List<UnityAction>();
         public void AddListener(UnityAction a) => _listeners.Add(a);
         public void RemoveListener(UnityAction a) => _listeners.Remove(a);
-        public void Invoke() { foreach (var l in _listeners.ToList()) l(); }
+        public void Invoke() { InvokePersistent(); foreach (var l in _listeners.ToList()) l(); }
         protected override void Clear() => _listeners.Clear();
     }
 
@@ -32,7 +47,7 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> a) => _listeners.Add(a);
         public void RemoveListener(UnityAction<T0> a) => _listeners.Remove(a);
-        public void Invoke(T0 arg) { foreach (var l in _listeners.ToList()) l(arg); }
+        public void Invoke(T0 arg) { InvokePersistent(arg); foreach (var l in _listeners.ToList()) l(arg); }
         protected override void Clear() => _listeners.Clear();
     }
 }
