@@ -61,9 +61,9 @@ namespace Match3
         }
 
         /// <summary>
-        /// The two rockets fly out from the firework one square a step, both ways along its line
-        /// (index -1, 1, -2, 2... with the direction it goes), for as far as the board reaches; the end
-        /// comes after the last square. Gives the two rockets.
+        /// The firework goes off on its own square (index 0; onStart follows), then the two rockets fly out one square a
+        /// step, both ways along its line (index -1, 1, -2, 2... with the direction it goes), for as far
+        /// as the board reaches; the end comes after the last square. Gives the two rockets.
         /// </summary>
         public List<GameObject> AnimateFirework(DropType fireworkType, SquarePosition position, Action onStart, Action<int, int> onStep, Action onComplete)
         {
@@ -71,12 +71,17 @@ namespace Match3
             rockets.ForEach(r => r.transform.SetParent(BoardManager.Instance.animationsRoot, false));
             LevelModel level = LevelManager.Instance.currentLevel;
             int reach = Mathf.Max(level.width, level.height);
-            onStart();
-            for (int i = 1; i <= reach; i++)
+            for (int i = 0; i <= reach; i++)
             {
                 int index = i;
                 DOVirtual.DelayedCall(Step * index * 0.5f, () =>
                 {
+                    if (index == 0)
+                    {
+                        onStep(0, 1);
+                        onStart();
+                        return;
+                    }
                     onStep(-index, -1);
                     onStep(index, 1);
                 });

@@ -104,4 +104,68 @@ public class Match3Tests
         Assert.Equal(before, Pieces());
         Assert.Equal("24", Moves());
     }
+
+    /// <summary>The square holding a piece of that type, or null.</summary>
+    static SquarePosition Find(DropType type) => Board().FirstOrDefault(s => s.HasDrop() && s.container.drop.type == type)?.pos;
+
+    static void DoubleTap(GameHost host, SquarePosition pos)
+    {
+        host.Execute($"square {pos.col} {pos.row}");
+        host.Execute($"square {pos.col} {pos.row}");
+    }
+
+    [Fact]
+    public void MeetingTheTargetsWinsTheLevelAndATapOnTheWinPopupPaysAndGoesHomeALevelHigher()
+    {
+        var host = Level(2);
+        var coins = host.Container.Resolve<InventoryManager>().GetValue(ExchangeType.Score, (int) ScoreType.Coin);
+
+        foreach (var type in new[] { DropType.Bomb, DropType.FireworkHorizontal, DropType.FireworkVertical, DropType.Plane })
+        {
+            if (StateManager.Instance.state != BoardState.Play || Find(type) == null) continue;
+            DoubleTap(host, Find(type));
+            host.Wait(5);
+        }
+
+        Assert.True(HomeSceneTests.WaitFor(host, () => GameObject.Find("LevelSuccessPopup(Clone)") != null, 30));
+        Assert.Equal(BoardState.Complete, StateManager.Instance.state);
+        Assert.Null(GameObject.Find("LeftPanel"));
+        var extra = TargetManager.Instance.collectedCoins;
+        Assert.Equal((20 + extra).ToString(), GameObject.Find("Gold").GetComponent<Text>().text);
+
+        host.Execute("click LevelSuccessPopup(Clone)");
+        host.Execute("click LevelSuccessPopup(Clone)");
+        Assert.True(HomeSceneTests.WaitFor(host, () => SceneManager.GetActiveScene().name == "MainScene", 10));
+        Assert.Equal(3, host.Container.Resolve<MockScoreManager>().GetLevel());
+        Assert.Equal(coins + 20 + extra, host.Container.Resolve<InventoryManager>().GetValue(ExchangeType.Score, (int) ScoreType.Coin));
+        Assert.Equal(5, host.Container.Resolve<LifeManager>().GetLife());
+    }
+
+    [Fact]
+    public void OutOfMovesTheQuitPopupListsTheTargetsAndQuittingCostsTheLifeAndGoesHome()
+    {
+        var host = Level(2);
+        host.Execute("click BackButton");
+        Assert.NotNull(GameObject.Find("LevelQuitPopup(Clone)"));
+        host.Execute("click ContinueButton");
+        host.Wait(1);
+        Assert.Null(GameObject.Find("LevelQuitPopup(Clone)"));
+
+        for (int i = 0; i < 24; i++) LimitManager.Instance.TriggerMove();
+        var hint = HintManager.Instance.FindSwapHint();
+        Swap(host, hint.primaryPosition, hint.targetPosition);
+        Assert.True(HomeSceneTests.WaitFor(host, () => GameObject.Find("LevelQuitPopup(Clone)") != null, 10));
+        Assert.Equal(BoardState.Fail, StateManager.Instance.state);
+        Assert.Equal(3, GameObject.Find("LevelQuitPopup(Clone)").GetComponentsInChildren<LevelQuitPopupTargetItem>().Length);
+        Assert.Equal(4, host.Container.Resolve<LifeManager>().GetLife());
+
+        host.Execute("click QuitButton");
+        host.Wait(1);
+        Assert.Equal(4, host.Container.Resolve<LifeManager>().GetLife());
+        Assert.Equal(1, host.Container.Resolve<Match3ResultTracker>().GetSessionResults().Count(r => !r.isWin));
+        Assert.NotNull(GameObject.Find("LevelEnterPopup(Clone)"));
+        host.Execute("click CloseButton");
+        Assert.True(HomeSceneTests.WaitFor(host, () => SceneManager.GetActiveScene().name == "MainScene", 10));
+        Assert.Equal(2, host.Container.Resolve<MockScoreManager>().GetLevel());
+    }
 }
