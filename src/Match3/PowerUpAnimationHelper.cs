@@ -8,11 +8,12 @@ namespace Match3
     /// <summary>
     /// The power-ups' animations. The art is placeholder, so an animation is its timing: its stages
     /// (the shake, the square's flash, the blast, the gravity, the end...) are called in the order the
-    /// callers pass them, a step apart.
+    /// callers pass them, a step apart. A step outlasts a piece's destroy, so a later stage (such as
+    /// the gravity after a bomb's rings) finds the squares of an earlier one cleared.
     /// </summary>
     public class PowerUpAnimationHelper : MonoBehaviour
     {
-        public const float Step = 0.1f;
+        public const float Step = 0.2f;
 
         public GameObject fireworkPrefab;
 

@@ -210,6 +210,8 @@ namespace Match3
                 }
             }
 
+            // The last coins land before they are counted.
+            yield return new WaitForSeconds(TargetManager.Instance.tweenDuration);
             _mockScoreManager.IncreaseAndCommitLevel();
             _lifeManager.GainLife(1, WinLifeReasonId);
             var star = new ExchangeData(ExchangeType.Score, (int) ScoreType.Star, 1);

@@ -233,7 +233,8 @@ namespace UnityEngine
             co.Stack.Push(routine);
             _coroutines.Add(co);
             Advance(co);
-            return co;
+            // A coroutine that ends within the call gives no handle, as the game's code expects of Unity.
+            return co.Done ? null : co;
         }
 
         internal static void StopCoroutine(MonoBehaviour owner, Coroutine co, IEnumerator routine)

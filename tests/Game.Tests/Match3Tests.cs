@@ -54,7 +54,10 @@ public class Match3Tests
 
     static string Moves() => GameObject.Find("Moves").GetComponentsInChildren<Text>().Single().text;
 
-    static int Goal(TargetType type) => TargetManager.Instance.currentTargets.Single(t => t.targetType == type).goal - TargetManager.Instance.currentTargets.Single(t => t.targetType == type).current;
+    static TargetModel Target(TargetType type) => TargetManager.Instance.currentTargets.Single(t => t.targetType == type);
+
+    /// <summary>Goals out of reach, so that the level goes on while a test plays.</summary>
+    static void FarGoals() => TargetManager.Instance.currentTargets.ForEach(t => t.goal = 1000);
 
     static int Held<T>(GameHost host, BoosterType booster) => host.Container.Resolve<InventoryManager>().GetValue(ExchangeType.Booster, (int) booster);
 
@@ -167,5 +170,71 @@ public class Match3Tests
         host.Execute("click CloseButton");
         Assert.True(HomeSceneTests.WaitFor(host, () => SceneManager.GetActiveScene().name == "MainScene", 10));
         Assert.Equal(2, host.Container.Resolve<MockScoreManager>().GetLevel());
+    }
+
+    /// <summary>Lays the no-match colours over the board, then a shape of colour 1 whose last piece a swap brings in (colour 6 goes out).</summary>
+    static void Shape(GameHost host, (int, int)[] shape, (int col, int row) missing, (int col, int row) from)
+    {
+        NoMatches(LevelManager.Instance.currentLevel.height);
+        foreach (var (col, row) in shape) Put(col, row, DropType.Color1);
+        Put(missing.col, missing.row, DropType.Color6);
+        Put(from.col, from.row, DropType.Color1);
+        Swap(host, SquarePosition.New(from.col, from.row), SquarePosition.New(missing.col, missing.row));
+        host.Wait(0.5f);
+    }
+
+    static int Count(DropType type) => Board().Count(s => s.HasDrop() && s.container.drop.type == type);
+
+    [Fact]
+    public void FourFiveLAndSquareMatchesMakeAFireworkARainbowABombAndAPlane()
+    {
+        var host = Level(2);
+        FarGoals();
+
+        Shape(host, new[] { (0, 0), (1, 0), (3, 0) }, (2, 0), (2, 1));
+        Assert.Equal(1, Count(DropType.FireworkVertical));
+        host.Wait(4);
+        Shape(host, new[] { (0, 0), (1, 0), (3, 0), (4, 0) }, (2, 0), (2, 1));
+        Assert.Equal(1, Count(DropType.Rainbow));
+        host.Wait(4);
+        Shape(host, new[] { (0, 1), (0, 2), (0, 3), (1, 1) }, (2, 1), (3, 1));
+        Assert.Equal(1, Count(DropType.Bomb));
+        host.Wait(4);
+        Shape(host, new[] { (0, 0), (1, 0), (0, 1) }, (1, 1), (2, 1));
+        Assert.Equal(1, Count(DropType.Plane));
+        Assert.Equal(0, Count(DropType.Color1));
+    }
+
+    [Fact]
+    public void ADoubleTapFiresABombARainbowSwappedTakesItsColourAndTwoPowerUpsSwappedGoOffTogether()
+    {
+        var host = Level(2);
+        FarGoals();
+        NoMatches(8);
+        Put(2, 4, DropType.Bomb);
+        DoubleTap(host, SquarePosition.New(2, 4));
+        host.Wait(0.5f);
+        Assert.Equal(0, Count(DropType.Bomb));
+        Assert.Equal(1, Target(TargetType.Bomb).current);
+        Assert.All(new[] { (1, 3), (2, 3), (3, 3), (1, 5), (3, 5) }, p => Assert.Null(Drop(p.Item1, p.Item2)));
+        host.Wait(5);
+
+        NoMatches(8);
+        Put(2, 4, DropType.Rainbow);
+        var colour = Drop(3, 4).Value;
+        Swap(host, SquarePosition.New(2, 4), SquarePosition.New(3, 4));
+        Assert.True(HomeSceneTests.WaitFor(host, () => Count(colour) == 0, 3));
+        Assert.Equal(0, Count(DropType.Rainbow));
+        host.Wait(5);
+
+        NoMatches(8);
+        Put(2, 4, DropType.Bomb);
+        Put(3, 4, DropType.FireworkHorizontal);
+        Swap(host, SquarePosition.New(2, 4), SquarePosition.New(3, 4));
+        host.Wait(0.5f);
+        Assert.Equal(0, Count(DropType.Bomb) + Count(DropType.FireworkHorizontal));
+        Assert.Equal(1, Target(TargetType.Firework).current);
+        host.Wait(5);
+        Assert.All(Board(), s => Assert.True(s.HasDrop()));
     }
 }
