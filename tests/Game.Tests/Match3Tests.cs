@@ -15,11 +15,12 @@ public class Match3Tests
     /// A player at that level, in the level from the home scene's Play button and the level's enter
     /// popup, once its board is up and open to the player.
     /// </summary>
-    public static GameHost Level(int level, Action<GameHost> home = null)
+    public static GameHost Level(int level, Action<GameHost> home = null, Action<GameHost> enter = null)
     {
         var host = HomeSceneTests.Home(level);
         home?.Invoke(host);
         host.Execute("click PlayButton");
+        enter?.Invoke(host);
         host.Execute("click LevelPlayButton");
         Assert.True(HomeSceneTests.WaitFor(host, () => SceneManager.GetActiveScene().name == "Match3Scene" && LevelManager.Instance.currentLevel != null
             && StateManager.Instance != null && !StateManager.Instance.IsUserActionsLocked(), 10));
@@ -59,7 +60,7 @@ public class Match3Tests
     /// <summary>Goals out of reach, so that the level goes on while a test plays.</summary>
     static void FarGoals() => TargetManager.Instance.currentTargets.ForEach(t => t.goal = 1000);
 
-    static int Held<T>(GameHost host, BoosterType booster) => host.Container.Resolve<InventoryManager>().GetValue(ExchangeType.Booster, (int) booster);
+    static int Held(GameHost host, BoosterType booster) => host.Container.Resolve<InventoryManager>().GetValue(ExchangeType.Booster, (int) booster);
 
     static void Give(GameHost host, BoosterType booster, int count)
     {
@@ -236,5 +237,193 @@ public class Match3Tests
         Assert.Equal(1, Target(TargetType.Firework).current);
         host.Wait(5);
         Assert.All(Board(), s => Assert.True(s.HasDrop()));
+    }
+
+    [Fact]
+    public void AHammerChosenOnItsButtonHitsASquareAndIsTakenFromTheInventoryButNotWhereItCannotHit()
+    {
+        var host = Level(2);
+        FarGoals();
+        Give(host, BoosterType.Hammer, 1);
+        Give(host, BoosterType.RainbowHammer, 1);
+        host.Execute("click HammerButton");
+        Assert.True(BoosterManager.Instance.IsHammerSelected());
+
+        Put(0, 0, DropType.CookieAnimal1);
+        host.Execute("square 0 0");
+        host.Wait(1);
+        Assert.True(BoosterManager.Instance.IsHammerSelected());
+        Assert.Equal(DropType.CookieAnimal1, Drop(0, 0));
+        Assert.Equal(1, Held(host, BoosterType.Hammer));
+
+        NoMatches(8);
+        host.Execute("square 3 3");
+        Assert.False(BoosterManager.Instance.IsHammerSelected());
+        Assert.Equal(0, Held(host, BoosterType.Hammer));
+        Assert.True(HomeSceneTests.WaitFor(host, () => Drop(3, 3) == null, 2));
+        host.Wait(3);
+        Assert.Equal("0", GameObject.Find("HammerButton").GetComponentInChildren<Text>().text);
+        Assert.Equal("25", Moves());
+
+        host.Execute("click RainbowHammerButton");
+        Put(2, 2, DropType.Bomb);
+        host.Execute("square 2 2");
+        Assert.True(BoosterManager.Instance.IsRainbowHammerSelected());
+        Assert.NotNull(GameObject.Find("RainbowNotUsable(Clone)"));
+        var colour = Drop(4, 4).Value;
+        host.Execute("square 4 4");
+        Assert.Equal(0, Held(host, BoosterType.RainbowHammer));
+        Assert.True(HomeSceneTests.WaitFor(host, () => Count(colour) == 0, 4));
+    }
+
+    [Fact]
+    public void BoostersTakenIntoALevelPlaceTheirPowerUpsAndArePaidForOnTheFirstMove()
+    {
+        var host = Level(2, home: h =>
+        {
+            Give(h, BoosterType.BombAndFirework, 1);
+            Give(h, BoosterType.DoublePlanes, 1);
+        }, enter: h =>
+        {
+            h.Execute("click BombAndFireworkToggle");
+            h.Execute("click DoublePlanesToggle");
+            h.Execute("click RainbowToggle");
+        });
+
+        Assert.Equal(new[] { BoosterType.BombAndFirework, BoosterType.DoublePlanes }, BoosterManager.Instance.GetSelectedBoosters().OrderBy(b => b));
+        Assert.Equal(2, Count(DropType.Bomb));
+        Assert.Equal(2, Count(DropType.FireworkHorizontal));
+        Assert.Equal(2, Count(DropType.FireworkVertical));
+        Assert.True(BoosterManager.Instance.IsDoublePlaneActive());
+        Assert.Equal(1, Held(host, BoosterType.BombAndFirework));
+
+        var hint = HintManager.Instance.FindSwapHint();
+        Swap(host, hint.primaryPosition, hint.targetPosition);
+        host.Wait(1);
+        Assert.Equal(0, Held(host, BoosterType.BombAndFirework));
+        Assert.Equal(0, Held(host, BoosterType.DoublePlanes));
+    }
+
+    [Fact]
+    public void AfterIdleTimeAHintShowsAndABoardWithNoMoveLeftIsShuffled()
+    {
+        var host = Level(2);
+        host.Wait(6);
+        Assert.NotNull(GameObject.Find("SquareHighlightAnimation"));
+
+        NoMatches(8);
+        HintManager.Instance.Reset();
+        Assert.Null(HintManager.Instance.FindSwapHint());
+        Assert.True(HomeSceneTests.WaitFor(host, () => GameObject.Find("ShuffleBanner") != null, 5));
+        host.Wait(2);
+        Assert.NotNull(HintManager.Instance.FindSwapHint());
+        Assert.Equal(Enumerable.Range(0, 4).Select(i => 12), Enumerable.Range(0, 4).Select(i => Count(DropType.Color2 + i)));
+    }
+
+    static ObstacleType? Obstacle(int col, int row) => ObstacleManager.Instance.GetPriorObstacle(SquarePosition.New(col, row))?.type;
+
+    /// <summary>Takes the piece off a square, and lets the board fall into it.</summary>
+    static void Clear(GameHost host, int col, int row)
+    {
+        var square = Square(col, row);
+        ContainerManager.Instance.DestroyContainerOf(ContainerManager.Instance.RemoveContainerAt(square));
+        GravityManager.Instance.CheckSquareGravity(square.pos);
+        host.Wait(2);
+    }
+
+    [Fact]
+    public void ObstaclesTakeTheirHitsLayerByLayerAndCountWhenClearedAndABlockGivesAnItemPerHit()
+    {
+        var host = Level(4);
+        Assert.Equal(ObstacleType.Box2, Obstacle(3, 0));
+        TriggerRouter.Trigger(SquarePosition.New(3, 1), TriggerSource.Match);
+        Assert.Equal(ObstacleType.Box3, Obstacle(3, 1));
+        TriggerRouter.Trigger(SquarePosition.New(3, 0), TriggerSource.Neighbor);
+        Assert.Equal(ObstacleType.Box1, Obstacle(3, 0));
+        Assert.Equal(0, Target(TargetType.Box).current);
+        TriggerRouter.Trigger(SquarePosition.New(3, 0), TriggerSource.Neighbor);
+        host.Wait(2);
+        Assert.Null(Obstacle(3, 0));
+        Assert.Equal(1, Target(TargetType.Box).current);
+
+        Level(9);
+        var block = SquarePosition.New(1, 1);
+        TriggerRouter.Trigger(block, TriggerSource.Neighbor);
+        Assert.Equal(2, BlockManager.Instance.GetBlock(block).durability);
+        TriggerRouter.Trigger(block, TriggerSource.Match);
+        Assert.Equal(2, BlockManager.Instance.GetBlock(block).durability);
+        TriggerRouter.Trigger(SquarePosition.New(2, 0), TriggerSource.PowerUp);
+        TriggerRouter.Trigger(block, TriggerSource.Hammer);
+        Assert.Null(BlockManager.Instance.GetBlock(block));
+        Assert.Equal(3, Target(TargetType.Cupcake).current);
+    }
+
+    [Fact]
+    public void AWallRefusesASwapAcrossItAndBreaksFromAMatchBesideItWhileCarpetSpreadsOverAMatch()
+    {
+        var host = Level(8);
+        FarGoals();
+        NoMatches(4);
+        var left = SquarePosition.New(1, 3);
+        var right = SquarePosition.New(2, 3);
+        Assert.True(WallManager.Instance.IsWallBlockingBetween(left, right));
+        var before = Pieces();
+        Swap(host, left, right);
+        host.Wait(1);
+        Assert.Equal(before, Pieces());
+        Assert.Equal("30", Moves());
+        TriggerRouter.TriggerAround(right, TriggerSource.Neighbor);
+        Assert.False(WallManager.Instance.IsWallBlockingBetween(left, right));
+
+        Assert.True(CarpetManager.Instance.HasCarpet(SquarePosition.New(3, 1)));
+        Put(3, 2, DropType.Color1);
+        Put(3, 3, DropType.Color6);
+        Put(4, 3, DropType.Color1);
+        Put(3, 1, DropType.Color1);
+        Swap(host, SquarePosition.New(4, 3), SquarePosition.New(3, 3));
+        host.Wait(2);
+        Assert.True(CarpetManager.Instance.HasCarpet(SquarePosition.New(3, 2)));
+        Assert.True(CarpetManager.Instance.HasCarpet(SquarePosition.New(3, 3)));
+        Assert.Equal(2, Target(TargetType.Carpet).current);
+    }
+
+    [Fact]
+    public void AGnomeGoesFreeOnceItsBiscuitsBreakAGeneratorMakesItsPatternAndAPortalPassesPiecesThrough()
+    {
+        var host = Level(7);
+        Assert.True(GnomeManager.Instance.ContainsGnome(SquarePosition.New(6, 1)));
+        foreach (var col in new[] { 5, 6 }) TriggerRouter.Trigger(SquarePosition.New(col, 1), TriggerSource.Match);
+        host.Wait(2);
+        Assert.False(GnomeManager.Instance.ContainsGnome(SquarePosition.New(6, 1)));
+        Assert.Equal(2, Target(TargetType.Biscuit).current);
+
+        host = Level(11);
+        Assert.Single(GameObject.Find("Generators").GetComponentsInChildren<GeneratorController>());
+        var coconuts = Board().Count(s => Obstacle(s.pos.col, s.pos.row) == ObstacleType.Coconut1);
+        Clear(host, 3, 6);
+        Clear(host, 3, 6);
+        Assert.Equal(coconuts + 1, Board().Count(s => Obstacle(s.pos.col, s.pos.row) == ObstacleType.Coconut1));
+
+        host = Level(12);
+        Assert.Equal(SquareType.None, Square(0, 4).type);
+        Put(0, 5, DropType.Color6);
+        Clear(host, 0, 3);
+        Assert.Equal(DropType.Color6, Drop(0, 3));
+    }
+
+    [Fact]
+    public void TeacupsAndAlmondsLeaveAtAnExitPointAtTheBottomForTheirTargets()
+    {
+        var host = Level(10);
+        Put(3, 1, DropType.CookieAnimal2);
+        Clear(host, 3, 0);
+        Assert.Equal(1, Target(TargetType.CookieAnimal2).current);
+        Assert.Equal(0, Count(DropType.CookieAnimal2) - 1);
+
+        host = Level(12);
+        Put(1, 1, DropType.Almond);
+        Clear(host, 1, 0);
+        Assert.Equal(1, Target(TargetType.Almond).current);
+        Assert.NotEqual(DropType.Almond, Drop(1, 0));
     }
 }
