@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Zenject;
 
@@ -30,6 +31,7 @@ namespace Match3
         private LimitModel limitModel = new LimitModel();
         private List<DropType> immediateDrops = new List<DropType>();
         private List<ObstacleType> immediateObstacles = new List<ObstacleType>();
+        private bool boardAreaCheck;
 
         void Awake()
         {
@@ -86,6 +88,7 @@ namespace Match3
         {
             Increase(limitModel.obstacleBoardCounts, obstacleType);
             Increase(limitModel.obstacleLevelCounts, obstacleType);
+            Increase(AreaCounts(square.pos.boardIndex), obstacleType);
         }
 
         /// <summary>
@@ -106,6 +109,8 @@ namespace Match3
         public void DeleteFromCounter(ObstacleType obstacleType)
         {
             Decrease(limitModel.obstacleBoardCounts, obstacleType);
+            Decrease(AreaCounts(BoardManager.Instance.activeBoardAreaIndex), obstacleType);
+            boardAreaCheck = true;
 
             LimitItem limit;
             if (limitModel.obstacleLimits.TryGetValue(obstacleType, out limit) && Random.Range(0, 100) < limit.immediateProbability)
@@ -261,6 +266,35 @@ namespace Match3
             limitModel = new LimitModel();
             immediateDrops.Clear();
             immediateObstacles.Clear();
+        }
+
+        /// <summary>
+        /// The obstacles in a board area, the one in play being where pieces leave the board.
+        /// </summary>
+        private Dictionary<ObstacleType, int> AreaCounts(int boardIndex)
+        {
+            if (!limitModel.obstacleBoardAreaCounts.ContainsKey(boardIndex))
+            {
+                limitModel.obstacleBoardAreaCounts.Add(boardIndex, new Dictionary<ObstacleType, int>());
+            }
+
+            return limitModel.obstacleBoardAreaCounts[boardIndex];
+        }
+
+        /// <summary>
+        /// A level of several board areas goes on to the next area once the one in play holds no
+        /// obstacle left that is a target; checked at the end of the frame, when a layer taken off
+        /// has been replaced by the next and the target counted.
+        /// </summary>
+        private void LateUpdate()
+        {
+            if (boardAreaCheck && LevelManager.Instance.currentLevel != null && BoardManager.Instance.IsMultipleBoard()
+                && !AreaCounts(BoardManager.Instance.activeBoardAreaIndex).Any(count => count.Value > 0 && ObstacleManager.Instance.IsTarget(count.Key)))
+            {
+                BoardManager.Instance.NextBoardArea();
+            }
+
+            boardAreaCheck = false;
         }
 
         private static int Count<T>(Dictionary<T, int> counts, T type)

@@ -426,4 +426,55 @@ public class Match3Tests
         Assert.Equal(1, Target(TargetType.Almond).current);
         Assert.NotEqual(DropType.Almond, Drop(1, 0));
     }
+
+    [Fact]
+    public void LimitsCountPiecesOnTheBoardAndInTheLevelAndALimitedPieceLeavingComesBackAtTheNextSpawn()
+    {
+        var host = Level(10);
+        var limits = LimitManager.Instance;
+        Assert.False(limits.CheckBoardLimit(DropType.CookieAnimal1));
+        Assert.True(limits.CheckLevelLimit(DropType.CookieAnimal1));
+        Assert.True(limits.CheckBoardLimit(DropType.Color1));
+        Assert.Equal(DropType.None, limits.GetImmediateDropType());
+
+        limits.DeleteFromCounter(DropType.CookieAnimal1);
+        Assert.True(limits.CheckBoardLimit(DropType.CookieAnimal1));
+        Assert.Equal(DropType.CookieAnimal1, limits.GetImmediateDropType());
+        Assert.Equal(DropType.None, limits.GetImmediateDropType());
+
+        Put(1, 1, DropType.CookieAnimal1);
+        Put(3, 1, DropType.CookieAnimal1);
+        Assert.False(limits.CheckLevelLimit(DropType.CookieAnimal1));
+        limits.DeleteFromCounter(DropType.CookieAnimal1);
+        limits.DeleteFromCounter(DropType.CookieAnimal1);
+        Assert.Equal(DropType.None, limits.GetImmediateDropType());
+    }
+
+    [Fact]
+    public void APieceDoesNotFallThroughAWallButAColumnUnderAWallFillsFromTheSide()
+    {
+        var host = Level(8);
+        FarGoals();
+        NoMatches(7);
+        Assert.True(WallManager.Instance.IsWallBlockingBetween(SquarePosition.New(6, 6), SquarePosition.New(6, 5)));
+        var held = Drop(6, 6);
+        Clear(host, 6, 5);
+        Assert.Equal(held, Drop(6, 6));
+        Assert.True(Square(6, 5).HasDrop());
+    }
+
+    [Fact]
+    public void ALevelOfTwoAreasOpensOnTheFirstAndMovesOnToTheNextOnceItsBoxesAreCleared()
+    {
+        var host = Level(13);
+        Assert.Equal(1, BoardManager.Instance.activeBoardAreaIndex);
+        Assert.False(BoardManager.Instance.ValidatePosition(SquarePosition.New(6, 3)));
+        var roots = GameObject.Find("Match3Roots").transform.position;
+
+        foreach (var col in new[] { 1, 3 }) TriggerRouter.Trigger(SquarePosition.New(col, 0), TriggerSource.Neighbor);
+        Assert.True(HomeSceneTests.WaitFor(host, () => BoardManager.Instance.activeBoardAreaIndex == 2 && !StateManager.Instance.IsUserActionsLocked(), 10));
+        Assert.True(BoardManager.Instance.ValidatePosition(SquarePosition.New(6, 3)));
+        Assert.Equal(roots.x - 5, GameObject.Find("Match3Roots").transform.position.x, 2);
+        Assert.Equal(2, Target(TargetType.Box).current);
+    }
 }
