@@ -86,7 +86,8 @@ namespace Host
                 typeof(PowerUpAnimationHelper), typeof(BoosterManager), typeof(HintManager), typeof(BlockManager), typeof(CarpetManager),
                 typeof(GnomeManager), typeof(ObstacleManager), typeof(WallManager), typeof(LimitManager), typeof(TargetManager),
                 typeof(MetricsManager), typeof(StateManager), typeof(ShuffleManager), typeof(Match3SoundManager),
-                typeof(Match3TutorialManager), typeof(DebugManager));
+                typeof(Match3TutorialManager), typeof(DebugManager), typeof(AutoPlayManager), typeof(AggressiveAgent), typeof(WhaleAgent),
+                typeof(ProfessionalAgent), typeof(AutoPlayer));
             World("Match3SceneLoader", null, Vector3.zero, typeof(Match3SceneLoader));
 
             var board = managers.GetComponent<BoardManager>();
@@ -115,6 +116,7 @@ namespace Host
             var canvas = Hud(managers, camera);
             Tutorial(managers.GetComponent<Match3TutorialManager>(), canvas);
             DebugPanel(managers.GetComponent<DebugManager>(), canvas);
+            AutoPlay(managers, canvas);
 
             var shuffle = Node("ShuffleBanner", canvas, typeof(ShuffleAnimationComponent));
             Animated(shuffle, Controller("Shuffle", S("Shuffle", 1f, "OnAnimationTrigger/2", "OnAnimationComplete")));
@@ -385,25 +387,60 @@ namespace Host
             swap.hand = World("Hand", swap.gameObject, Vector3.zero);
             var doubleClick = tutorials.tutorialDoubleClickHandController = Node("DoubleClickHand", root, typeof(TutorialDoubleClickHandController)).GetComponent<TutorialDoubleClickHandController>();
             doubleClick.hand = World("Hand", doubleClick.gameObject, Vector3.zero);
-            foreach (var go in new[] { fade.fade, fade.movesHighlight, fade.targetsHighlight, arrow.arrow, swap.hand, doubleClick.hand }) go.SetActive(false);
+            foreach (var go in new[] { fade.fade, fade.squareHighlight, fade.movesHighlight, fade.targetsHighlight, arrow.arrow, swap.hand, doubleClick.hand }) go.SetActive(false);
         }
 
-        /// <summary>The debug panel (hidden) and the drop and board art sets the views read from it.</summary>
+        /// <summary>The debug panel (hidden until its button), its choices and buttons each calling the DebugManager method they name, and the drop and board art sets the views read from it.</summary>
         static void DebugPanel(DebugManager debug, GameObject canvas)
         {
-            var colors = Enumerable.Range(1, 5).ToList();
-            debug.dropViewSets = new List<DropViewSet> { new DropViewSet { sprites = colors.Select(i => Art<Sprite>("drop" + i)).ToList(), glows = colors.Select(i => Art<Sprite>("drop" + i + "_glow")).ToList() } };
-            debug.boardSets = new List<BoardSet> { new BoardSet { sprites = new List<Sprite> { Art<Sprite>("board") } } };
+            var sets = new[] { "A", "B" };
+            debug.dropViewSets = sets.Select(set => new DropViewSet
+            {
+                sprites = Enumerable.Range(1, 5).Select(i => Art<Sprite>("drop" + i + set)).ToList(),
+                glows = Enumerable.Range(1, 5).Select(i => Art<Sprite>("drop" + i + set + "_glow")).ToList()
+            }).ToList();
+            debug.boardSets = sets.Select(set => new BoardSet { sprites = new List<Sprite> { Art<Sprite>("board" + set) } }).ToList();
+            Button(canvas, "DebugButton", "Debug").onClick.AddPersistentListener(debug, nameof(DebugManager.ShowDebugUI));
             var panel = debug.DebugUI = Node("DebugUI", canvas);
             debug.levelName = Node("LevelName", panel, typeof(LevelNameView)).GetComponent<LevelNameView>();
             debug.levelName.label = Label(debug.levelName.gameObject, "Text", "");
-            Dropdown Choice(string name) => Node(name, panel, typeof(Dropdown)).GetComponent<Dropdown>();
-            debug.emptyProbabilityDropdown = Choice("EmptyProbability");
-            debug.obstacleProbabilityDropdown = Choice("ObstacleProbability");
-            debug.dropSetDropdown = Choice("DropSet");
-            debug.boardSetDropdown = Choice("BoardSet");
+            Dropdown Choice(string name, string method, IEnumerable<string> options)
+            {
+                var dropdown = Node(name, panel, typeof(Dropdown)).GetComponent<Dropdown>();
+                dropdown.options = options.Select(o => new Dropdown.OptionData(o)).ToList();
+                dropdown.onValueChanged.AddPersistentListener(debug, method);
+                return dropdown;
+            }
+            var percents = Enumerable.Range(0, 6).Select(i => i * 10 + "%").ToList();
+            debug.emptyProbabilityDropdown = Choice("EmptyProbability", nameof(DebugManager.ChangeEmptyProbability), percents);
+            debug.obstacleProbabilityDropdown = Choice("ObstacleProbability", nameof(DebugManager.ChangeObstacleProbability), percents);
+            debug.emptyProbabilityDropdown.value = 1;
+            debug.obstacleProbabilityDropdown.value = 1;
+            debug.dropSetDropdown = Choice("DropSet", nameof(DebugManager.ChangeSelectedDropSet), sets.Select(set => "Drops " + set));
+            debug.boardSetDropdown = Choice("BoardSet", nameof(DebugManager.ChangeSelectedBoardSet), sets.Select(set => "Board " + set));
+            foreach (var method in new[] { nameof(DebugManager.ToggleSquareDebug), nameof(DebugManager.TogglePlaneTargetDebug), nameof(DebugManager.PrintLocks),
+                nameof(DebugManager.PrintAnimations), nameof(DebugManager.StartTutorials), nameof(DebugManager.RandomPowerUps), nameof(DebugManager.OpenLevelSelectionPopup),
+                nameof(DebugManager.NextLevel), nameof(DebugManager.PreviousLevel), nameof(DebugManager.ChangeActionMode), nameof(DebugManager.UnlockBoosters),
+                nameof(DebugManager.LoadTestLevel) })
+                Button(panel, method, method).onClick.AddPersistentListener(debug, method);
             debug.locksText = Label(panel, "Locks", "");
             panel.SetActive(false);
+        }
+
+        /// <summary>The auto play panel: a start button per agent, and the button that stops it.</summary>
+        static void AutoPlay(GameObject managers, GameObject canvas)
+        {
+            var autoPlay = managers.GetComponent<AutoPlayManager>();
+            autoPlay.aggressiveAgent = managers.GetComponent<AggressiveAgent>();
+            autoPlay.whaleAgent = managers.GetComponent<WhaleAgent>();
+            autoPlay.professionalAgent = managers.GetComponent<ProfessionalAgent>();
+            var panel = Node("AutoPlay", canvas);
+            autoPlay.startButtons = Node("StartButtons", panel);
+            foreach (var (name, method) in new[] { ("Aggressive", nameof(AutoPlayManager.StartAggressive)), ("Whale", nameof(AutoPlayManager.StartWhale)), ("Professional", nameof(AutoPlayManager.StartProfessional)) })
+                Button(autoPlay.startButtons, name + "Button", name).onClick.AddPersistentListener(autoPlay, method);
+            autoPlay.terminateButton = Button(panel, "TerminateButton", "Stop").gameObject;
+            autoPlay.terminateButton.GetComponent<Button>().onClick.AddPersistentListener(autoPlay, nameof(AutoPlayManager.Terminate));
+            autoPlay.terminateButton.SetActive(false);
         }
 
         /// <summary>The win, quit and level enter popups.</summary>
@@ -482,6 +519,28 @@ namespace Host
                 Set(hud.GetComponent<LevelSuccessHud>(), "Time", timeDifference);
             });
             Popup<ActionSelectionPopup>((go, p) => p.modeDropdown = Node("Mode", go, typeof(Dropdown)).GetComponent<Dropdown>());
+            Popup<LevelSelectionPopup>((go, p) =>
+            {
+                p.typeText = Label(go, "Type", "");
+                p.itemRoot = Node("Levels", go).transform;
+                p.levelNoInput = Node("LevelNoField", go, typeof(InputField)).GetComponent<InputField>();
+                Button(go, "TypeButton", "Master/Test").onClick.AddPersistentListener(p, nameof(p.TypeButtonClicked));
+                Button(go, "LevelNoButton", "Load").onClick.AddPersistentListener(p, nameof(p.LevelNoButtonClicked));
+                Button(go, "CloseButton", "Close").onClick.AddPersistentListener(p, nameof(p.CloseButtonClicked));
+                p.LevelSelectionItemPrefab = Engine.BuildAsset(() =>
+                {
+                    var item = Node("Level", null, typeof(LevelSelectionItem)).GetComponent<LevelSelectionItem>();
+                    item.normalRoot = Node("Normal", item.gameObject);
+                    item.button = Button(item.normalRoot, "LevelButton", "");
+                    item.text = item.button.GetComponentInChildren<Text>();
+                    item.testGroupText = Label(item.normalRoot, "Group", "");
+                    item.difficultyText = Label(item.normalRoot, "Difficulty", "");
+                    item.maxLevelText = Label(item.normalRoot, "MaxLevel", "max");
+                    item.missingLevelRoot = Node("Missing", item.gameObject);
+                    Label(item.missingLevelRoot, "Text", "missing");
+                    return item.gameObject;
+                }).GetComponent<LevelSelectionItem>();
+            });
         }
 
         /// <summary>The board as text, top row first: each square's piece (colours 1-6; B bomb, H and V fireworks, R rainbow, P plane), and what lies on it.</summary>

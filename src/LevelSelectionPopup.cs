@@ -35,6 +35,7 @@ public class LevelSelectionPopup : BasePopup
 
     public void Init()
     {
+        Start();
     }
     
     /// <summary>
@@ -81,7 +82,6 @@ public class LevelSelectionPopup : BasePopup
             selectedLevelType = LevelType.Master;
         }
 
-        // Init is empty, so switching type does not rebuild the list or the type label.
         Init();
     }
 

@@ -124,6 +124,7 @@ namespace Match3
             BoosterManager.Instance.InitLevel(currentLevel, selectedBoostersToLoad);
             Match3TutorialManager.Instance.Init(currentLevel);
             HintManager.Instance.Init();
+            StateManager.Instance.state = BoardState.Play;
         }
 
         /// <summary>
@@ -139,6 +140,7 @@ namespace Match3
         /// </summary>
         public void ClearAll()
         {
+            AutoPlayManager.Instance.Clear();
             HintManager.Instance.Clear();
             PlayerControlManager.Instance.Clear();
             Match3TutorialManager.Instance.Clear();

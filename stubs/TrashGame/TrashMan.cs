@@ -37,7 +37,8 @@ public class TrashManRecycleBin
     {
         GameObject go = null;
         while (_free.Count > 0 && go == null) go = _free.Pop();
-        go = go ?? NewCopy();
+        // A destroyed copy counts as none (Unity's null), so a new one is made.
+        if (go == null) go = NewCopy();
         Spawned.Add(go);
         return go;
     }
