@@ -89,6 +89,7 @@ namespace Host
                 typeof(Match3TutorialManager), typeof(DebugManager), typeof(AutoPlayManager), typeof(AggressiveAgent), typeof(WhaleAgent),
                 typeof(ProfessionalAgent), typeof(AutoPlayer));
             World("Match3SceneLoader", null, Vector3.zero, typeof(Match3SceneLoader));
+            World("CheatActivateListener", null, Vector3.zero, typeof(CheatActivateListener));
 
             var board = managers.GetComponent<BoardManager>();
             board.boardSquaresController = squares.GetComponent<BoardSquaresController>();

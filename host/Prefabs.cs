@@ -425,6 +425,27 @@ namespace Host
                 p.LocalButton = Button(go, "LocalButton", "Keep this device's");
                 p.CloudButton = Button(go, "CloudButton", "Keep the cloud's");
             });
+            Popup<IntroPopup>((go, p) =>
+            {
+                Label(go, "Text", "Welcome to the café!");
+                p.CloseButton = Button(go, "CloseButton", "OK");
+            });
+            Popup<com.calnero.managers.cheatManager.CheatPopup>((go, p) =>
+            {
+                p.cheatRoot = Node("Cheats", go).transform;
+                p.rowPrefab = Asset(() => Node("Cheat", null));
+                p.labelPrefab = Asset(() => Node("Name", null, typeof(Text))).GetComponent<Text>();
+                p.fieldPrefab = Asset(() =>
+                {
+                    var field = Node("Field", null, typeof(InputField)).GetComponent<InputField>();
+                    field.textComponent = Node("Text", field.gameObject, typeof(Text)).GetComponent<Text>();
+                    return field.gameObject;
+                }).GetComponent<InputField>();
+                p.togglePrefab = Asset(() => Node("Toggle", null, typeof(Toggle))).GetComponent<Toggle>();
+                p.dropdownPrefab = Asset(() => Node("Dropdown", null, typeof(Dropdown))).GetComponent<Dropdown>();
+                p.buttonPrefab = Asset(() => Button(null, "Button", "").gameObject).GetComponent<Button>();
+                Button(go, "CloseButton", "Close").onClick.AddPersistentListener(p, nameof(p.OnEscapePressed));
+            });
             Popup<ConfirmationPopup>((go, p) =>
             {
                 p.Title = Label(go, "Title", "");

@@ -9,6 +9,7 @@ namespace UnityEngine
         public float x, y;
 
         public Vector2(float x, float y) { this.x = x; this.y = y; }
+        public void Scale(Vector2 scale) { x *= scale.x; y *= scale.y; }
 
         public static Vector2 zero => new Vector2(0, 0);
         public static Vector2 one => new Vector2(1, 1);

@@ -43,6 +43,11 @@ namespace PuzzleCafe.Installer
       Container.Bind<MonologueManager>().FromMethod(MonologueManager.Inject).AsSingle().NonLazy();
       Container.Bind<com.calnero.RateApp.RateAppManager>().AsSingle();
       Container.Bind<OfflineConflictResolver>().FromMethod(OfflineConflictResolver.Inject).AsSingle().NonLazy();
+      Container.Bind<com.calnero.managers.cheatManager.CheatManager>().FromMethod(com.calnero.managers.cheatManager.CheatManager.Inject).AsSingle().NonLazy();
+      // The cheat key the cheat listener waits for, from the game's settings.
+      Container.Bind<float>().FromMethod(context => context.Container.Resolve<com.calnero.managers.cheatManager.CheatManager>().TimeoutDuration);
+      Container.Bind<int[]>().FromMethod(context => context.Container.Resolve<com.calnero.managers.cheatManager.CheatManager>().CheatKey);
+      Container.Bind<UnityEngine.Vector2Int>().FromMethod(context => context.Container.Resolve<com.calnero.managers.cheatManager.CheatManager>().CheatRegion);
     }
   }
 }
