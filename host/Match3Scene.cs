@@ -50,7 +50,18 @@ namespace Host
             return renderer;
         }
 
-        static GameObject Blank(string name, params Type[] components) => Engine.BuildAsset(() =>
+        static readonly Dictionary<string, GameObject> Built = new Dictionary<string, GameObject>();
+
+        static Match3Scene() => Engine.Resetting += Built.Clear;
+
+        /// <summary>A prefab of the scene, built the first time the scene is and kept for its later builds, as Unity keeps an asset: so the pools PoolManager finds by a prefab's name stay that prefab's.</summary>
+        static GameObject Asset(string key, Func<GameObject> build)
+        {
+            if (!Built.TryGetValue(key, out var prefab) || prefab == null) Built[key] = prefab = Engine.BuildAsset(build);
+            return prefab;
+        }
+
+        static GameObject Blank(string name, params Type[] components) => Asset(string.Join(" ", components.Select(c => c.Name).Prepend(name)), () =>
         {
             var go = World(name, null, Vector3.zero, components);
             SpriteChild(go, "Sprite", name);
@@ -100,7 +111,7 @@ namespace Host
             board.backgroundFitter = fitter;
             board.Match3Roots = roots.transform;
             board.animationsRoot = Root("Animations").transform;
-            squares.GetComponent<BoardSquaresView>().squarePrefab = Engine.BuildAsset(() =>
+            squares.GetComponent<BoardSquaresView>().squarePrefab = Asset("Square", () =>
             {
                 var go = World("Square", null, Vector3.zero, typeof(SquareView));
                 var view = go.GetComponent<SquareView>();
@@ -141,7 +152,7 @@ namespace Host
                 S("FireworkShake", 0.2f, "OnAnimationComplete"));
             var fallStop = Controller("FallStop", new[] { "DropFallStop", "DropFallStopRight", "DropFallStopLeft", "IceCubeFallStop", "IceCubeHint", "IceCubeBreak", "CoconutFallStop", "HoneyClick" }
                 .Select(s => S(s, 0.2f)).Prepend(S("Idle", 1f)).ToArray());
-            GameObject Particle(string name) => Engine.BuildAsset(() =>
+            GameObject Particle(string name) => Asset(name, () =>
             {
                 var go = World(name, null, Vector3.zero, typeof(DropSwapParticleComponent));
                 go.GetComponent<DropSwapParticleComponent>().particles = World("Particles", go, Vector3.zero).transform;
@@ -149,7 +160,7 @@ namespace Host
             });
             var swapParticle = Particle("SwapParticle");
             var singleSwapParticle = Particle("SingleSwapParticle");
-            var container = Engine.BuildAsset(() =>
+            var container = Asset("Container", () =>
             {
                 var go = World("Container", null, Vector3.zero, typeof(ContainerController), typeof(ContainerView), typeof(ContainerAnimationComponent));
                 var c = go.GetComponent<ContainerController>();
@@ -168,7 +179,7 @@ namespace Host
             containers.containerPrefab = container;
             containers.containersRoot = Root("Containers").transform;
 
-            GameObject Drop(string name, Type controller, Type view) => Engine.BuildAsset(() =>
+            GameObject Drop(string name, Type controller, Type view) => Asset("Drop " + name, () =>
             {
                 var go = World(name, null, Vector3.zero, controller, view);
                 go.GetComponent<DropController>().view = (DropView)go.GetComponent(view);
@@ -204,7 +215,7 @@ namespace Host
             gnomes.icePrefab = ice;
             gnomes.gnomeRoot = Root("Gnomes").transform;
             var gnomeController = Controller("Gnome", S("Idle", 1f), S("Horizontal", 0.3f, "OnStartTween"), S("Vertical", 0.3f, "OnStartTween"));
-            gnomes.gnomePrefab = Engine.BuildAsset(() =>
+            gnomes.gnomePrefab = Asset("Gnome", () =>
             {
                 var go = World("Gnome", null, Vector3.zero, typeof(GnomeController), typeof(GnomeView));
                 var view = go.GetComponent<GnomeView>();
@@ -223,7 +234,7 @@ namespace Host
             });
 
             var blocks = managers.GetComponent<BlockManager>();
-            blocks.squareBlockPrefab = Engine.BuildAsset(() =>
+            blocks.squareBlockPrefab = Asset("Block", () =>
             {
                 var go = World("Block", null, Vector3.zero, typeof(BlockController));
                 var c = go.GetComponent<BlockController>();
@@ -253,7 +264,7 @@ namespace Host
             managers.GetComponent<PowerUpAnimationHelper>().fireworkPrefab = Blank("FireworkRocket");
 
             var sounds = managers.GetComponent<Match3SoundManager>();
-            sounds.audioSourcePrefab = Engine.BuildAsset(() => World("Audio", null, Vector3.zero, typeof(AudioSource), typeof(Match3SoundDestroyer)));
+            sounds.audioSourcePrefab = Asset("Audio", () => World("Audio", null, Vector3.zero, typeof(AudioSource), typeof(Match3SoundDestroyer)));
             sounds.matchSounds = new List<AudioClip> { Art<AudioClip>("match1"), Art<AudioClip>("match2"), Art<AudioClip>("match3") };
             sounds.mergeSound = Art<AudioClip>("merge");
             sounds.shuffleSound = Art<AudioClip>("shuffle");
@@ -274,13 +285,13 @@ namespace Host
         static GameObject Generator()
         {
             var thumbnail = Controller("GeneratorThumbnail", S("GeneratorDropFall_A1", 0.3f, "OnAnimationComplete"), S("GeneratorDropBorn_A1", 0.3f, "OnStartFall/2"));
-            GameObject Thumbnail(string name) => Engine.BuildAsset(() =>
+            GameObject Thumbnail(string name) => Asset("Thumbnail " + name, () =>
             {
                 var go = Blank(name, typeof(GeneratorThumbnailComponent));
                 Animated(go, thumbnail);
                 return go;
             });
-            return Engine.BuildAsset(() =>
+            return Asset("Generator", () =>
             {
                 var go = World("Generator", null, Vector3.zero, typeof(GeneratorController), typeof(GeneratorView));
                 var c = go.GetComponent<GeneratorController>();
@@ -318,10 +329,10 @@ namespace Host
 
             var targets = managers.GetComponent<TargetManager>();
             targets.targetViewRoot = Node("Targets", left).transform;
-            targets.targetViewPrefab = TargetView("Target");
-            targets.dropTweenPrefab = TargetView("TargetTween");
+            targets.targetViewPrefab = Asset("Target", () => TargetView("Target").gameObject).GetComponent<TargetItemViewUI>();
+            targets.dropTweenPrefab = Asset("TargetTween", () => TargetView("TargetTween").gameObject).GetComponent<TargetItemViewUI>();
             targets.dropTweenContainer = Node("Tweens", canvas).transform;
-            targets.coinTweenPrefab = Engine.BuildAsset(() => Node("Coin", null, typeof(Image)));
+            targets.coinTweenPrefab = Asset("Coin", () => Node("Coin", null, typeof(Image)));
             targets.coinText = Label(Node("Coins", canvas), "Count", "0");
 
             var boosters = managers.GetComponent<BoosterManager>();
@@ -347,7 +358,7 @@ namespace Host
             boosters.rainbowHammerUIitem = Booster("RainbowHammerButton", BoosterType.RainbowHammer);
             boosters.powerUpCreateParticle = Blank("PowerUpCreateParticle");
             boosters.doublePlaneAnimation = Blank("DoublePlanes", typeof(DoublePlaneAnimationComponent));
-            GameObject Hammer(string name) => Engine.BuildAsset(() =>
+            GameObject Hammer(string name) => Asset(name, () =>
             {
                 var go = Blank(name, typeof(HammerAnimationComponent));
                 Animated(go, Controller(name, S("Swing", 0.6f, "OnTriggerTouch/2", "OnTriggerRelease", "OnAnimationComplete")));
@@ -355,7 +366,7 @@ namespace Host
             });
             boosters.hammerAnimation = Hammer("HammerAnimation");
             boosters.rainbowHammerAnimation = Hammer("RainbowHammerAnimation");
-            boosters.rainbowNotUsableTween = Engine.BuildAsset(() => Node("RainbowNotUsable", null, typeof(Image)));
+            boosters.rainbowNotUsableTween = Asset("RainbowNotUsable", () => Node("RainbowNotUsable", null, typeof(Image)));
 
             var settings = Node("SettingsPanel", canvas);
             Button(settings, "BackButton", "Back").onClick.AddPersistentListener(managers.GetComponent<StateManager>(), nameof(StateManager.ShowQuitPopup));
