@@ -5,7 +5,8 @@ namespace Match3
     /// <summary>
     /// Teaches the hammer: first only the booster selection is allowed, then only the hammer's click
     /// on the primary square, which completes the tutorial. Once complete it is not taught again:
-    /// the main scene gives the free hammer only while this tutorial is not complete.
+    /// the main scene gives the free hammer only while this tutorial is not complete. The rainbow
+    /// hammer's tutorial is this one for its own booster.
     /// </summary>
     public class HammerTutorial : ITutorial
     {
@@ -18,6 +19,14 @@ namespace Match3
         private Action onComplete;
 
         private bool isSelected;
+
+        /// <summary>
+        /// The booster this tutorial teaches.
+        /// </summary>
+        protected virtual BoosterType Booster
+        {
+            get { return BoosterType.Hammer; }
+        }
 
         public HammerTutorial(TutorialModel model, TutorialManager tutorialManager)
         {
@@ -45,7 +54,14 @@ namespace Match3
             fade.Show(model);
             arrow.Show(model.arrowPosition, model.arrowAngle);
             bubble.Show(model.bubbleTranslationKey, model.bubblePosition);
-            BoosterManager.Instance.ShowHammerHint();
+            if (Booster == BoosterType.Hammer)
+            {
+                BoosterManager.Instance.ShowHammerHint();
+            }
+            else
+            {
+                BoosterManager.Instance.ShowRainbowHammerHint();
+            }
         }
 
         public bool IsDoubleClickActionAllowed(SquarePosition position)
@@ -87,11 +103,12 @@ namespace Match3
 
         public void OnHammerSelectionAction()
         {
-            isSelected = true;
+            isSelected = isSelected || Booster == BoosterType.Hammer;
         }
 
         public void OnRainbowHammerSelectionAction()
         {
+            isSelected = isSelected || Booster == BoosterType.RainbowHammer;
         }
     }
 }
