@@ -137,16 +137,12 @@ namespace Match3
         /// </summary>
         public bool CheckBoardLimit(DropType dropType)
         {
-            LimitItem limit;
-            return !limitModel.dropLimits.TryGetValue(dropType, out limit) || limit.boardLimit == 0
-                   || Count(limitModel.dropBoardCounts, dropType) < limit.boardLimit;
+            return UnderLimit(limitModel.dropLimits, limitModel.dropBoardCounts, dropType, limit => limit.boardLimit);
         }
 
         public bool CheckBoardLimit(ObstacleType obstacleType)
         {
-            LimitItem limit;
-            return !limitModel.obstacleLimits.TryGetValue(obstacleType, out limit) || limit.boardLimit == 0
-                   || Count(limitModel.obstacleBoardCounts, obstacleType) < limit.boardLimit;
+            return UnderLimit(limitModel.obstacleLimits, limitModel.obstacleBoardCounts, obstacleType, limit => limit.boardLimit);
         }
 
         /// <summary>
@@ -155,16 +151,18 @@ namespace Match3
         /// </summary>
         public bool CheckLevelLimit(DropType dropType)
         {
-            LimitItem limit;
-            return !limitModel.dropLimits.TryGetValue(dropType, out limit) || limit.levelLimit == 0
-                   || Count(limitModel.dropLevelCounts, dropType) < limit.levelLimit;
+            return UnderLimit(limitModel.dropLimits, limitModel.dropLevelCounts, dropType, limit => limit.levelLimit);
         }
 
         public bool CheckLevelLimit(ObstacleType obstacleType)
         {
+            return UnderLimit(limitModel.obstacleLimits, limitModel.obstacleLevelCounts, obstacleType, limit => limit.levelLimit);
+        }
+
+        private static bool UnderLimit<T>(Dictionary<T, LimitItem> limits, Dictionary<T, int> counts, T type, System.Func<LimitItem, int> limitOf)
+        {
             LimitItem limit;
-            return !limitModel.obstacleLimits.TryGetValue(obstacleType, out limit) || limit.levelLimit == 0
-                   || Count(limitModel.obstacleLevelCounts, obstacleType) < limit.levelLimit;
+            return !limits.TryGetValue(type, out limit) || limitOf(limit) == 0 || Count(counts, type) < limitOf(limit);
         }
 
         /// <summary>
