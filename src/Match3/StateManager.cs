@@ -111,7 +111,7 @@ namespace Match3
         /// </summary>
         public void ShowQuitPopup()
         {
-            _popupManager.Show<LevelQuitPopup>(TargetManager.Instance.currentTargets).Init();
+            _popupManager.Show<LevelQuitPopup>().Init();
         }
 
         /// <summary>
@@ -217,7 +217,7 @@ namespace Match3
             var star = new ExchangeData(ExchangeType.Score, (int) ScoreType.Star, 1);
             var coin = new ExchangeData(ExchangeType.Score, (int) ScoreType.Coin, _gameConfigurationManager.GetIntConfiguration("Match3.WinCoin"));
             var extraCoin = new ExchangeData(ExchangeType.Score, (int) ScoreType.Coin, TargetManager.Instance.collectedCoins);
-            _popupManager.Show<LevelSuccessPopup>(star).Init(star, coin, extraCoin);
+            _popupManager.Show<LevelSuccessPopup>().Init(star, coin, extraCoin);
         }
 
         private IEnumerator WaitForRest()
