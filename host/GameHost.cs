@@ -99,7 +99,7 @@ namespace Host
             {
                 case "wait": Wait(Number(arg)); break;
                 case "frames": Frames((int)Number(arg)); break;
-                case "print": Console.Write(Screen()); break;
+                case "print": Console.Write(arg.Length > 0 ? Subtree(Require(arg), 0, new StringBuilder()) : Screen()); break;
                 case "click": Click(Require(arg)); break;
                 case "tap": Tap(arg); break;
                 case "swipe": Swipe(arg.Split(' ').Select(Number).ToArray()); break;
@@ -131,7 +131,7 @@ namespace Host
                     Swipe(new[] { from.x, from.y, to.x, to.y });
                     break;
                 case "quit": Application.Quit(); Backend?.Stop(); Content?.Stop(); return false;
-                default: throw new ArgumentException("unknown command: " + parts[0] + " (wait S, frames N, print, click NAME, tap NAME|X Y, hold NAME|X Y [S], swipe X1 Y1 X2 Y2, pinch X Y D1 D2, type NAME TEXT, choose NAME OPTION, menu NAME ITEM, board, square C R, swap C1 R1 C2 R2, quit)");
+                default: throw new ArgumentException("unknown command: " + parts[0] + " (wait S, frames N, print [NAME], click NAME, tap NAME|X Y, hold NAME|X Y [S], swipe X1 Y1 X2 Y2, pinch X Y D1 D2, type NAME TEXT, choose NAME OPTION, menu NAME ITEM, board, square C R, swap C1 R1 C2 R2, quit)");
             }
             return true;
         }
@@ -265,6 +265,17 @@ namespace Host
                 sb.AppendLine($"== {scene.name}{(scene == SceneManager.GetActiveScene() ? " (active)" : "")}");
                 foreach (var root in scene.GetRootGameObjects()) Describe(root, 1, sb, true);
             }
+            return sb.ToString();
+        }
+
+        /// <summary>An object's subtree, inactive parts included: each object's scale and each renderer's sprite and whether it is enabled.</summary>
+        static string Subtree(GameObject go, int depth, StringBuilder sb)
+        {
+            sb.Append(' ', depth * 2).Append(go.name).Append(go.activeSelf ? "" : " (inactive)").Append(" scale ").Append(go.transform.localScale.ToString("0.##"));
+            foreach (var r in go.GetComponents<SpriteRenderer>()) sb.Append($" [{r.sprite?.name}{(r.enabled ? "" : ", off")}]");
+            foreach (var i in go.GetComponents<Image>()) sb.Append($" [{i.sprite?.name}{(i.enabled ? "" : ", off")}]");
+            sb.AppendLine();
+            foreach (Transform child in go.transform) Subtree(child.gameObject, depth + 1, sb);
             return sb.ToString();
         }
 
