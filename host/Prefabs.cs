@@ -206,7 +206,10 @@ namespace Host
             control.CharacterPanelId = panelId;
             foreach (var b in behaviours) go.AddComponent(b);
             if (go.GetComponent<MegAI>() is MegAI meg)
+            {
                 Set(meg, "IdleAnimations", new List<string> { "Wave", "Think", "Cheer", "DrinkCoffee", "LookCam", "IdleVariation01" });
+                Set(meg, "ListenClickEvents", true);
+            }
             if (injected) go.AddComponent<GameObjectInjector>();
             return go;
         }

@@ -183,13 +183,13 @@ public class HomeSceneTests
         host.Execute("tap RoomFloor");
         Assert.Null(clicked);
 
-        host.Execute("tap Counter");
-        Assert.Equal("Counter", clicked.itemRegister.mainController.GetComponentInParent<MapItem>().name);
-        var counter = clicked.itemRegister.mainController.GetLastActiveGroupComponent(clicked.itemRegister.lastActiveVisual);
+        host.Execute("tap ChairB2");
+        Assert.Equal("ChairB2", clicked.itemRegister.mainController.GetComponentInParent<MapItem>().name);
+        var chair = clicked.itemRegister.mainController.GetLastActiveGroupComponent(clicked.itemRegister.lastActiveVisual);
         host.Frames(1);
         Assert.True(clicked.itemRegister.lastActiveVisual.InteractionGameObject.transform.localScale.y < 1);
         var meg = Character("MegFinal").GetComponent<MegAI>();
-        Assert.True(WaitFor(host, () => meg.GetCurrentLocator() == counter, 15));
+        Assert.True(WaitFor(host, () => meg.GetCurrentLocator() == chair, 15));
 
         clicked = null;
         host.Execute("hold Sofa 1");
