@@ -22,6 +22,11 @@ public class CharacterKeepAfterCutscene : CutsceneCommand
             _characterManager.RemoveVisitor(_characterName);
         }
         _characterManager.AddVisitor(_characterName, _locator, _rotation, _idleCutsceneName);
+        CutsceneCharacterAI ai = _characterManager.CreateOrGetCharacter(_characterName).GetComponent<CutsceneCharacterAI>();
+        if (ai != null)
+        {
+            ai.ProcessKeepData(new CharacterKeepData(_locator, _rotation, _idleCutsceneName));
+        }
         Complete();
     }
 
