@@ -118,6 +118,11 @@ namespace Host
                     dropdown.value = option >= 0 ? option : throw new ArgumentException(chosen[0] + " has no option " + (chosen.Length > 1 ? chosen[1] : ""));
                     Engine.Step();
                     break;
+                case "key":
+                    Input.KeysDown.Add(Enum.Parse<KeyCode>(arg));
+                    Engine.Step();
+                    Input.KeysDown.Clear();
+                    break;
                 case "menu": Menu(arg.Split(' ', 2)); break;
                 case "board": Console.Write(Match3Scene.Board()); break;
                 case "square":
@@ -131,7 +136,7 @@ namespace Host
                     Swipe(new[] { from.x, from.y, to.x, to.y });
                     break;
                 case "quit": Application.Quit(); Backend?.Stop(); Content?.Stop(); return false;
-                default: throw new ArgumentException("unknown command: " + parts[0] + " (wait S, frames N, print [NAME], click NAME, tap NAME|X Y, hold NAME|X Y [S], swipe X1 Y1 X2 Y2, pinch X Y D1 D2, type NAME TEXT, choose NAME OPTION, menu NAME ITEM, board, square C R, swap C1 R1 C2 R2, quit)");
+                default: throw new ArgumentException("unknown command: " + parts[0] + " (wait S, frames N, print [NAME], click NAME, tap NAME|X Y, hold NAME|X Y [S], swipe X1 Y1 X2 Y2, pinch X Y D1 D2, type NAME TEXT, key NAME, choose NAME OPTION, menu NAME ITEM, board, square C R, swap C1 R1 C2 R2, quit)");
             }
             return true;
         }

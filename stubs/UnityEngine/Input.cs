@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (UnityEngine): touches and mouse, fed by the host between frames.
+// Stand-in for Unity's engine (UnityEngine): touches, mouse and keys, fed by the host between frames.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -32,9 +32,9 @@ namespace UnityEngine
         public static bool GetMouseButton(int b) => MouseButtons[b];
         public static bool GetMouseButtonDown(int b) => MouseDown[b];
         public static bool GetMouseButtonUp(int b) => MouseUp[b];
-        public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetKey(KeyCode key) => false;
-        public static float GetAxis(string axis) => 0f;
+        /// <summary>The keys pressed down this frame (the host sets them).</summary>
+        public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
+        public static bool GetKeyDown(KeyCode key) => KeysDown.Contains(key);
     }
 
     public enum KeyCode { None, Escape, Space, Return, Backspace }
