@@ -102,7 +102,11 @@ namespace Host
                 case "print": Console.Write(arg.Length > 0 ? Subtree(Require(arg), 0, new StringBuilder()) : Screen()); break;
                 case "click": Click(Require(arg)); break;
                 case "tap": Tap(arg); break;
-                case "swipe": Swipe(arg.Split(' ').Select(Number).ToArray()); break;
+                case "swipe":
+                    var start = TouchStart(arg, out var end);
+                    var target = end.Split(' ').Select(Number).ToArray();
+                    Swipe(new[] { start.x, start.y, target[0], target[1] });
+                    break;
                 case "hold": Hold(arg); break;
                 case "pinch": Pinch(arg.Split(' ').Select(Number).ToArray()); break;
                 case "type":
@@ -136,7 +140,7 @@ namespace Host
                     Swipe(new[] { from.x, from.y, to.x, to.y });
                     break;
                 case "quit": Application.Quit(); Backend?.Stop(); Content?.Stop(); return false;
-                default: throw new ArgumentException("unknown command: " + parts[0] + " (wait S, frames N, print [NAME], click NAME, tap NAME|X Y, hold NAME|X Y [S], swipe X1 Y1 X2 Y2, pinch X Y D1 D2, type NAME TEXT, key NAME, choose NAME OPTION, menu NAME ITEM, board, square C R, swap C1 R1 C2 R2, quit)");
+                default: throw new ArgumentException("unknown command: " + parts[0] + " (wait S, frames N, print [NAME], click NAME, tap NAME|X Y, hold NAME|X Y [S], swipe X1 Y1|NAME X2 Y2, pinch X Y D1 D2, type NAME TEXT, key NAME, choose NAME OPTION, menu NAME ITEM, board, square C R, swap C1 R1 C2 R2, quit)");
             }
             return true;
         }
@@ -203,6 +207,15 @@ namespace Host
             return new Vector2(screen.x, screen.y);
         }
 
+        /// <summary>Where a touch on "X Y [rest]" or "NAME [rest]" begins; on a UI object the pointer is over that object until the touch ends.</summary>
+        Vector2 TouchStart(string arg, out string rest)
+        {
+            var p = Point(arg, out rest);
+            if (p != null) return p.Value;
+            EventSystem.PointerTarget = Require(arg.Split(' ')[0]);
+            return EventSystem.PointerTarget.transform.position;
+        }
+
         /// <summary>A touch that begins at the first point, moves to the second over a few frames, then ends.</summary>
         public void Swipe(float[] p)
         {
@@ -216,10 +229,10 @@ namespace Host
             Touches(frames);
         }
 
-        /// <summary>A finger pressed at a point (or on a map object) for S seconds (1 by default), then lifted.</summary>
+        /// <summary>A finger pressed at a point (or on a map or UI object) for S seconds (1 by default), then lifted.</summary>
         void Hold(string arg)
         {
-            var p = Point(arg, out var rest) ?? throw new ArgumentException("hold needs a map object or X Y");
+            var p = TouchStart(arg, out var rest);
             var seconds = rest.Length > 0 ? Number(rest) : 1f;
             Touches(Enumerable.Repeat(new[] { p }, 1 + (int)Math.Round(seconds / Time.FrameStep)).ToList());
         }
@@ -258,6 +271,7 @@ namespace Host
             }
             Input.Touches.Clear();
             Input.MouseUp[0] = false;
+            EventSystem.PointerTarget = null;
         }
 
         /// <summary>The screen: each loaded scene's active objects with what they show.</summary>
