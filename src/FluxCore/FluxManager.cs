@@ -41,6 +41,8 @@ namespace FluxCore
             string resource = BrandNewUser ? "users" : "users/" + GetLocalAPPUID() + "/signin";
 
             IRestResponse response;
+            // A network answer comes on a later frame, when the listeners of the first frame have started.
+            yield return null;
             while (!(response = Request(Method.POST, resource)).IsSuccessful)
             {
                 yield return new WaitForSeconds(_connectionManager.ConnectionCheckPeriod);

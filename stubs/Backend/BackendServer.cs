@@ -127,7 +127,8 @@ namespace Backend
                 return new JObject();
             }
             if (path[0] != "users" || path.Length < 3) return null;
-            if (route == "POST users/signin") return SignIn(users, path[1]);
+            // An account the server does not hold cannot be signed in: it answers as for a new user.
+            if (route == "POST users/signin") return SignIn(users, users[path[1]] != null ? path[1] : Guid.NewGuid().ToString("N"));
             var user = (JObject)users[path[1]];
             if (user == null) return null;
             switch (route)
@@ -149,7 +150,7 @@ namespace Backend
             return null;
         }
 
-        /// <summary>Signs a user in, making them if the server does not know them yet.</summary>
+        /// <summary>Signs a user in, making them if they are new.</summary>
         JObject SignIn(JObject users, string uid)
         {
             if (users[uid] == null)
