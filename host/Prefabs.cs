@@ -39,7 +39,9 @@ namespace Host
             Resources.Register("Areas/Cafe", Asset(Cafe));
             Resources.Register("Areas/Cafe_Locators", Asset(CafeLocators));
             Resources.Register("Areas/Kitchen", Asset(() => Area("Kitchen", a => Item(a, "Stove", new Vector3(8, 0, -6)))));
+            Resources.Register("Areas/Kitchen_Locators", Asset(() => Locators("Kitchen", ("StoveFront", new Vector3(7, 0, -5)))));
             Resources.Register("Areas/Garden", Asset(() => Area("Garden", a => Item(a, "Bench", new Vector3(-14, 0, -8)))));
+            Resources.Register("Areas/Garden_Locators", Asset(() => Locators("Garden", ("BenchFront", new Vector3(-13, 0, -7)))));
 
             var items = new RuntimeAnimatorController { name = "itemAnimController" };
             items.AddState("Empty", 1f, loop: true);
@@ -275,13 +277,19 @@ namespace Host
             Item(cafe, "NewFloorLamp", new Vector3(4, 0, 4));
         });
 
+        /// <summary>An area's locators: its named spots on the map.</summary>
+        static GameObject Locators(string area, params (string name, Vector3 position)[] locators)
+        {
+            var root = new GameObject(area + "_Locators", typeof(MapAreaLocatorController));
+            foreach (var (name, position) in locators) World(name, root, position, typeof(MapLocator));
+            return root;
+        }
+
         static GameObject CafeLocators()
         {
-            var root = new GameObject("Cafe_Locators", typeof(MapAreaLocatorController));
-            foreach (var (name, position) in new[] { ("Door", new Vector3(-4, 0, 4)), ("CounterFront", new Vector3(2, 0, -1)), ("Center", Vector3.zero), ("Window", new Vector3(3, 0, 1)) })
-                World(name, root, position, typeof(MapLocator));
+            var root = Locators("Cafe", ("Door", new Vector3(-4, 0, 4)), ("CounterFront", new Vector3(2, 0, -1)), ("Center", Vector3.zero), ("Window", new Vector3(3, 0, 1)));
             void Walk(string name, LocatorTypeDefinitions.LocatorGroupTypes type, Vector3 position) =>
-                Group(World(name, root, position), type, ("Spot", typeof(IdleWalkMapLocator), Vector3.zero));
+                Group(World(name, root, position), type, (name + "Spot", typeof(IdleWalkMapLocator), Vector3.zero));
             Walk("MegWalk1", LocatorTypeDefinitions.LocatorGroupTypes.AIMegWalkLocators, new Vector3(1, 0, 1));
             Walk("MegWalk2", LocatorTypeDefinitions.LocatorGroupTypes.AIMegWalkLocators, new Vector3(-1, 0, 0));
             Walk("MegWalk3", LocatorTypeDefinitions.LocatorGroupTypes.AIMegWalkLocators, new Vector3(0, 0, -3));
@@ -330,8 +338,8 @@ namespace Host
                 var speaker = Node("Speaker" + side, w.Canvas.gameObject, typeof(SpeakerImage)).GetComponent<SpeakerImage>();
                 speaker.side = side;
                 speaker.image = Node("Image", speaker.gameObject, typeof(Image)).GetComponent<Image>();
-                speaker.phoneImage = Node("PhoneImage", speaker.gameObject, typeof(Image)).GetComponent<Image>();
                 speaker.phoneBlock = Node("PhoneBlock", speaker.gameObject);
+                speaker.phoneImage = Node("PhoneImage", speaker.phoneBlock, typeof(Image)).GetComponent<Image>();
                 speaker.phoneBlock.SetActive(false);
                 speaker.EmotionLocater = Node("Emotion", speaker.gameObject);
                 speaker.animator = Animated(speaker.gameObject, SpeakerController(suffix));
