@@ -6,7 +6,6 @@ using Host;
 using Match3;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 using static HomeSceneTests;
@@ -85,16 +84,11 @@ public class CutsceneToolsTests
         Assert.Equal("Window", selection.SelectedLocator.name);
         Assert.True(selection.SelectedLocator.GetComponent<SpriteRenderer>().enabled);
         host.Execute("choose AreaDropdown Kitchen");
-        Assert.Null(selection.SelectedLocator);
-        Assert.Empty(selection.locatorTypeDropdown.options);
+        Assert.Equal("StoveFront", selection.SelectedLocator.name);
 
-        var camera = Camera.main.GetComponent<com.calnero.puzzlecafe.IsometricCamera>();
-        EventSystem.PointerTarget = selection.gameObject;
-        host.Frames(1);
-        Assert.False(camera.enabled);
-        EventSystem.PointerTarget = null;
-        host.Frames(1);
-        Assert.True(camera.enabled);
+        var camera = Camera.main.transform.position;
+        host.Execute("swipe EditorPanel 1000 960");
+        Assert.Equal(camera, Camera.main.transform.position);
     }
 
     [Fact]
