@@ -79,6 +79,7 @@ namespace Host
             var camera = cameraObject.GetComponent<Camera>();
             camera.orthographic = true;
             camera.orthographicSize = 5;
+            Set(World("SceneResources", null, Vector3.zero, typeof(SceneResourceHolder)).GetComponent<SceneResourceHolder>(), "_mainCamera", camera);
             var background = World("Background", null, new Vector3(0, 0, 10), typeof(BackgroundFitter));
             var fitter = background.GetComponent<BackgroundFitter>();
             fitter.background = SpriteChild(background, "Image", "match3_background");

@@ -6,6 +6,7 @@ using com.calnero.managers.cheatManager;
 public class CheatAutoPlay : BaseCheat {
 
     [Inject] private PopupManager _popupManager;
+    [Inject] private AutoPlayer _autoPlayer;
 
     /// <summary>
     /// Hides the menu first, then starts the scene's AutoPlayer.
@@ -14,7 +15,7 @@ public class CheatAutoPlay : BaseCheat {
 
         _popupManager.Hide<CheatPopup>();
 
-        GameObject.FindObjectOfType<AutoPlayer>().Run();
+        _autoPlayer.Run();
 
     }
 

@@ -14,7 +14,7 @@ namespace Match3
 
         public void SetSquares()
         {
-            foreach (SquareModel square in BoardManager.Instance)
+            foreach (SquareModel square in LevelManager.Instance.currentLevel.squares.Values)
             {
                 if (square.type == SquareType.None || squareObjects.ContainsKey(square.pos))
                 {

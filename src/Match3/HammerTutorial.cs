@@ -5,8 +5,9 @@ namespace Match3
     /// <summary>
     /// Teaches the hammer: first only the booster selection is allowed, then only the hammer's click
     /// on the primary square, which completes the tutorial. Once complete it is not taught again:
-    /// the main scene gives the free hammer only while this tutorial is not complete. The rainbow
-    /// hammer's tutorial is this one for its own booster.
+    /// the main scene gives the free hammer only while this tutorial is not complete. A player holding
+    /// none of the booster is not taught: it ends unrecorded. The rainbow hammer's tutorial is this
+    /// one for its own booster.
     /// </summary>
     public class HammerTutorial : ITutorial
     {
@@ -45,7 +46,8 @@ namespace Match3
 
         public void Start()
         {
-            if (tutorialManager.IsTutorialComplete(model.tutorialType))
+            if (tutorialManager.IsTutorialComplete(model.tutorialType)
+                || com.calnero.managers.inventoryManager.InventoryManager.Instance.GetValue(ExchangeType.Booster, (int) Booster) == 0)
             {
                 onComplete();
                 return;

@@ -9,8 +9,8 @@ namespace Match3
         None,
         Base,
         Empty,
-        Ground = Base,
         Hole,
-        Void
+        Void,
+        Ground = Base
     }
 }

@@ -14,6 +14,7 @@ namespace Match3
         public void SetModel(SquareModel square)
         {
             name = "Square " + square.pos;
+            spriteRenderer.sprite = DebugManager.Instance.GetSelectedBoardSprites()[0];
             squareDebugView.enabled = false;
         }
 

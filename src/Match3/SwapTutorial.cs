@@ -35,6 +35,12 @@ namespace Match3
 
         public void Start()
         {
+            if (tutorialManager.IsTutorialComplete(model.tutorialType))
+            {
+                onComplete();
+                return;
+            }
+
             fade.Show(model);
             arrow.Show(model.arrowPosition, model.arrowAngle);
             bubble.Show(model.bubbleTranslationKey, model.bubblePosition);

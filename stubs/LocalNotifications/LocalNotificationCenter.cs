@@ -1,4 +1,4 @@
-// Stand-in for the device's local notification service (the phone's scheduler that shows a notification at a set time, even with the game closed): it records what it is given.
+// Stand-in for the device's local notification service (the phone's scheduler that shows a notification at a set time, even with the game closed): it records what it is given and logs it.
 using System;
 using System.Collections.Generic;
 
@@ -20,10 +20,17 @@ namespace LocalNotifications
         public static IReadOnlyDictionary<int, ScheduledNotification> Scheduled => _scheduled;
 
         /// <summary>Schedules a notification; one with the same id is replaced.</summary>
-        public static void Schedule(int id, string title, string text, DateTime fireTime) =>
+        public static void Schedule(int id, string title, string text, DateTime fireTime)
+        {
             _scheduled[id] = new ScheduledNotification { Id = id, Title = title, Text = text, FireTime = fireTime };
+            UnityEngine.Debug.Log($"Notification {id} scheduled: \"{title}\" \"{text}\" in {(fireTime - DateTime.UtcNow).TotalSeconds:0} s");
+        }
 
-        public static void Cancel(int id) => _scheduled.Remove(id);
+        public static void Cancel(int id)
+        {
+            _scheduled.Remove(id);
+            UnityEngine.Debug.Log($"Notification {id} cancelled");
+        }
 
         public static void CancelAll() => _scheduled.Clear();
     }

@@ -477,4 +477,16 @@ public class Match3Tests
         Assert.Equal(roots.x - 5, GameObject.Find("Match3Roots").transform.position.x, 2);
         Assert.Equal(2, Target(TargetType.Box).current);
     }
+
+    [Fact]
+    public void ASwapOnTheFirstAreaOfALevelOfTwoAreasIsMade()
+    {
+        var host = Level(13);
+        var hint = HintManager.Instance.FindSwapHint();
+        Assert.Equal(1, hint.primaryPosition.boardIndex);
+
+        Swap(host, hint.primaryPosition, hint.targetPosition);
+        host.Wait(3);
+        Assert.Equal("24", Moves());
+    }
 }
