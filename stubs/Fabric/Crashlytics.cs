@@ -1,13 +1,8 @@
-// Stand-in for Fabric Crashlytics (Fabric.Crashlytics): records the user identifier it is given.
+// Stand-in for Fabric Crashlytics (Fabric.Crashlytics): takes the user identifier and does nothing with it.
 namespace Fabric.Crashlytics
 {
     public static class Crashlytics
     {
-        public static string UserIdentifier { get; private set; }
-
-        public static void SetUserIdentifier(string identifier)
-        {
-            UserIdentifier = identifier;
-        }
+        public static void SetUserIdentifier(string identifier) { }
     }
 }

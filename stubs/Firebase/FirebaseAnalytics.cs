@@ -1,13 +1,8 @@
-// Stand-in for Firebase Analytics (Firebase.Analytics): records the user id it is given.
+// Stand-in for Firebase Analytics (Firebase.Analytics): takes the user id and does nothing with it.
 namespace Firebase.Analytics
 {
     public static class FirebaseAnalytics
     {
-        public static string UserId { get; private set; }
-
-        public static void SetUserId(string userId)
-        {
-            UserId = userId;
-        }
+        public static void SetUserId(string userId) { }
     }
 }

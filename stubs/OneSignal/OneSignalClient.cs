@@ -1,15 +1,8 @@
-// Stand-in for the OneSignal push service SDK: records the app it was started for.
+// Stand-in for the OneSignal push service SDK: takes the app it is started for and does nothing with it.
 namespace OneSignal
 {
     public static class OneSignalClient
     {
-        public static string AppId { get; private set; }
-        public static string GoogleProjectNumber { get; private set; }
-
-        public static void Init(string appId, string googleProjectNumber)
-        {
-            AppId = appId;
-            GoogleProjectNumber = googleProjectNumber;
-        }
+        public static void Init(string appId, string googleProjectNumber) { }
     }
 }

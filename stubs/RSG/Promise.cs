@@ -26,17 +26,6 @@ namespace RSG
 
         public PromiseState CurState { get; private set; }
 
-        /// <summary>Called with an exception that no handler took (the default logs it through the engine).</summary>
-        public static event EventHandler<ExceptionEventArgs> UnhandledException;
-
-        public Promise() { }
-
-        public Promise(Action<Action, Action<Exception>> resolver)
-        {
-            try { resolver(Resolve, Reject); }
-            catch (Exception e) { Reject(e); }
-        }
-
         public static IPromise Resolved() { var p = new Promise(); p.Resolve(); return p; }
 
         public static IPromise Rejected(Exception e) { var p = new Promise(); p.Reject(e); return p; }
@@ -111,18 +100,12 @@ namespace RSG
             Subscribe(() =>
             {
                 try { onResolved?.Invoke(); }
-                catch (Exception e) { PropagateUnhandled(e); }
+                catch (Exception e) { UnityEngine.Debug.LogException(e); }
             }, e =>
             {
                 if (onRejected != null) onRejected(e);
-                else PropagateUnhandled(e);
+                else UnityEngine.Debug.LogException(e);
             });
-        }
-
-        static void PropagateUnhandled(Exception e)
-        {
-            if (UnhandledException != null) UnhandledException(null, new ExceptionEventArgs(e));
-            else UnityEngine.Debug.LogException(e);
         }
 
         public static IPromise All(params IPromise[] promises) => All((IEnumerable<IPromise>)promises);
@@ -138,14 +121,5 @@ namespace RSG
                     e => { if (result.CurState == PromiseState.Pending) result.Reject(e); });
             return result;
         }
-
-        public static IPromise Sequence(IEnumerable<Func<IPromise>> steps) =>
-            steps.Aggregate(Resolved(), (prev, step) => prev.Then(step));
-    }
-
-    public class ExceptionEventArgs : EventArgs
-    {
-        public ExceptionEventArgs(Exception e) { Exception = e; }
-        public Exception Exception { get; }
     }
 }

@@ -8,9 +8,8 @@ namespace UnityEngine
     [Serializable]
     public struct Keyframe
     {
-        public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0; }
-        public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     [Serializable]
@@ -21,14 +20,11 @@ namespace UnityEngine
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { m_Keys.AddRange(keys.OrderBy(k => k.time)); }
 
-        public Keyframe[] keys { get => m_Keys.ToArray(); set => m_Keys = value.OrderBy(k => k.time).ToList(); }
-        public int length => m_Keys.Count;
-        public Keyframe this[int i] => m_Keys[i];
+        public Keyframe[] keys => m_Keys.ToArray();
 
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-        public int AddKey(Keyframe key)
+        public int AddKey(float time, float value)
         {
+            var key = new Keyframe(time, value);
             if (m_Keys.Any(k => k.time == key.time)) return -1;
             m_Keys.Add(key);
             m_Keys = m_Keys.OrderBy(k => k.time).ToList();
@@ -47,7 +43,5 @@ namespace UnityEngine
                 }
             return m_Keys[m_Keys.Count - 1].value;
         }
-
-        public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
     }
 }

@@ -31,7 +31,6 @@ namespace UnityEngine
     public class AnimatorState
     {
         public string Name;
-        public string Tag;
         public float Length = 1f;
         public bool Loop;
         public readonly List<(float time, string function)> Events = new List<(float, string)>();
@@ -47,12 +46,6 @@ namespace UnityEngine
             Transitions.Add(new AnimatorTransition { Target = state, Trigger = trigger, ExitTime = exitTime ?? (trigger == null ? 1f : (float?)null) });
             return this;
         }
-
-        public AnimatorState WhenBool(string state, string parameter, bool value)
-        {
-            Transitions.Add(new AnimatorTransition { Target = state, Bool = parameter, BoolValue = value });
-            return this;
-        }
     }
 
     public class AnimationClip : Object
@@ -62,22 +55,15 @@ namespace UnityEngine
 
     public class AnimatorTransition
     {
-        public string Target, Trigger, Bool;
-        public bool BoolValue;
+        public string Target, Trigger;
         public float? ExitTime;
     }
 
     public struct AnimatorStateInfo
     {
-        internal string Name, StateTag;
+        internal string Name;
         public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
-        public bool loop { get; internal set; }
-        public float speed => 1f;
         public bool IsName(string name) => Name == name || name.EndsWith("." + Name);
-        public bool IsTag(string tag) => StateTag == tag;
-        public int shortNameHash => Animator.StringToHash(Name);
-        public int fullPathHash => Animator.StringToHash("Base Layer." + Name);
     }
 
     public class StateMachineBehaviour : ScriptableObject
@@ -99,7 +85,6 @@ namespace UnityEngine
 
         public float speed { get; set; } = 1f;
         public bool isInitialized => m_Controller != null;
-        public bool applyRootMotion { get; set; }
 
         public RuntimeAnimatorController runtimeAnimatorController
         {
@@ -107,16 +92,10 @@ namespace UnityEngine
             set { m_Controller = value; _behaviours = null; _state = null; _entered = false; }
         }
 
-        public static int StringToHash(string name) => name == null ? 0 : name.GetHashCode();
-
         public void SetTrigger(string name) => _triggers.Add(name);
-        public void ResetTrigger(string name) => _triggers.Remove(name);
         public void SetBool(string name, bool v) => _params[name] = v;
-        public bool GetBool(string name) => Param(name) is bool b && b;
         public void SetFloat(string name, float v) => _params[name] = v;
         public float GetFloat(string name) => Param(name) is float f ? f : 0f;
-        public void SetInteger(string name, int v) => _params[name] = v;
-        public int GetInteger(string name) => Param(name) is int i ? i : 0;
 
         object Param(string name) => _params.TryGetValue(name, out var v) ? v : m_Controller != null && m_Controller.Parameters.TryGetValue(name, out v) ? v : null;
 
@@ -144,7 +123,7 @@ namespace UnityEngine
 
         AnimatorStateInfo Info() => _state == null ? default : new AnimatorStateInfo
         {
-            Name = _state.Name, StateTag = _state.Tag, length = _state.Length, loop = _state.Loop,
+            Name = _state.Name,
             normalizedTime = _state.Length > 0 ? _time / _state.Length : 1f,
         };
 
@@ -218,10 +197,7 @@ namespace UnityEngine
         {
             foreach (var t in _state.Transitions)
             {
-                bool ok;
-                if (t.Trigger != null) ok = _triggers.Contains(t.Trigger);
-                else if (t.Bool != null) ok = GetBool(t.Bool) == t.BoolValue;
-                else ok = true;
+                var ok = t.Trigger == null || _triggers.Contains(t.Trigger);
                 if (t.ExitTime != null) ok &= allowExitTime && _time >= t.ExitTime.Value * _state.Length;
                 if (!ok) continue;
                 if (t.Trigger != null) _triggers.Remove(t.Trigger);

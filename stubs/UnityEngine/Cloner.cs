@@ -42,7 +42,7 @@ namespace UnityEngine
         {
             var go = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             go._activeSelf = src._activeSelf;
-            go.tag = src.tag; go.layer = src.layer;
+            go.tag = src.tag;
             map[src] = go;
             var t = go.transform;
             t.localPosition = src.transform.localPosition; t.localRotation = src.transform.localRotation; t.localScale = src.transform.localScale;

@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal MonoBehaviour Owner;
-        internal IEnumerator Routine;
         internal object Waiting;
         internal float WaitStart;
         internal int WaitFrame;
@@ -24,23 +23,12 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { Seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public void Reset() { }
-    }
-
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float _until;
-        public WaitForSecondsRealtime(float time) { _until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < _until;
     }
 
     public sealed class WaitUntil : CustomYieldInstruction

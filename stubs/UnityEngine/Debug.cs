@@ -10,20 +10,13 @@ namespace UnityEngine
         /// <summary>Where log lines go (not a Unity API): the console unless the host sets another.</summary>
         public static Action<LogType, string> Sink = (type, text) => Console.WriteLine(type == LogType.Log ? text : $"[{type}] {text}");
 
-        public static bool isDebugBuild => true;
-
         public static void Log(object message) => Sink(LogType.Log, message?.ToString() ?? "Null");
         public static void Log(object message, Object context) => Log(message);
         public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Sink(LogType.Warning, message?.ToString() ?? "Null");
         public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Sink(LogType.Error, message?.ToString() ?? "Null");
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception e) => Sink(LogType.Exception, e?.ToString());
-        public static void Assert(bool condition, object message = null) { if (!condition) Sink(LogType.Assert, message?.ToString() ?? "Assertion failed"); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0) { }
     }
 }

@@ -15,7 +15,7 @@ namespace UnityEngine
         static int _deferDepth;
         static readonly List<(Object obj, float at)> _destroyQueue = new List<(Object, float)>();
         static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        static readonly List<(MonoBehaviour owner, string method, float at, float repeat)> _invokes = new List<(MonoBehaviour, string, float, float)>();
+        static readonly List<(MonoBehaviour owner, string method, float at)> _invokes = new List<(MonoBehaviour, string, float)>();
         static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
         internal static bool BuildingAsset;
 
@@ -193,7 +193,7 @@ namespace UnityEngine
             {
                 if (c is MonoBehaviour mb) StopCoroutines(mb);
                 if (c._awoken && c is MonoBehaviour) Call(c, "OnDestroy");
-                CancelInvoke(c as MonoBehaviour, null);
+                CancelInvoke(c as MonoBehaviour);
                 c._destroyed = true;
             }
             go._destroyed = true;
@@ -228,7 +228,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { Owner = owner, Routine = routine };
+            var co = new Coroutine { Owner = owner };
             if (routine == null) { co.Done = true; return co; }
             co.Stack.Push(routine);
             _coroutines.Add(co);
@@ -237,9 +237,9 @@ namespace UnityEngine
             return co.Done ? null : co;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine co, IEnumerator routine)
+        internal static void StopCoroutine(MonoBehaviour owner, Coroutine co)
         {
-            foreach (var c in _coroutines.Where(c => c.Owner == (object)owner && (c == co || (routine != null && c.Routine == routine))).ToList()) Finish(c);
+            foreach (var c in _coroutines.Where(c => c.Owner == (object)owner && c == co).ToList()) Finish(c);
         }
 
         internal static void StopCoroutines(MonoBehaviour owner)
@@ -301,14 +301,11 @@ namespace UnityEngine
 
         // --- Invoke ---
 
-        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat) =>
-            _invokes.Add((owner, method, Time.time + time, repeat));
+        internal static void Invoke(MonoBehaviour owner, string method, float time) =>
+            _invokes.Add((owner, method, Time.time + time));
 
-        internal static void CancelInvoke(MonoBehaviour owner, string method) =>
-            _invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            _invokes.Any(i => ReferenceEquals(i.owner, owner) && i.method == method);
+        internal static void CancelInvoke(MonoBehaviour owner) =>
+            _invokes.RemoveAll(i => ReferenceEquals(i.owner, owner));
 
         static void RunInvokes()
         {
@@ -316,7 +313,6 @@ namespace UnityEngine
             {
                 _invokes.Remove(inv);
                 if (inv.owner == null) continue;
-                if (inv.repeat > 0) _invokes.Add((inv.owner, inv.method, inv.at + inv.repeat, inv.repeat));
                 if (inv.owner.isActiveAndEnabled) Call(inv.owner, inv.method);
             }
         }

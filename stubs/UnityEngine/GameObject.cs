@@ -35,7 +35,6 @@ namespace UnityEngine
         public Transform transform => _transform;
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public bool CompareTag(string t) => tag == t;
 
         public Scene scene { get { var root = transform.root.gameObject; return root._scene != null ? new Scene(root._scene) : default; } }
@@ -137,9 +136,5 @@ namespace UnityEngine
                 if (t == null || t.name != parts[i]) return false;
             return !fromRoot || t == null;
         }
-
-        public static GameObject FindWithTag(string tag) => Engine.Live.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Live.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
 }

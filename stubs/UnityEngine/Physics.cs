@@ -7,9 +7,7 @@ namespace UnityEngine
     {
         [SerializeField] bool m_Enabled = true;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public bool isTrigger { get; set; }
         public virtual Bounds bounds => new Bounds(transform.position, transform.lossyScale);
-        public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
     }
 
     public class BoxCollider : Collider
@@ -19,33 +17,12 @@ namespace UnityEngine
         public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size));
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.one * radius * 2 * transform.lossyScale.x);
-    }
-
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f, height = 2f;
-        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, new Vector3(radius * 2, height, radius * 2)));
-    }
-
-    public class MeshCollider : Collider { }
-
     public class Collider2D : Behaviour { }
-    public class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; }
-    public class Rigidbody : Component { public bool isKinematic { get; set; } public Vector3 velocity { get; set; } }
-    public class Rigidbody2D : Component { }
+    public class Rigidbody : Component { }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform => collider?.transform;
     }
 
     public static class Physics
@@ -60,12 +37,10 @@ namespace UnityEngine
                 if (c.bounds.IntersectRay(ray, out var d) && d <= maxDistance && d < best)
                 {
                     best = d;
-                    hit = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
+                    hit = new RaycastHit { collider = c };
                 }
             return hit.collider != null;
         }
-
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask) => Raycast(ray, out hit, maxDistance);
 
         public static Collider[] OverlapSphere(Vector3 position, float radius) =>
             Active().Where(c =>

@@ -23,7 +23,7 @@ namespace UnityEngine
         /// <summary>Registers a prefab, controller or asset under a resource path (the host's part; not a Unity API).</summary>
         public static void Register(string path, Object asset) => _registered[path] = asset;
 
-        static bool IsArt(Type t) => typeof(Sprite).IsAssignableFrom(t) || typeof(U2D.SpriteAtlas).IsAssignableFrom(t) || typeof(AudioClip).IsAssignableFrom(t) || typeof(Font).IsAssignableFrom(t) || typeof(Texture).IsAssignableFrom(t);
+        static bool IsArt(Type t) => typeof(Sprite).IsAssignableFrom(t) || typeof(U2D.SpriteAtlas).IsAssignableFrom(t) || typeof(AudioClip).IsAssignableFrom(t) || typeof(Font).IsAssignableFrom(t);
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
@@ -68,8 +68,6 @@ namespace UnityEngine
         }
 
         public static void UnloadUnusedAssets() { }
-
-        public static void UnloadAsset(Object asset) { }
 
         /// <summary>Reads an asset's serialized fields from JSON, as Unity's serializer does.</summary>
         public static object FromJson(string json, Type type)
@@ -130,16 +128,11 @@ namespace UnityEngine
         public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
 
-    public class Texture : Object { public int width => 1; public int height => 1; }
-    public class Texture2D : Texture { }
-    public class Sprite : Object { public Rect rect => new Rect(0, 0, 1, 1); public Bounds bounds => new Bounds(Vector3.zero, Vector3.one); public Texture2D texture => null; }
+    public class Sprite : Object { public Bounds bounds => new Bounds(Vector3.zero, Vector3.one); }
     public class AudioClip : Object { public float length => 1f; }
     public class Font : Object { }
-    public class Material : Object { }
-    public class Mesh : Object { }
 }
 
 namespace UnityEngine

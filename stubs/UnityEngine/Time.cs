@@ -8,27 +8,24 @@ namespace UnityEngine
 
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float realtimeSinceStartup => unscaledTime;
         public static float timeSinceLevelLoad => time - LevelLoadTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }
         internal static float LevelLoadTime;
 
         internal static void Advance()
         {
             frameCount++;
-            unscaledDeltaTime = FrameStep;
             deltaTime = FrameStep * timeScale;
-            unscaledTime += unscaledDeltaTime;
+            unscaledTime += FrameStep;
             time += deltaTime;
         }
 
         internal static void Reset()
         {
-            timeScale = 1; deltaTime = unscaledDeltaTime = time = unscaledTime = LevelLoadTime = 0; frameCount = 0;
+            timeScale = 1; deltaTime = time = unscaledTime = LevelLoadTime = 0; frameCount = 0;
         }
     }
 }

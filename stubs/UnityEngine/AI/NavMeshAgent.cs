@@ -10,16 +10,11 @@ namespace UnityEngine.AI
         static bool _hooked;
 
         public float speed { get; set; } = 3.5f;
-        public float angularSpeed { get; set; } = 120f;
-        public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
         public bool isStopped { get; set; }
-        public bool updateRotation { get; set; } = true;
         public bool pathPending => false;
         public bool hasPath => _hasPath;
-        public bool isOnNavMesh => true;
         public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
-        public Vector3 destination { get => _destination; set => SetDestination(value); }
         public Vector3 velocity { get; private set; }
         public Vector3 desiredVelocity => _hasPath && !isStopped ? (_destination - transform.position).normalized * speed : Vector3.zero;
         public float remainingDistance => _hasPath ? Vector3.Distance(transform.position, _destination) : 0f;
@@ -31,10 +26,6 @@ namespace UnityEngine.AI
             _hasPath = true;
             return true;
         }
-
-        public void ResetPath() { _hasPath = false; velocity = Vector3.zero; }
-
-        public bool Warp(Vector3 position) { transform.position = position; _hasPath = false; return true; }
 
         static void MoveAll()
         {
@@ -49,7 +40,7 @@ namespace UnityEngine.AI
             var next = Vector3.MoveTowards(pos, _destination, speed * dt);
             velocity = dt > 0 ? (next - pos) / dt : Vector3.zero;
             transform.position = next;
-            if (updateRotation && (next - pos).sqrMagnitude > 1e-8f)
+            if ((next - pos).sqrMagnitude > 1e-8f)
             {
                 var flat = next - pos; flat.y = 0;
                 if (flat.sqrMagnitude > 1e-8f) transform.rotation = Quaternion.LookRotation(flat);

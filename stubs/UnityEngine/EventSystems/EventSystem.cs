@@ -7,23 +7,11 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
-    public class BaseEventData { }
-
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
         public PointerEventData(EventSystem eventSystem) { }
-        public Vector2 position { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public Vector2 delta { get; set; }
-        public int pointerId { get; set; }
         public GameObject pointerPress { get; set; }
-        public GameObject pointerCurrentRaycast { get; set; }
     }
 
     public class EventSystem : MonoBehaviour
@@ -33,13 +21,9 @@ namespace UnityEngine.EventSystems
 
         public static EventSystem current => FindObjectOfType<EventSystem>();
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
         public bool IsPointerOverGameObject() => PointerTarget != null;
 
         public bool IsPointerOverGameObject(int pointerId) => PointerTarget != null;
-
-        public void SetSelectedGameObject(GameObject go) => currentSelectedGameObject = go;
     }
 
     public static class ExecuteEvents

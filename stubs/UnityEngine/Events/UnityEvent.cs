@@ -36,7 +36,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> _listeners = new List<UnityAction>();
         public void AddListener(UnityAction a) => _listeners.Add(a);
-        public void RemoveListener(UnityAction a) => _listeners.Remove(a);
         public void Invoke() { InvokePersistent(); foreach (var l in _listeners.ToList()) l(); }
         protected override void Clear() => _listeners.Clear();
     }
@@ -46,7 +45,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> a) => _listeners.Add(a);
-        public void RemoveListener(UnityAction<T0> a) => _listeners.Remove(a);
         public void Invoke(T0 arg) { InvokePersistent(arg); foreach (var l in _listeners.ToList()) l(arg); }
         protected override void Clear() => _listeners.Clear();
     }

@@ -9,8 +9,6 @@ namespace UnityEngine.SceneManagement
 
     internal sealed class SceneData
     {
-        static int _next;
-        public readonly int Handle = ++_next;
         public string Name;
         public bool Loaded;
         public readonly List<GameObject> Roots = new List<GameObject>();
@@ -22,16 +20,13 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { Data = data; }
 
         public string name => Data?.Name;
-        public bool isLoaded => Data != null && Data.Loaded;
-        public int handle => Data?.Handle ?? 0;
-        public int rootCount => Data?.Roots.Count ?? 0;
         public bool IsValid() => Data != null;
         public GameObject[] GetRootGameObjects() => Data?.Roots.Where(g => !g._destroyed).ToArray() ?? new GameObject[0];
 
         public static bool operator ==(Scene a, Scene b) => a.Data == b.Data;
         public static bool operator !=(Scene a, Scene b) => a.Data != b.Data;
         public override bool Equals(object o) => o is Scene s && s == this;
-        public override int GetHashCode() => handle;
+        public override int GetHashCode() => Data?.GetHashCode() ?? 0;
     }
 
     public static class SceneManager
@@ -41,10 +36,6 @@ namespace UnityEngine.SceneManagement
         static readonly List<(AsyncOperation op, Action run)> _pending = new List<(AsyncOperation, Action)>();
         static SceneData _active, _building;
         internal static SceneData DontDestroyScene = new SceneData { Name = "DontDestroyOnLoad", Loaded = true };
-
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         /// <summary>Registers how a scene is built (not a Unity API; the host's part).</summary>
         public static void RegisterBuilder(string sceneName, Action build) => _builders[sceneName] = build;
@@ -66,9 +57,7 @@ namespace UnityEngine.SceneManagement
         public static bool SetActiveScene(Scene scene)
         {
             if (scene.Data == null || !scene.Data.Loaded || !_scenes.Contains(scene.Data)) return false;
-            var old = _active;
             _active = scene.Data;
-            if (old != _active) activeSceneChanged?.Invoke(new Scene(old), scene);
             return true;
         }
 
@@ -102,7 +91,6 @@ namespace UnityEngine.SceneManagement
             scene.Loaded = true;
             if (_active == null || mode == LoadSceneMode.Single) { _active = scene; Time.LevelLoadTime = Time.time; }
             Engine.EndDefer();
-            sceneLoaded?.Invoke(new Scene(scene), mode);
         }
 
         public static AsyncOperation UnloadSceneAsync(string name) => UnloadSceneAsync(GetSceneByName(name));
@@ -122,7 +110,6 @@ namespace UnityEngine.SceneManagement
             scene.Loaded = false;
             _scenes.Remove(scene);
             if (_active == scene) _active = _scenes.FirstOrDefault();
-            sceneUnloaded?.Invoke(new Scene(scene));
         }
 
         /// <summary>Runs the pending loads and unloads (the engine does at the end of each frame; the host once for the first scene).</summary>
@@ -141,7 +128,6 @@ namespace UnityEngine.SceneManagement
         {
             _scenes.Clear(); _pending.Clear(); _active = null; _building = null;
             DontDestroyScene = new SceneData { Name = "DontDestroyOnLoad", Loaded = true };
-            sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
         }
     }
 }

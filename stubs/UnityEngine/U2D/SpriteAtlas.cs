@@ -12,7 +12,5 @@ namespace UnityEngine.U2D
             if (!_sprites.TryGetValue(name, out var s)) _sprites[name] = s = new Sprite { name = name };
             return s;
         }
-
-        public int spriteCount => _sprites.Count;
     }
 }

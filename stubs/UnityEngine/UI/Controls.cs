@@ -13,11 +13,7 @@ namespace UnityEngine.UI
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
         public Font font { get => m_Font; set => m_Font = value; }
         public int fontSize { get; set; } = 14;
-        public TextAnchor alignment { get; set; }
-        public bool resizeTextForBestFit { get; set; }
-        public float preferredWidth => new TextGenerator().GetPreferredWidth(text, GetGenerationSettings(Vector2.zero));
-        public float preferredHeight => fontSize * 1.2f;
-        public TextGenerationSettings GetGenerationSettings(Vector2 extents) => new TextGenerationSettings { font = font, fontSize = fontSize, scaleFactor = 1f, generationExtents = extents };
+        public TextGenerationSettings GetGenerationSettings(Vector2 extents) => new TextGenerationSettings { fontSize = fontSize, scaleFactor = 1f };
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -44,8 +40,6 @@ namespace UnityEngine.UI
             set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
         }
 
-        public void SetIsOnWithoutNotify(bool value) => m_IsOn = value;
-
         public void OnPointerClick(PointerEventData eventData)
         {
             if (isActiveAndEnabled && interactable) isOn = !isOn;
@@ -55,12 +49,9 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [SerializeField] string m_Text = "";
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
         public Text textComponent;
-        public int characterLimit;
 
         public string text
         {
@@ -68,7 +59,6 @@ namespace UnityEngine.UI
             set
             {
                 value = value ?? "";
-                if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
                 if (m_Text == value) return;
                 m_Text = value;
                 if (textComponent != null) textComponent.text = value;
@@ -76,8 +66,8 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>What typing into the field and leaving it does (the host's input).</summary>
-        public void Type(string value) { text = value; onEndEdit.Invoke(m_Text); }
+        /// <summary>What typing into the field does (the host's input).</summary>
+        public void Type(string value) => text = value;
     }
 
     public class Dropdown : Selectable
@@ -85,7 +75,6 @@ namespace UnityEngine.UI
         [Serializable] public class OptionData
         {
             public string text;
-            public Sprite image;
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
         }
@@ -111,25 +100,13 @@ namespace UnityEngine.UI
         }
 
         public void AddOptions(List<string> list) { foreach (var s in list) options.Add(new OptionData(s)); }
-        public void AddOptions(List<OptionData> list) => options.AddRange(list);
         public void ClearOptions() { options.Clear(); m_Value = 0; }
         public void RefreshShownValue() { if (captionText != null && m_Value < options.Count) captionText.text = options[m_Value].text; }
-    }
-
-    public class ScrollRect : MonoBehaviour
-    {
-        public RectTransform content;
-        public float verticalNormalizedPosition { get; set; }
-        public float horizontalNormalizedPosition { get; set; }
     }
 
     public class LayoutElement : MonoBehaviour
     {
         public float preferredWidth { get; set; } = -1;
-        public float preferredHeight { get; set; } = -1;
-        public float minWidth { get; set; } = -1;
-        public float minHeight { get; set; } = -1;
-        public bool ignoreLayout { get; set; }
     }
 
     public class LayoutGroup : MonoBehaviour
@@ -137,19 +114,12 @@ namespace UnityEngine.UI
         public TextAnchor childAlignment { get; set; }
     }
 
-    public class HorizontalOrVerticalLayoutGroup : LayoutGroup { public float spacing { get; set; } }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class GridLayoutGroup : LayoutGroup { }
-    public class ContentSizeFitter : MonoBehaviour { }
-    public class CanvasScaler : MonoBehaviour { public Vector2 referenceResolution { get; set; } = new Vector2(1080, 1920); }
-    public class GraphicRaycaster : MonoBehaviour { }
-    public class Mask : MonoBehaviour { }
+    public class VerticalLayoutGroup : LayoutGroup { }
+    public class CanvasScaler : MonoBehaviour { }
 
     public static class LayoutRebuilder
     {
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 }
 
@@ -159,10 +129,8 @@ namespace UnityEngine
 
     public struct TextGenerationSettings
     {
-        public Font font;
         public int fontSize;
         public float scaleFactor;
-        public Vector2 generationExtents;
     }
 
     /// <summary>Text measuring without fonts: each character is taken as 0.6 of the font size wide.</summary>
@@ -170,7 +138,5 @@ namespace UnityEngine
     {
         public float GetPreferredWidth(string str, TextGenerationSettings settings) =>
             (str ?? "").Length * settings.fontSize * 0.6f * (settings.scaleFactor == 0 ? 1 : settings.scaleFactor);
-
-        public float GetPreferredHeight(string str, TextGenerationSettings settings) => settings.fontSize * 1.2f;
     }
 }
