@@ -20,7 +20,7 @@ namespace com.calnero.puzzlecafe
         [Inject] private AreaDataManager _areaDataManager;
         [Inject] private ItemDataManager _itemDataManager;
         [Inject] private LocatorLoader _locatorLoader;
-        [Inject(Optional = true)] private SceneResourceHolder _sceneResourceHolder;
+        [Inject] private SceneResourceHolder _sceneResourceHolder;
         [Inject] private SkinInfoManager _skinInfoManager;
         [Inject] private ItemInteractionManager _itemInteractionManager;
         [Inject] private AtlasManager _atlasManager;
@@ -54,7 +54,7 @@ namespace com.calnero.puzzlecafe
                 return;
             }
 
-            GameObject go = Object.Instantiate(area.GetTemplate(), _sceneResourceHolder != null ? _sceneResourceHolder.ItemRoot : null, false);
+            GameObject go = Object.Instantiate(area.GetTemplate(), _sceneResourceHolder.ItemRoot, false);
             go.name = area.templateName;
             _container.InjectGameObject(go);
             MapArea mapArea = go.GetComponent<MapArea>();
