@@ -69,7 +69,14 @@ public class DialogWindow : MonoBehaviour
         
         var commonData = DataManager.Instance.GetFluxData<FluxCommonData>("Common");
         instance.Speech.Fill(LocalizationManager.Instance.GetLocalizedString(speech.text, "PlayerName",commonData.Name,"PetName", commonData.PetName), speech.side);
-        if (string.IsNullOrEmpty(speech.BackgroundName)) instance.RightBackground.Hide(); else instance.RightBackground.Fill(speech.BackgroundName);
+        if (string.IsNullOrEmpty(speech.BackgroundName))
+        {
+            instance.RightBackground.Hide();
+        }
+        else
+        {
+            instance.RightBackground.Fill(speech.BackgroundName);
+        }
 
         // Takes the number after the first underscore of the text key for logging, e.g. "D_12_a"
         // gives 12. A key with no underscore throws here.

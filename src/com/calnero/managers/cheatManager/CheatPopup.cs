@@ -52,22 +52,25 @@ namespace com.calnero.managers.cheatManager
 
         private void AddArgument(Transform row, CheatArgumentBase argument)
         {
-            if (argument is CheatArgumentButton button)
+            if (argument is CheatArgumentButton)
             {
+                CheatArgumentButton button = argument as CheatArgumentButton;
                 Button view = Instantiate(buttonPrefab, row);
                 view.name = button.Key;
                 view.GetComponentInChildren<Text>().text = button.Key;
                 view.onClick.AddListener(() => button.Callback());
             }
-            else if (argument is CheatArgumentBool flag)
+            else if (argument is CheatArgumentBool)
             {
+                CheatArgumentBool flag = argument as CheatArgumentBool;
                 Toggle view = Instantiate(togglePrefab, row);
                 view.name = flag.Key;
                 view.isOn = flag.Value;
                 _reads.Add(() => flag.Value = view.isOn);
             }
-            else if (argument is CheatArgumentDropdown choice)
+            else if (argument is CheatArgumentDropdown)
             {
+                CheatArgumentDropdown choice = argument as CheatArgumentDropdown;
                 Dropdown view = Instantiate(dropdownPrefab, row);
                 view.name = choice.Key;
                 view.options = choice.Options.ConvertAll(option => new Dropdown.OptionData(option));
@@ -85,13 +88,20 @@ namespace com.calnero.managers.cheatManager
 
         private static string Text(CheatArgumentBase argument)
         {
-            switch (argument)
+            if (argument is CheatArgumentInt)
             {
-                case CheatArgumentInt number: return number.Value?.ToString(CultureInfo.InvariantCulture) ?? "";
-                case CheatArgumentFloat number: return number.Value?.ToString(CultureInfo.InvariantCulture) ?? "";
-                case CheatArgumentString text: return text.Value ?? "";
-                default: return "";
+                return (argument as CheatArgumentInt).Value?.ToString(CultureInfo.InvariantCulture) ?? "";
             }
+            else if (argument is CheatArgumentFloat)
+            {
+                return (argument as CheatArgumentFloat).Value?.ToString(CultureInfo.InvariantCulture) ?? "";
+            }
+            else if (argument is CheatArgumentString)
+            {
+                return (argument as CheatArgumentString).Value ?? "";
+            }
+
+            return "";
         }
 
         /// <summary>
@@ -99,17 +109,17 @@ namespace com.calnero.managers.cheatManager
         /// </summary>
         private static void Read(CheatArgumentBase argument, string text)
         {
-            switch (argument)
+            if (argument is CheatArgumentInt)
             {
-                case CheatArgumentInt number:
-                    number.Value = int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : (int?) null;
-                    break;
-                case CheatArgumentFloat number:
-                    number.Value = float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : (float?) null;
-                    break;
-                case CheatArgumentString value:
-                    value.Value = text;
-                    break;
+                (argument as CheatArgumentInt).Value = int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : (int?) null;
+            }
+            else if (argument is CheatArgumentFloat)
+            {
+                (argument as CheatArgumentFloat).Value = float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : (float?) null;
+            }
+            else if (argument is CheatArgumentString)
+            {
+                (argument as CheatArgumentString).Value = text;
             }
         }
     }
