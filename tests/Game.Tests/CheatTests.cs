@@ -74,8 +74,6 @@ public class CheatTests
         PlayerPrefs.SetString("SocialGiftTempData", "{}");
         host.Execute("click CheatGift/Clear Gift Counters");
         Assert.False(PlayerPrefs.HasKey("SocialGiftTempData"));
-        host.Execute("click CheatGarbageCollect/Apply");
-        host.Execute("click CheatCustomer/Apply");
 
         host.Execute("click CheatCutscene/DuckIdle");
         host.Wait(0.5f);

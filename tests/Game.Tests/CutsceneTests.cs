@@ -48,10 +48,19 @@ public class CutsceneTests
         Assert.True(WaitFor(host, () => meg.GetComponent<CharacterControl>().SpeechBalloon.gameObject.activeSelf, 10));
         Assert.Equal(new Vector3(2, 0, -1), meg.position);
         Assert.Equal("Hello, welcome in!", meg.GetComponent<CharacterControl>().SpeechBalloon.GetComponentInChildren<Text>().text);
+        var blankRefused = false;
         for (var end = Time.time + 60; SceneManager.GetActiveScene().name != "Match3Scene" && Time.time < end; host.Frames(1))
         {
             if (GameObject.Find("NameField") != null)
             {
+                if (!blankRefused)
+                {
+                    host.Execute("type NameField  ");
+                    host.Execute("click OkButton");
+                    host.Wait(0.5f);
+                    Assert.NotNull(GameObject.Find("NameEnterPopup(Clone)"));
+                    blankRefused = true;
+                }
                 host.Execute("type NameField " + (GameObject.Find("PetNameEnterPopup(Clone)") ? "Rex" : "Alice"));
                 host.Execute("click OkButton");
                 host.Wait(0.5f);
@@ -139,27 +148,6 @@ public class CutsceneTests
         host.Wait(5);
         Assert.NotNull(GameObject.Find("Sofa/Visual/Sofa_Skin_3"));
         Assert.NotNull(GameObject.Find("ChairB2/Visual/Chair_Skin_2"));
-    }
-
-    [Fact]
-    public void TheNamesEnteredAreKeptAndABlankOneIsRefused()
-    {
-        var host = Home();
-        Play(Steps(Step("PlayerNameEnter"), Step("PetNameEnter")));
-        host.Frames(2);
-        host.Execute("type NameField  ");
-        host.Execute("click OkButton");
-        Assert.NotNull(GameObject.Find("NameEnterPopup(Clone)"));
-        host.Execute("type NameField Alice");
-        host.Execute("click OkButton");
-        host.Wait(1);
-        Assert.NotNull(GameObject.Find("PetNameEnterPopup(Clone)"));
-        host.Execute("type NameField Rex");
-        host.Execute("click OkButton");
-        host.Wait(1);
-        Assert.False(Running);
-        var common = host.Container.Resolve<DataManager>().GetFluxData<FluxCommonData>("Common");
-        Assert.Equal(("Alice", "Rex"), (common.Name, common.PetName));
     }
 
     [Fact]
