@@ -99,7 +99,7 @@ namespace Host
             {
                 case "wait": Wait(Number(arg)); break;
                 case "frames": Frames((int)Number(arg)); break;
-                case "print": Console.Write(arg.Length > 0 ? Subtree(Require(arg), 0, new StringBuilder()) : Screen()); break;
+                case "print": Console.Write(arg.Length > 0 ? Subtree(Require(arg), 0, new StringBuilder()).ToString() : Screen()); break;
                 case "click": Click(Require(arg)); break;
                 case "tap": Tap(arg); break;
                 case "swipe":
@@ -288,14 +288,14 @@ namespace Host
         }
 
         /// <summary>An object's subtree, inactive parts included: each object's scale and each renderer's sprite and whether it is enabled.</summary>
-        static string Subtree(GameObject go, int depth, StringBuilder sb)
+        static StringBuilder Subtree(GameObject go, int depth, StringBuilder sb)
         {
             sb.Append(' ', depth * 2).Append(go.name).Append(go.activeSelf ? "" : " (inactive)").Append(" scale ").Append(go.transform.localScale.ToString("0.##"));
             foreach (var r in go.GetComponents<SpriteRenderer>()) sb.Append($" [{r.sprite?.name}{(r.enabled ? "" : ", off")}]");
             foreach (var i in go.GetComponents<Image>()) sb.Append($" [{i.sprite?.name}{(i.enabled ? "" : ", off")}]");
             sb.AppendLine();
             foreach (Transform child in go.transform) Subtree(child.gameObject, depth + 1, sb);
-            return sb.ToString();
+            return sb;
         }
 
         static void Describe(GameObject go, int depth, StringBuilder sb, bool root = false)
