@@ -305,7 +305,7 @@ namespace Host
             // Where the scene's world objects stand, and how far the camera sees.
             if (root && !(go.transform is RectTransform) && go.transform.position != Vector3.zero)
                 shown.Append(" @" + go.transform.position.ToString("0.#"));
-            if (go.GetComponent<Camera>() is Camera c && c.orthographic) shown.Append($" size {c.orthographicSize.ToString("0.##", CultureInfo.InvariantCulture)}");
+            if (go.GetComponent<Camera>() is Camera c) shown.Append($" size {c.orthographicSize.ToString("0.##", CultureInfo.InvariantCulture)}");
             foreach (var text in go.GetComponents<Text>().Where(t => t.enabled)) shown.Append($" \"{text.text}\"");
             foreach (var image in go.GetComponents<Image>().Where(t => t.enabled && t.sprite != null)) shown.Append($" [{image.sprite.name}]");
             if (go.GetComponent<Button>() is Button b) shown.Append(b.interactable ? " (button)" : " (button, off)");

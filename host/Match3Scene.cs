@@ -77,7 +77,6 @@ namespace Host
             var cameraObject = World("Main Camera", null, new Vector3(0, 0, -10), typeof(Camera));
             cameraObject.tag = "MainCamera";
             var camera = cameraObject.GetComponent<Camera>();
-            camera.orthographic = true;
             camera.orthographicSize = 5;
             Set(World("SceneResources", null, Vector3.zero, typeof(SceneResourceHolder)).GetComponent<SceneResourceHolder>(), "_mainCamera", camera);
             var background = World("Background", null, new Vector3(0, 0, 10), typeof(BackgroundFitter));

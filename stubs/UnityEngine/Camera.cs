@@ -5,10 +5,8 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        [SerializeField] bool m_Orthographic = true;
         [SerializeField] float m_OrthographicSize = 5f;
 
-        public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
         public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
         public float nearClipPlane { get; set; } = 0.3f;
         public int pixelWidth => Screen.width;
