@@ -89,7 +89,7 @@ namespace Host
 
         public void Wait(float seconds) => Engine.Run(seconds);
 
-        /// <summary>Runs one input line; false when the line asks to quit.</summary>
+        /// <summary>Runs one input line; false when the line quits or the game quit during it (Application.Quit).</summary>
         public bool Execute(string line)
         {
             var parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
@@ -139,10 +139,11 @@ namespace Host
                     var to = SquareOnScreen(ends, 2);
                     Swipe(new[] { from.x, from.y, to.x, to.y });
                     break;
-                case "quit": Application.Quit(); Backend?.Stop(); Content?.Stop(); return false;
+                case "quit": Application.Quit(); break;
                 default: throw new ArgumentException("unknown command: " + parts[0] + " (wait S, frames N, print [NAME], click NAME, tap NAME|X Y, hold NAME|X Y [S], swipe X1 Y1|NAME X2 Y2, pinch X Y D1 D2, type NAME TEXT, key NAME, choose NAME OPTION, menu NAME ITEM, board, square C R, swap C1 R1 C2 R2, quit)");
             }
-            return true;
+            if (!Application.QuitRequested) return true;
+            Backend?.Stop(); Content?.Stop(); return false;
         }
 
         /// <summary>Runs the context menu item of that name on a component of the object, as the editor's menu does.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (UnityEngine): application and screen facts, set by the host.
+// Stand-in for Unity's engine (UnityEngine): application and screen facts, set by the host; Quit is recorded for the host to end the run.
 namespace UnityEngine
 {
     public enum RuntimePlatform { WindowsEditor, LinuxPlayer, Android, IPhonePlayer, OSXEditor }
@@ -13,7 +13,10 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = 30;
         public static ApplicationInstallMode installMode { get; set; } = ApplicationInstallMode.DeveloperBuild;
 
-        public static void Quit() { }
+        /// <summary>Set by Quit: the host ends the run after the input line during which the game asked to quit.</summary>
+        public static bool QuitRequested { get; internal set; }
+
+        public static void Quit() => QuitRequested = true;
     }
 
     public static class Screen

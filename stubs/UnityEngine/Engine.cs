@@ -76,6 +76,7 @@ namespace UnityEngine
             SceneManager.ResetScenes();
             MouseEvents.Reset();
             Time.Reset();
+            Application.QuitRequested = false;
         }
 
         static IEnumerable<MonoBehaviour> Behaviours() => Live.SelectMany(g => g.Components).OfType<MonoBehaviour>();

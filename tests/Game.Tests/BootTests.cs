@@ -56,4 +56,14 @@ public class BootTests
         Assert.False(host.Container.Resolve<FluxManager>().IsReady());
         Assert.Equal("PreLoader", SceneManager.GetActiveScene().name);
     }
+
+    [Fact]
+    public void AKeptPlayerTheBackendNoLongerHoldsIsAskedAtHomeToRestartAndOkQuitsTheGame()
+    {
+        var host = HomeSceneTests.Home(before: h => h.Backend.Change(s => s["users"] = new Newtonsoft.Json.Linq.JObject()));
+
+        Assert.NotNull(host.Find("ConfirmationPopup(Clone)"));
+        Assert.False(PlayerPrefs.HasKey("FluxAppUserID"));
+        Assert.False(host.Execute("click OkButton"));
+    }
 }

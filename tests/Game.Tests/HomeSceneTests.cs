@@ -280,6 +280,22 @@ public class HomeSceneTests
     }
 
     [Fact]
+    public void TheBackKeyClosesTheTopPopupAndWithNoPopupOpenDoesNothing()
+    {
+        var host = Home();
+        var logs = BootTests.CaptureLogs();
+        host.Execute("click TasksButton");
+        Assert.NotNull(host.Find("TasksPopup(Clone)"));
+
+        host.Execute("key Escape");
+        host.Wait(1);
+        Assert.Null(host.Find("TasksPopup(Clone)"));
+        host.Execute("key Escape");
+        Assert.NotNull(host.Find("TasksButton"));
+        Assert.DoesNotContain(logs, l => l.Contains("Exception"));
+    }
+
+    [Fact]
     public void TheCharacterTestSceneHasAButtonPerClipAndAClickedTargetCallsTheCharacter()
     {
         var host = LoadingTests.NewHost();
