@@ -109,7 +109,7 @@ namespace Match3
                 MetricsManager.Instance.RecordBoosterUse(boosterType);
 
                 inventoryManager.Process(new com.calnero.managers.exchangeManager.ExchangeData(ExchangeType.Booster, (int) boosterType, -1),
-                    reasonId, (int) boosterType, MetricsManager.Instance.GenerateLogExtras());
+                    reasonId, reasonItemId, MetricsManager.Instance.GenerateLogExtras());
 
                 MetricsManager.Instance.SendBoosterUseLog(boosterType);
             }
@@ -507,13 +507,14 @@ namespace Match3
         }
 
         /// <summary>
-        /// Unlike UseHammerOn, this does not lock user actions before the swing, yet the release
-        /// handler still unlocks them.
+        /// Like UseHammerOn, this locks user actions before the swing, and the release handler
+        /// unlocks them.
         /// </summary>
         public void UseRainbowHammerOn(SquarePosition position)
         {
             Match3TutorialManager.Instance.SendBoardClickAction();
             HintManager.Instance.DisableHints();
+            StateManager.Instance.LockUserActions();
             LimitManager.Instance.MakeFirstMoveActions();
 
             BoardManager.Instance.AnimateSquareView(position);
@@ -541,9 +542,8 @@ namespace Match3
 
                     if (square.HasDrop() && !square.HasObstacle())
                     {
-                        // This passes whenever the square holds a non-power-up or a non-cookie.
-                        // That is wider than CanUseRainbowHammerOn, which rejects both.
-                        if (!PowerUpManager.Instance.IsPowerUp(square) || !DropManager.Instance.IsCookie(square.container.drop.type))
+                        // As in CanUseRainbowHammerOn, power-ups and cookies are rejected.
+                        if (!PowerUpManager.Instance.IsPowerUp(square) && !DropManager.Instance.IsCookie(square.container.drop.type))
                         {
                             DropType dropType = square.container.drop.type;
                             new RainbowConsumer().ConsumeRainbowHammer(position, dropType);    

@@ -388,7 +388,7 @@ namespace Match3 {
             
             BoardManager.Instance.UnlockSquare(position, "RainbowCaseSwapCreate");
             
-            DropManager.Instance.CreatePowerUp(rainbowCasePosition, fittedTemplate.template.powerUp, true, () => {
+            DropManager.Instance.CreatePowerUp(position, fittedTemplate.template.powerUp, true, () => {
                 GravityManager.Instance.CheckSquareGravity(position);
             }, () => { });
 

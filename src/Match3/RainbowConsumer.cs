@@ -234,6 +234,7 @@ namespace Match3
             SquarePosition secondaryPositionCapture = secondaryPosition;
 
             PowerUpManager.Instance.powerUpAnimationHelper.AnimateRainbow(comboPosition, () => {
+                int trailCount = 0;
                 if (positionsToRemove.Count > 0)
                 {
                     // Track created powerups to determine when all animations are complete
@@ -254,6 +255,7 @@ namespace Match3
 
                             if (squareModelToRemove.HasDrop() && !squareModelToRemove.HasObstacle())
                             {
+                                trailCount++;
                                 PowerUpManager.Instance.powerUpAnimationHelper.AnimateRainbowTrail(position, positionToRemove, () => {
                                     CarpetManager.Instance.TryCreateCarpet(position, positionToRemove);
                                     if (ContainerManager.Instance.HasContainerAt(positionToRemove))
@@ -266,9 +268,8 @@ namespace Match3
                                     createdPowerups.Add(positionToRemove);
 
                                     // The 1 second wait and the chain blast start only when every
-                                    // listed square has turned into a bomb. If a square is skipped
-                                    // or misses the drop check, the count never matches.
-                                    if (createdPowerups.Count == positionsToRemove.Count)
+                                    // square that got a trail has turned into a bomb.
+                                    if (createdPowerups.Count == trailCount)
                                     {
                                         DOTween.Sequence().AppendInterval(1f).OnComplete(() => {
                                             // Sorting runs top row first (higher row value first),
@@ -313,8 +314,9 @@ namespace Match3
                         }
                     }
                 }
-                else
+                if (trailCount == 0)
                 {
+                    BoardManager.Instance.UnlockSquares(positionsToRemove, $"{selfCapture}ConsumeRainbowBomb");
                     StateManager.Instance.UnlockUserActions();
                     GravityManager.Instance.CheckSquareGravity(primaryPositionCapture);
                     GravityManager.Instance.CheckSquareGravity(secondaryPositionCapture);
@@ -351,6 +353,7 @@ namespace Match3
             SquarePosition secondaryPositionCapture = secondaryPosition;
 
             PowerUpManager.Instance.powerUpAnimationHelper.AnimateRainbow(comboPosition, () => {
+                int trailCount = 0;
                 if (positionsToRemove.Count > 0)
                 {
                     // Track created powerups to determine when all animations are complete
@@ -369,6 +372,7 @@ namespace Match3
 
                             if (squareModelToRemove.HasDrop() && !squareModelToRemove.HasObstacle())
                             {
+                                trailCount++;
                                 PowerUpManager.Instance.powerUpAnimationHelper.AnimateRainbowTrail(position, positionToRemove, () => {
                                     CarpetManager.Instance.TryCreateCarpet(position, positionToRemove);
                                     if (ContainerManager.Instance.HasContainerAt(positionToRemove))
@@ -390,7 +394,7 @@ namespace Match3
 
                                     createdPowerups.Add(positionToRemove);
 
-                                    if (createdPowerups.Count == positionsToRemove.Count)
+                                    if (createdPowerups.Count == trailCount)
                                     {
                                         DOTween.Sequence().AppendInterval(1f).OnComplete(() => {
                                             SortSquarePositions(positionsToRemove);
@@ -425,8 +429,9 @@ namespace Match3
                         }
                     }
                 }
-                else
+                if (trailCount == 0)
                 {
+                    BoardManager.Instance.UnlockSquares(positionsToRemove, $"{selfCapture}ConsumeRainbowFirework");
                     StateManager.Instance.UnlockUserActions();
                     GravityManager.Instance.CheckSquareGravity(primaryPositionCapture);
                     GravityManager.Instance.CheckSquareGravity(secondaryPositionCapture);
@@ -462,6 +467,7 @@ namespace Match3
             SquarePosition secondaryPositionCapture = secondaryPosition;
 
             PowerUpManager.Instance.powerUpAnimationHelper.AnimateRainbow(comboPosition, () => {
+                int trailCount = 0;
                 if (positionsToRemove.Count > 0)
                 {
                     // Track created powerups to determine when all animations are complete
@@ -480,6 +486,7 @@ namespace Match3
 
                             if (squareModelToRemove.HasDrop() && !squareModelToRemove.HasObstacle())
                             {
+                                trailCount++;
                                 PowerUpManager.Instance.powerUpAnimationHelper.AnimateRainbowTrail(position, positionToRemove, () => {
                                     CarpetManager.Instance.TryCreateCarpet(position, positionToRemove);
                                     if (ContainerManager.Instance.HasContainerAt(positionToRemove))
@@ -491,7 +498,7 @@ namespace Match3
 
                                     createdPowerups.Add(positionToRemove);
 
-                                    if (createdPowerups.Count == positionsToRemove.Count)
+                                    if (createdPowerups.Count == trailCount)
                                     {
                                         DOTween.Sequence().AppendInterval(1f).OnComplete(() => {
                                             SortSquarePositions(positionsToRemove);
@@ -526,8 +533,9 @@ namespace Match3
                         }
                     }
                 }
-                else
+                if (trailCount == 0)
                 {
+                    BoardManager.Instance.UnlockSquares(positionsToRemove, $"{selfCapture}ConsumeRainbowPlane");
                     StateManager.Instance.UnlockUserActions();
                     GravityManager.Instance.CheckSquareGravity(primaryPositionCapture);
                     GravityManager.Instance.CheckSquareGravity(secondaryPositionCapture);
@@ -624,6 +632,7 @@ namespace Match3
 
                 TriggerRouter.Trigger(position, TriggerSource.PowerUp);
                 GravityManager.Instance.CheckSquareGravity(selfCapture);
+                AnimationTracker.Instance.UnregisterAnimation(position + " RainbowHammer " + position);
             }
         }
 

@@ -272,6 +272,7 @@ public class Match3Tests
         Assert.NotNull(GameObject.Find("RainbowNotUsable(Clone)"));
         var colour = Drop(4, 4).Value;
         host.Execute("square 4 4");
+        Assert.True(StateManager.Instance.IsUserActionsLocked());
         Assert.Equal(0, Held(host, BoosterType.RainbowHammer));
         Assert.True(HomeSceneTests.WaitFor(host, () => Count(colour) == 0, 4));
     }
