@@ -25,12 +25,11 @@ public class CustomerGroupManager : BaseManager<CustomerGroupManager> {
     }
 
     /// <summary>
-    /// Largest group size among groups with no busy members; DefaultIfEmpty makes this 0 rather
-    /// than throwing when none are free.
+    /// Largest group size up to count among groups with no busy members; DefaultIfEmpty makes this
+    /// 0 rather than throwing when none are free.
     /// </summary>
-    public int GetMaxAvailableCustomerGroup() {
-        return _customerGroups
-            .Where(customerGroup => customerGroup.IsAvailable())
+    public int GetMaxAvailableCustomerGroup(int count = int.MaxValue) {
+        return GetAvailabeGroupsFor(count)
             .Select(customerGroup => customerGroup.Customers.Count)
             .DefaultIfEmpty()
             .Max();

@@ -61,11 +61,11 @@ public class CustomerManager : MonoBehaviour {
         // Create initial sitting customers
         CreateInitialSittingCustomers();
 
-        StartCoroutine(SpawnSequencer());
-
         // Resets the timer, so the first timed spawn waits a full period after the initial sitting
         // customers appear.
         _lastSpawnTime = Time.timeSinceLevelLoad;
+
+        StartCoroutine(SpawnSequencer());
 
         _started = true;
     }
@@ -144,14 +144,14 @@ public class CustomerManager : MonoBehaviour {
 
     /// <summary>
     /// Group size that can spawn now: the minimum of remaining headroom, largest suitable chair
-    /// count, largest free group, and the caller's cap. Example: 4 max, 3 active, 4 chairs and 3
-    /// free gives 1.
+    /// count, the caller's cap, and the largest free group within those. Example: 4 max, 3 active,
+    /// 4 chairs and free groups of 1 and 3 gives 1.
     /// </summary>
     public int CalculateCustomerLimit(int additionalLimit = int.MaxValue, bool useSoftLimit = true) {
 
         var softLimit = useSoftLimit ? _parameters.MaxCustomer - _activeCustomers.Count : int.MaxValue;
         var maxSuitableChairCount = seatingManager.GetMaxSuitableChairCountForGroups();
-        var maxAvailableCustomerGroup = customerGroupManager.GetMaxAvailableCustomerGroup();
+        var maxAvailableCustomerGroup = customerGroupManager.GetMaxAvailableCustomerGroup(Mathf.Min(softLimit, maxSuitableChairCount, additionalLimit));
 
         return Mathf.Min(softLimit, maxSuitableChairCount, maxAvailableCustomerGroup, additionalLimit);
     }

@@ -124,6 +124,13 @@ public class HomeSceneTests
         host.Frames(1);
         Assert.Equal(2, customers.CalculateCustomerLimit());
         Assert.Equal(1, customers.CalculateCustomerLimit(1));
+        // With both single guests out, a place for one has no group to fill it.
+        var groups = SceneContainer.Resolve<CustomerGroupManager>();
+        groups.OnCustomerSpawned(5);
+        groups.OnCustomerSpawned(8);
+        Assert.Equal(0, customers.CalculateCustomerLimit(1));
+        groups.OnCustomerDestroyed(5);
+        groups.OnCustomerDestroyed(8);
         Assert.InRange(customers.GetSpawnPeriod(), 10, 20);
 
         var meg = Character("MegFinal");
