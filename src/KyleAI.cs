@@ -65,12 +65,9 @@ public class KyleAI : CharacterAI
         _cutscene.Start().Then(() => { Work(); });
     }
 
-    /// <summary>
-    /// Assumes Work ran before, since the cutscene field is dereferenced without a null check.
-    /// </summary>
     private void Stop()
     {
-        _cutscene.Pause();
+        if (_cutscene != null) _cutscene.Pause();
         _cutscene = null;
         Character.SpeechBalloon.Hide();
         if (Character.IsMoving)

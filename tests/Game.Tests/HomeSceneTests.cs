@@ -91,6 +91,12 @@ public class HomeSceneTests
         var kyle = Character("Kyle");
         Assert.True(WaitFor(host, () => kyle.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("WorkStand"), 2));
         Assert.True(WaitFor(host, () => kyle.SpeechBalloon.GetComponentInChildren<Text>(true).text == "Almost done here.", 4));
+
+        // A cutscene that starts while skins are being chosen finds Kyle already stopped.
+        host.Execute("hold Sofa 1");
+        host.Wait(1);
+        cutscenes.PlayCutsceneByName("quest94_done");
+        Assert.True(cutscenes.IsAnyCutsceneRunning());
     }
 
     [Fact]
