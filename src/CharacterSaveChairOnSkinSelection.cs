@@ -39,6 +39,7 @@ public class CharacterSaveChairOnSkinSelection : MonoBehaviour {
   /// </summary>
   public void OnSkinSelectionBegin() {
     _character.Hide();
+    _itemCache = null;
     var currentLocator = _ai.GetCurrentLocator();
     if (currentLocator != null && currentLocator.HasSitLocator()) {
       _itemCache = currentLocator.GetComponentInParent<MapItemVisualController>();
