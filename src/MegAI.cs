@@ -214,6 +214,10 @@ public class MegAI : CharacterAI
         {
             StartCoroutine(ItemStandAction(targetWithItem));
         }
+        else if (targetWithItem.HasSitLocator())
+        {
+            StartCoroutine(ItemSitAction(targetWithItem));
+        }
         else if (targetWithItem.HasWalkLocator())
         {
             StartCoroutine(WaitAction(1f));
