@@ -66,7 +66,6 @@ public class SpeakerImage : BaseDialogElement
         if(!isPhoneAcive)
             ActiveImage.SetNativeSize();
         Name.SetText(speaker.speakerName);
-        ActiveImage.SetNativeSize();
         isFilled = true;
         activeSpeakerId = speaker.speakerId;
     }
@@ -132,9 +131,11 @@ public class SpeakerImage : BaseDialogElement
     {
         if (emotion != null)
         {
+            var closingEmotion = emotion;
             emotion.Exit(() =>
             {
-                lastEmotionName = string.Empty;
+                if (emotion == closingEmotion)
+                    lastEmotionName = string.Empty;
             });
         }
     }
