@@ -33,10 +33,10 @@ public class SomeTimeLaterTransition : CutsceneCommand
         }
         else
         {
-            // GameObject.Find returns null when no active object has this name, and the next line
-            // would then throw before the null check on the effect.
+            // GameObject.Find returns null when no active object has this name, and the effect is
+            // then null too.
             GameObject someTimeLaterPrefab = GameObject.Find("SomeTimeLaterCanvas");
-            var effect = someTimeLaterPrefab.GetComponentInChildren<SomeTimeLaterTransEffect>(true);
+            var effect = someTimeLaterPrefab != null ? someTimeLaterPrefab.GetComponentInChildren<SomeTimeLaterTransEffect>(true) : null;
 
             if (effect != null)
             {
