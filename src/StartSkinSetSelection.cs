@@ -40,6 +40,8 @@ public class StartSkinSetSelection : CutsceneCommand, IExecuteOnStartup
         if (skinSetData == null)
         {
             Debug.Log("StartSkinSetSelection cutscene command , SkinSetData not found for item : " + skinSetId);
+            Complete();
+            return;
         }
         else
         {
@@ -55,13 +57,12 @@ public class StartSkinSetSelection : CutsceneCommand, IExecuteOnStartup
                 skinnableItems.Add(skin);
             }
 
-            // Only called when the set data exists; with no data the command still waits on the
-            // signal below.
+            // Only called when the set data exists; with no data the command completes above.
             skinSelectionUIHelper.StartSkinSetSelection (skinnableItems, skinSetData);
         }
 
-        // The command completes only when a skin selection signal arrives, so the cutscene stays
-        // blocked until then.
+        // With set data the command completes only when a skin selection signal arrives, so the
+        // cutscene stays blocked until then.
         skinSelectionSignal.Listen(OnSkinSelectionSignal);
     }
 
@@ -90,6 +91,8 @@ public class StartSkinSetSelection : CutsceneCommand, IExecuteOnStartup
     public void ExecuteInstant ()
     {
         SkinSetData skinSetData = _skinInfoManager.GetSkinSetData(int.Parse(skinSetId));
+        if (skinSetData == null)
+            return;
         foreach (int itemId in skinSetData.itemIdList)
         {
             var itemData = _itemDataManager.GetItemById (itemId);
