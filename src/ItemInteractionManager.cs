@@ -139,7 +139,7 @@ public class ItemInteractionManager : SingletonComponent<ItemInteractionManager>
                             CurrentActive.OnHoldStart(CurrentActive.lastActiveVisual);
                         }
                     }
-                    else
+                    else if (!_holdStarted)
                     {
                         if (CurrentActive.OnPressedDown != null)
                         {

@@ -27,6 +27,8 @@ public class MainSceneEventListener : MonoBehaviour
     
     private void OnDestroy()
     {
+        _cutsceneSignal -= OnCutsceneSignal;
+
         // A cutscene cut short by leaving the scene never ends, so its lock goes with the scene.
         if (_popupManager != null)
         {

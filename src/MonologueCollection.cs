@@ -83,10 +83,10 @@ public class MonologueCollection : ScriptableObject, ISerializationCallbackRecei
 
     public void OnAfterDeserialize()
     {
+        MonologuesDictionary.Clear();
         foreach (Monologue monologue in Monologues)
         {
-            // Add throws on a duplicate or null Name. The dictionary is never cleared, so a second
-            // deserialize on the same instance throws.
+            // Add throws on a duplicate or null Name.
             MonologuesDictionary.Add(monologue.Name, monologue);
             monologue.OnAfterDeserialize();
         }

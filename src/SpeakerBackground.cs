@@ -57,10 +57,8 @@ public class SpeakerBackground : BaseDialogElement
         if (isActive)
             return;
         
-        image.transform.DOScale(1, 0.3f).OnComplete(()=>
-        {
-            isActive = true;
-        });
+        isActive = true;
+        image.transform.DOScale(1, 0.3f);
     }
 
     public override void Deactivate()
