@@ -91,6 +91,12 @@ public class HomeSceneTests
         var kyle = Character("Kyle");
         Assert.True(WaitFor(host, () => kyle.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("WorkStand"), 2));
         Assert.True(WaitFor(host, () => kyle.SpeechBalloon.GetComponentInChildren<Text>(true).text == "Almost done here.", 4));
+
+        // A cutscene that starts while skins are being chosen finds Kyle already stopped.
+        host.Execute("hold Sofa 1");
+        host.Wait(1);
+        cutscenes.PlayCutsceneByName("quest94_done");
+        Assert.True(cutscenes.IsAnyCutsceneRunning());
     }
 
     [Fact]
@@ -124,6 +130,13 @@ public class HomeSceneTests
         host.Frames(1);
         Assert.Equal(2, customers.CalculateCustomerLimit());
         Assert.Equal(1, customers.CalculateCustomerLimit(1));
+        // With both single guests out, a place for one has no group to fill it.
+        var groups = SceneContainer.Resolve<CustomerGroupManager>();
+        groups.OnCustomerSpawned(5);
+        groups.OnCustomerSpawned(8);
+        Assert.Equal(0, customers.CalculateCustomerLimit(1));
+        groups.OnCustomerDestroyed(5);
+        groups.OnCustomerDestroyed(8);
         Assert.InRange(customers.GetSpawnPeriod(), 10, 20);
 
         var meg = Character("MegFinal");
