@@ -175,12 +175,17 @@ namespace Match3
         }
         
         /// <summary>
-        /// Steps down one area at a time and recurses until index 1 is active. It must therefore
-        /// start above 1, because from 1 the decrement runs past 1 and the recursion never meets
-        /// the stop check.
+        /// Steps down one area at a time and recurses until index 1 is active. Started on index 1,
+        /// it completes at once.
         /// </summary>
         private void MultipleBoardStartAnimation(Action completeCallback)
         {
+            if (activeBoardAreaIndex == 1)
+            {
+                completeCallback();
+                return;
+            }
+
             activeBoardAreaIndex--;
             BoardMoveAnimation(activeBoardAreaIndex + 1, activeBoardAreaIndex, () =>
             {

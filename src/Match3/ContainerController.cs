@@ -316,7 +316,7 @@ namespace Match3
 
             transform.position = selfPositionVector;
 
-            currentSequence = DOTween.Sequence().Append(transform.DOMove(selfPositionVector + (diff / Mathf.Pow(diff.magnitude, parameters.diffParameterA)) / parameters.diffParameterB, parameters.firstEaseTime, false).SetEase(parameters.firstEaseType)).Append(transform.DOMove(selfPositionVector, parameters.secondEaseTime, false).SetEase(parameters.secondEaseType));
+            currentSequence = DOTween.Sequence().Append(transform.DOMove(selfPositionVector + (diff / Mathf.Pow(diff.magnitude, parameters.diffParameterA)) / parameters.diffParameterB, parameters.firstEaseTime, false).SetEase(parameters.firstEaseType)).Append(transform.DOMove(selfPositionVector, parameters.secondEaseTime, false).SetEase(parameters.secondEaseType)).OnComplete(() => currentSequence = null);
         }
 
         /// <summary>
@@ -333,7 +333,7 @@ namespace Match3
             Vector3 diff = selfPositionVector - effectPositionVector;
 
             transform.position = selfPositionVector;
-            currentSequence = DOTween.Sequence().Append(transform.DOMove(selfPositionVector - (diff / Mathf.Pow(diff.magnitude, parameters.diffParameterA)) / parameters.diffParameterB, parameters.firstEaseTime, false).SetEase(parameters.firstEaseType)).Append(transform.DOMove(selfPositionVector, parameters.secondEaseTime, false).SetEase(parameters.secondEaseType));
+            currentSequence = DOTween.Sequence().Append(transform.DOMove(selfPositionVector - (diff / Mathf.Pow(diff.magnitude, parameters.diffParameterA)) / parameters.diffParameterB, parameters.firstEaseTime, false).SetEase(parameters.firstEaseType)).Append(transform.DOMove(selfPositionVector, parameters.secondEaseTime, false).SetEase(parameters.secondEaseType)).OnComplete(() => currentSequence = null);
         }
 
         /// <summary>
@@ -351,7 +351,7 @@ namespace Match3
             Vector3 diff = selfPositionVector - effectPositionVector;
 
             transform.position = selfPositionVector;
-            currentSequence = DOTween.Sequence().Append(transform.DOMove(selfPositionVector + (diff / Mathf.Pow(diff.magnitude, 2.5f)) / -15f, 0.25f, false).SetEase(Ease.OutBack)).Append(transform.DOMove(selfPositionVector + (diff / Mathf.Pow(diff.magnitude, 2.5f)) / 18f, 0.2f, false).SetEase(Ease.OutBack)).Append(transform.DOMove(selfPositionVector + (diff / Mathf.Pow(diff.magnitude, 2.5f)) / -25f, 0.15f, false).SetEase(Ease.OutBack)).Append(transform.DOMove(selfPositionVector, 0.15f, false).SetEase(Ease.InSine));
+            currentSequence = DOTween.Sequence().Append(transform.DOMove(selfPositionVector + (diff / Mathf.Pow(diff.magnitude, 2.5f)) / -15f, 0.25f, false).SetEase(Ease.OutBack)).Append(transform.DOMove(selfPositionVector + (diff / Mathf.Pow(diff.magnitude, 2.5f)) / 18f, 0.2f, false).SetEase(Ease.OutBack)).Append(transform.DOMove(selfPositionVector + (diff / Mathf.Pow(diff.magnitude, 2.5f)) / -25f, 0.15f, false).SetEase(Ease.OutBack)).Append(transform.DOMove(selfPositionVector, 0.15f, false).SetEase(Ease.InSine)).OnComplete(() => currentSequence = null);
         }
 
         /// <summary>

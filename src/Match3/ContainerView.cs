@@ -23,8 +23,6 @@ namespace Match3
                 ObstacleModel priorObstacleModel = model.GetPriorObstacle();
                 if (model.HasDrop())
                 {
-                    // Activated before the check below, so activeSelf is always true there and the
-                    // ContinueIdle branch is not reached.
                     controller.dropController.gameObject.SetActive(true);
 
                     bool hideDrop = false;
@@ -37,7 +35,7 @@ namespace Match3
                         }
                     }
 
-                    if (controller.dropController.gameObject.activeSelf)
+                    if (model.obstacles.Exists(obstacle => obstacle.haltDropAnimation))
                     {
                         foreach (var obstacle in model.obstacles)
                         {

@@ -124,7 +124,7 @@ namespace Match3 {
                     nearEnd();
                 }, () => {
                     onComplete();
-                    if(square.HasObstacle()) {
+                    if(!square.HasObstacle()) {
                         ContainerManager.Instance.DestroyContainerOf(containerGuid);
                     }
                 });
@@ -152,6 +152,9 @@ namespace Match3 {
                             onComplete();
                         }
                     });
+                } else {
+                    nearEndCount++;
+                    completeCount++;
                 }
             }
         }

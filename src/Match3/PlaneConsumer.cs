@@ -239,15 +239,13 @@ namespace Match3
             BoardManager.Instance.LockSquares(positionsToRemove, primaryPosition + " " + comboPosition + "ConsumePlaneTarget");
 
             SquarePosition targetPosition1 = GetTargetForPlane(comboPosition);
-            // Add, not the indexer: if GetTargetForPlane returns a position already present as a
-            // key, for example SquarePosition.Self when no candidate is left, Add throws.
-            selectedPlaneTargets.Add(targetPosition1, true);
+            selectedPlaneTargets[targetPosition1] = true;
             SquarePosition targetPosition2 = GetTargetForPlane(comboPosition);
-            selectedPlaneTargets.Add(targetPosition2, true);
+            selectedPlaneTargets[targetPosition2] = true;
             // Each call sees the targets reserved just before it, so the three targets differ
             // while free squares remain.
             SquarePosition targetPosition3 = GetTargetForPlane(comboPosition);
-            selectedPlaneTargets.Add(targetPosition3, true);
+            selectedPlaneTargets[targetPosition3] = true;
 
             PowerUpManager.Instance.powerUpAnimationHelper.AnimatePlanePlane(comboPosition,
                 parameters => { PowerUpManager.Instance.ShakeAllAway(comboPosition, parameters); },
@@ -282,9 +280,9 @@ namespace Match3
                         // The booster targets are picked only now, after the explosion, so they
                         // are scored against the board as it stands then.
                         SquarePosition boosterTargetPosition1 = GetTargetForPlane(comboPosition);
-                        selectedPlaneTargets.Add(boosterTargetPosition1, true);
+                        selectedPlaneTargets[boosterTargetPosition1] = true;
                         SquarePosition boosterTargetPosition2 = GetTargetForPlane(comboPosition);
-                        selectedPlaneTargets.Add(boosterTargetPosition2, true);
+                        selectedPlaneTargets[boosterTargetPosition2] = true;
                         targetPositions.Add(boosterTargetPosition1);
                         targetPositions.Add(boosterTargetPosition2);
                         delay = boosterDelay;
@@ -423,9 +421,8 @@ namespace Match3
                 return maxValueSquares[UnityEngine.Random.Range(0, maxValueSquares.Count)];
             }
 
-            // No free square is left. Callers still reserve and lock this value as if it were a
-            // real target.
-            return SquarePosition.Self;
+            // No free square is left, so the plane comes down on its own square.
+            return self;
         }
 
         /// <summary>

@@ -107,6 +107,16 @@ public class Match3Tests
         host.Wait(2);
         Assert.Equal(before, Pieces());
         Assert.Equal("24", Moves());
+
+        Shape(host, new[] { (0, 0), (1, 0) }, (2, 0), (2, 1));
+        host.Wait(3);
+        Assert.Equal(Board().Count(), UnityEngine.Object.FindObjectsOfType<ContainerController>().Length);
+
+        ContainerManager.Instance.RemoveContainerAt(Square(0, 7));
+        var calls = 0;
+        DropManager.Instance.RemoveDrops(new List<SquarePosition> { SquarePosition.New(1, 7), SquarePosition.New(0, 7) }, () => calls++, () => calls++);
+        host.Wait(1);
+        Assert.Equal(2, calls);
     }
 
     /// <summary>The square holding a piece of that type, or null.</summary>
@@ -237,6 +247,40 @@ public class Match3Tests
         Assert.Equal(1, Target(TargetType.Firework).current);
         host.Wait(5);
         Assert.All(Board(), s => Assert.True(s.HasDrop()));
+    }
+
+    [Fact]
+    public void EachPlaneThatGoesOffShakesTheBoardAgain()
+    {
+        var host = Level(2);
+        FarGoals();
+        foreach (var col in new[] { 0, 2 })
+        {
+            var piece = ContainerManager.Instance.GetContainerController(Square(5, 0)).transform;
+            var home = piece.position;
+            var shaken = false;
+            Put(col, 7, DropType.Plane);
+            DoubleTap(host, SquarePosition.New(col, 7));
+            HomeSceneTests.WaitFor(host, () => shaken |= piece.position != home, 2);
+            Assert.True(shaken);
+            host.Wait(4);
+        }
+    }
+
+    [Fact]
+    public void TwoPlanesSwappedWithNoFreeSquareLeftLandOnTheirOwnSquareAndUnlockTheirRing()
+    {
+        var logs = BootTests.CaptureLogs();
+        var host = Level(2, home: h => Give(h, BoosterType.DoublePlanes, 1), enter: h => h.Execute("click DoublePlanesToggle"));
+        FarGoals();
+        Put(2, 4, DropType.Plane);
+        Put(3, 4, DropType.Plane);
+        var others = Board().Where(s => s.pos.row != 4 || s.pos.col < 2 || s.pos.col > 3).ToList();
+        others.ForEach(s => BoardManager.Instance.LockSquare(s.pos, "Test"));
+        Swap(host, SquarePosition.New(2, 4), SquarePosition.New(3, 4));
+        host.Wait(5);
+        Assert.Equal(others.Count, Board().Count(s => BoardManager.Instance.IsLocked(s.pos)));
+        Assert.DoesNotContain(logs, l => l.Contains("Exception"));
     }
 
     [Fact]
@@ -476,6 +520,15 @@ public class Match3Tests
         Assert.True(BoardManager.Instance.ValidatePosition(SquarePosition.New(6, 3)));
         Assert.Equal(roots.x - 5, GameObject.Find("Match3Roots").transform.position.x, 2);
         Assert.Equal(2, Target(TargetType.Box).current);
+
+        var oneArea = LevelManager.Instance.GetLevelData(13, LevelType.Master);
+        oneArea.boardAreas.RemoveAt(1);
+        LevelManager.Instance.editorLevelData = oneArea;
+        LevelManager.Instance.LoadFromEditor();
+        var opened = false;
+        BoardManager.Instance.StartMultipleBoardAnimation(() => opened = true);
+        Assert.True(HomeSceneTests.WaitFor(host, () => opened, 5));
+        Assert.Equal(1, BoardManager.Instance.activeBoardAreaIndex);
     }
 
     [Fact]
