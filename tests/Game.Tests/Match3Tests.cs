@@ -268,7 +268,7 @@ public class Match3Tests
     }
 
     [Fact]
-    public void TwoPlanesSwappedWithNoFreeSquareLeftLandOnTheirOwnSquareAndUnlockTheirRing()
+    public void TwoPlanesSwappedWithNoFreeSquareLeftGoOffAndUnlockTheirRing()
     {
         var logs = BootTests.CaptureLogs();
         var host = Level(2, home: h => Give(h, BoosterType.DoublePlanes, 1), enter: h => h.Execute("click DoublePlanesToggle"));
