@@ -4,8 +4,8 @@ using Newtonsoft.Json;
 using cs;
 
 /// <summary>
-/// Talks to the cutscene editor endpoint directly with its own RestClient. Any status below 400
-/// counts as success, so a 3xx reply is also deserialized as a success body.
+/// Talks to the cutscene editor endpoint directly with its own RestClient. Any reply with a status
+/// below 400 counts as success, so a 3xx reply is also deserialized as a success body.
 /// </summary>
 public class CutsceneApiRequester {
 
@@ -22,7 +22,7 @@ public class CutsceneApiRequester {
 
         // int.MaxValue is passed with every request here, so calls wait rather than give up early.
         _restClient.realExecuteAsync(request, int.MaxValue, (IRestResponse response) => {
-            if ((int) response.StatusCode < 400) {
+            if (response.StatusCode != 0 && (int) response.StatusCode < 400) {
                 onSucces(JsonConvert.DeserializeObject<CutsceneResponse>(response.Content).data);
             }
             else {
@@ -37,7 +37,7 @@ public class CutsceneApiRequester {
     public void Read(System.Action<List<CutsceneData>> onSucces, System.Action<string> onError) {
         var request = new RestRequest(ApiPath, Method.GET);
         _restClient.realExecuteAsync(request, int.MaxValue, (IRestResponse response) => {
-            if ((int) response.StatusCode < 400) {
+            if (response.StatusCode != 0 && (int) response.StatusCode < 400) {
                 onSucces(JsonConvert.DeserializeObject<CutsceneListResponse>(response.Content).data);
             }
             else {
@@ -48,14 +48,20 @@ public class CutsceneApiRequester {
 
     /// <summary>
     /// Filters by one query key and value but hands back only the first match; an empty result list
-    /// makes the index throw inside the callback instead of reaching onError.
+    /// reaches onError.
     /// </summary>
     public void Read(string key, string value, System.Action<CutsceneData> onSucces, System.Action<string> onError) {
         var request = new RestRequest(ApiPath, Method.GET);
         request.AddQueryParameter(key,value);
         _restClient.realExecuteAsync(request, int.MaxValue, (IRestResponse response) => {
-            if ((int) response.StatusCode < 400) {
-                onSucces(JsonConvert.DeserializeObject<CutsceneListResponse>(response.Content).data[0]);
+            if (response.StatusCode != 0 && (int) response.StatusCode < 400) {
+                var list = JsonConvert.DeserializeObject<CutsceneListResponse>(response.Content).data;
+                if (list.Count > 0) {
+                    onSucces(list[0]);
+                }
+                else {
+                    onError(response.Content);
+                }
             }
             else {
                 onError(response.Content);
@@ -73,7 +79,7 @@ public class CutsceneApiRequester {
         request.AddParameter("application/json", JsonConvert.SerializeObject(cutsceneData), ParameterType.RequestBody);
 
         _restClient.realExecuteAsync(request, int.MaxValue, (IRestResponse response) => {
-            if ((int) response.StatusCode < 400) {
+            if (response.StatusCode != 0 && (int) response.StatusCode < 400) {
                 onSucces(JsonConvert.DeserializeObject<CutsceneResponse>(response.Content).data);
             }
             else {
@@ -89,7 +95,7 @@ public class CutsceneApiRequester {
         var request = new RestRequest($"{ApiPath}/{id}", Method.DELETE);
 
         _restClient.realExecuteAsync(request, int.MaxValue, (IRestResponse response) => {
-            if ((int) response.StatusCode < 400) {
+            if (response.StatusCode != 0 && (int) response.StatusCode < 400) {
                 onSucces(JsonConvert.DeserializeObject<CutsceneResponse>(response.Content).data);
             }
             else {

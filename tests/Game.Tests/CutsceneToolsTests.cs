@@ -106,6 +106,8 @@ public class CutsceneToolsTests
         Assert.Equal("changed", found.comment);
         cutscenes.Read("name", "first", c => found = c, errors.Add);
         Assert.Equal(saved.id, found.id);
+        cutscenes.Read("name", "none", c => found = null, errors.Add);
+        Assert.Single(errors);
         cutscenes.Read(list => all = list, errors.Add);
         Assert.Single(all);
         cutscenes.Delete(saved.id, c => found = c, errors.Add);
@@ -137,7 +139,10 @@ public class CutsceneToolsTests
         items.Get("tip", r => reply = r);
         Assert.Empty(JArray.Parse(reply));
 
-        Assert.Equal(2, errors.Count);
+        Assert.Equal(3, errors.Count);
+        host.Content.Stop();
+        cutscenes.Read(list => all = null, errors.Add);
+        Assert.Equal(4, errors.Count);
     }
 
     [Fact]
