@@ -34,7 +34,7 @@ public class LoadingManager
     public void Load(string sceneToLoad, string loadingScene = null)
     {
         // Calls during a load are dropped; _loading clears only after the curtain reopens and the
-        // loading scene unloads.
+        // loading scene unloads, or when a step of the change fails.
         if (_loading)
         {
             return;
@@ -62,7 +62,12 @@ public class LoadingManager
             .Then(() => _loadingAnimation.PlayEnter(sceneToLoad))
             .Then(() => UnloadScene(currentScene))
             .Then(() => LoadScene(sceneToLoad))
-            .Then(() => SetActiveScene(sceneToLoad));
+            .Then(() => SetActiveScene(sceneToLoad))
+            .Catch(exception =>
+            {
+                Debug.LogException(exception);
+                _loading = false;
+            });
     }
 
     private IPromise LoadScene(string name)

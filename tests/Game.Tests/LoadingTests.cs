@@ -21,8 +21,9 @@ public class LoadingTests
     public void LoadSwapsScenesBehindTheCurtainAndOpensItWhenTheNewSceneIsReady()
     {
         var host = StartHost();
+        host.Wait(1);
         LoadingManager.Instance.Load("MainScene");
-        host.Wait(2);
+        host.Wait(1);
 
         Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
         Assert.False(SceneManager.GetSceneByName("PreLoader").IsValid());
@@ -37,6 +38,17 @@ public class LoadingTests
         Assert.False(curtain.Closed);
         Assert.False(LoadingManager.Instance.IsLoading());
         Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void ALoadThatFailsEndsSoTheNextLoadRuns()
+    {
+        var host = HomeSceneTests.Home();
+        LoadingManager.Instance.Load("Match3Scene", "CharacterTestScene");
+        host.Wait(1);
+        Assert.False(LoadingManager.Instance.IsLoading());
+        LoadingManager.Instance.Load("Match3Scene");
+        Assert.True(HomeSceneTests.WaitFor(host, () => SceneManager.GetActiveScene().name == "Match3Scene", 5));
     }
 
     [Fact]
