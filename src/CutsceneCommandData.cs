@@ -55,9 +55,7 @@ public class CutsceneCommandData
 
     public float GetFloatParam(string key)
     {
-        // Single.Parse uses the current culture, so "1.5" can fail or misread where the decimal
-        // separator is a comma.
-        return Single.Parse(parameters[key]);
+        return Single.Parse(parameters[key], System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public void AddParam(string key, string value)
@@ -68,7 +66,7 @@ public class CutsceneCommandData
 
     public void AddParam(string key, object value)
     {
-        parameters.Add(key, value.ToString());
+        parameters.Add(key, Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
     }
 
     public void RemoveParam(string key)

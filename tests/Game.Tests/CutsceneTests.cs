@@ -240,6 +240,24 @@ public class CutsceneTests
     }
 
     [Fact]
+    public void DecimalParametersReadTheSameWhereTheDeviceUsesADecimalComma()
+    {
+        var host = Home();
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            Play(Steps(Step("CutsceneWait", "Duration", "0.5")));
+            host.Wait(1);
+            Assert.False(Running);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void ASecondCutsceneIsRefusedWhileOneRunsAndAMissingOneEndsAtOnce()
     {
         var host = Home();
