@@ -60,9 +60,8 @@ public class LocatorLoader
     {
         AreaData data = areaDataManager.GetAreaById(areaId);
         MapAreaLocatorController controller = GetLocatorGroup(data);
-        // Unlike the other lookups, this does not check for a null controller, so it throws for an
-        // area that has not been loaded.
-        MapLocator locator = controller.GetLocator(locatorName);
+        // An unloaded area gives no locator, as a missing name does.
+        MapLocator locator = controller != null ? controller.GetLocator(locatorName) : null;
         return locator;
     }
 
