@@ -77,7 +77,7 @@ public class Preloader : MonoBehaviour
     private AssetBundleManagerStatusSignal _bundleSignal;
     private bool _isListeningBundles;
     private bool _isDataLocalReady;
-    private int _areaLeft;
+    private int _areaLeft = -1;
     private int _pauseCount;
     private int _downloadedFileSize;
     private int _fluxInitRequestCount;
