@@ -229,6 +229,19 @@ public class HomeSceneTests
     }
 
     [Fact]
+    public void FollowModeStartedBeforeTheCameraHasStartedFollows()
+    {
+        var host = LoadingTests.StartHost();
+        IsometricCameraController controller = null;
+        Assert.True(WaitFor(host, () => (controller = UnityEngine.Object.FindObjectOfType<IsometricCameraController>()) != null, 3));
+        var target = new GameObject("Target").transform;
+        target.position = new Vector3(3, 0, -2);
+        controller.StartFallowMode(target);
+        host.Frames(2);
+        Assert.Equal(target.position, controller.transform.position);
+    }
+
+    [Fact]
     public void BoostersUnlockFromTheirLevelWithOneFreeOnThatLevelAndTheClaimIsOfferedUntilTaken()
     {
         var host = Home(level: 5);

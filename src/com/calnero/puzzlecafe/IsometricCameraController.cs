@@ -15,6 +15,7 @@ namespace com.calnero.puzzlecafe
 
         [SerializeField] IsometricCamera IsometricCamera;
         [SerializeField] Transform FollowTarget;
+        bool isFollowing = false;
 
         void Start()
         {
@@ -23,7 +24,7 @@ namespace com.calnero.puzzlecafe
 
             // Disabled so Update, and its use of FollowTarget, runs only after a follow mode
             // start.
-            this.enabled = false;
+            this.enabled = isFollowing;
         }
         void OnCutscene(bool started) { SetUserInteraction(!started); }
 
@@ -43,6 +44,7 @@ namespace com.calnero.puzzlecafe
         {
             SetUserInteraction(false);
             this.FollowTarget = target;
+            isFollowing = true;
             this.enabled = true;
         }
         /// <summary>
@@ -83,6 +85,7 @@ namespace com.calnero.puzzlecafe
         public void StoptFallowMode()
         {
             FollowTarget = null;
+            isFollowing = false;
             this.enabled = false;
         }
         [ContextMenu("StartFallowMode")]
