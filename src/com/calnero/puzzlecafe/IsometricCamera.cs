@@ -92,20 +92,20 @@ namespace com.calnero.puzzlecafe
 
         /// <summary>
         /// Zoom values wait until remote configuration is ready; until then the serialized limits
-        /// apply. A missing key yields 0, which would collapse the zoom range.
+        /// apply, and a missing key keeps its serialized value.
         /// </summary>
         IEnumerator Start()
         {
             yield return new WaitUntil(() => configurationManager.IsReady());
 
-            Camera.orthographicSize = configurationManager.GetFloatConfiguration("Camera.ZoomLevel.Default", 0);
+            Camera.orthographicSize = configurationManager.GetFloatConfiguration("Camera.ZoomLevel.Default", Camera.orthographicSize);
             ZoomLimit = new Vector2(
-                configurationManager.GetFloatConfiguration("Camera.ZoomLevel.HardMin", 0),
-                configurationManager.GetFloatConfiguration("Camera.ZoomLevel.HardMax", 0)
+                configurationManager.GetFloatConfiguration("Camera.ZoomLevel.HardMin", ZoomLimit.x),
+                configurationManager.GetFloatConfiguration("Camera.ZoomLevel.HardMax", ZoomLimit.y)
             );
             ZoomSoftLimit = new Vector2(
-                configurationManager.GetFloatConfiguration("Camera.ZoomLevel.SoftMin", 0),
-                configurationManager.GetFloatConfiguration("Camera.ZoomLevel.SoftMax", 0)
+                configurationManager.GetFloatConfiguration("Camera.ZoomLevel.SoftMin", ZoomSoftLimit.x),
+                configurationManager.GetFloatConfiguration("Camera.ZoomLevel.SoftMax", ZoomSoftLimit.y)
             );
         }
         void Update()
@@ -268,9 +268,8 @@ namespace com.calnero.puzzlecafe
             if (ProjectionVector.z - camSize.z < WorldSoftLowerBound.z)
                 y = ProjectionVector.z - WorldSoftLowerBound.z - camSize.z;
 
-            // This kills tweens on this object's transform; the flick tween runs on
-            // Camera.transform.
-            transform.DOKill();
+            // Stops a flick still gliding, so only the spring-back moves the camera.
+            Camera.transform.DOKill();
             DOTween.To(
                 () => ProjectionVector,
                 pos => ProjectionVector = pos,
