@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using com.calnero.puzzlecafe;
 using FluxCore.DataGenerator;
@@ -243,8 +244,8 @@ public class CutsceneTests
     public void DecimalParametersReadTheSameWhereTheDeviceUsesADecimalComma()
     {
         var host = Home();
-        var culture = System.Globalization.CultureInfo.CurrentCulture;
-        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         try
         {
             Play(Steps(Step("CutsceneWait", "Duration", "0.5")));
@@ -253,7 +254,7 @@ public class CutsceneTests
         }
         finally
         {
-            System.Globalization.CultureInfo.CurrentCulture = culture;
+            CultureInfo.CurrentCulture = culture;
         }
     }
 
