@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using com.calnero.puzzlecafe;
 using FluxCore.DataGenerator;
@@ -237,6 +238,24 @@ public class CutsceneTests
         host.Wait(1.1f);
         Assert.True(done);
         Assert.Equal(Cutscene.State.Completed, cutscene.CurrentState);
+    }
+
+    [Fact]
+    public void DecimalParametersReadTheSameWhereTheDeviceUsesADecimalComma()
+    {
+        var host = Home();
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Play(Steps(Step("CutsceneWait", "Duration", "0.5")));
+            host.Wait(1);
+            Assert.False(Running);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
