@@ -393,7 +393,7 @@ namespace Match3
                         BoardManager.Instance.LockSquare(position, position + "ConsumeFireworkRemoveDrop");
                         var controller = ContainerManager.Instance.GetContainerController(square);
                         var dropType = square.container.drop.type;
-                        var targetControllerKey = ContainerManager.Instance.RemoveContainerAt(square);
+                        var containerId = ContainerManager.Instance.RemoveContainerAt(square);
                         // Drops that cannot be added to a target play a directional destroy away
                         // from the firework's origin. Collectable drops are removed immediately,
                         // since the target tween created above carries their visual.
@@ -405,7 +405,7 @@ namespace Match3
                                     BoardManager.Instance.UnlockSquare(position, position + "ConsumeFireworkRemoveDrop");
                                 }, () =>
                                 {
-                                    ContainerManager.Instance.DestroyContainerOf(targetControllerKey);
+                                    ContainerManager.Instance.DestroyContainerOf(containerId);
                                     gravityCallback();
                                 });
                         }
@@ -416,7 +416,7 @@ namespace Match3
                                 BoardManager.Instance.UnlockSquare(position, position + "ConsumeFireworkRemoveDrop");
                             }, () =>
                             {
-                                ContainerManager.Instance.DestroyContainerOf(targetControllerKey);
+                                ContainerManager.Instance.DestroyContainerOf(containerId);
                                 gravityCallback();
                             });
                         }
@@ -554,23 +554,23 @@ namespace Match3
                 var maxUp = LevelManager.Instance.currentLevel.height - self.row - 1;
                 var maxDown = self.row;
 
-                var tempDownPosition = SquarePosition.New(self.col, self.row);
+                var tempUpPosition = SquarePosition.New(self.col, self.row);
                 for (int i = 0; i < maxUp; i++)
                 {
-                    tempDownPosition = tempDownPosition + SquarePosition.Up;
-                    positionsToRemove.Add(tempDownPosition);
-                    if (BoardManager.Instance.GetSquare(tempDownPosition).HasObstacle() && ObstacleManager.Instance.GetPriorObstacle(tempDownPosition).blockFirework)
+                    tempUpPosition = tempUpPosition + SquarePosition.Up;
+                    positionsToRemove.Add(tempUpPosition);
+                    if (BoardManager.Instance.GetSquare(tempUpPosition).HasObstacle() && ObstacleManager.Instance.GetPriorObstacle(tempUpPosition).blockFirework)
                     {
                         break;
                     }
                 }
 
-                var tempUpPosition = SquarePosition.New(self.col, self.row);
+                var tempDownPosition = SquarePosition.New(self.col, self.row);
                 for (int i = 0; i < maxDown; i++)
                 {
-                    tempUpPosition = tempUpPosition + SquarePosition.Down;
-                    positionsToRemove.Add(tempUpPosition);
-                    if (BoardManager.Instance.GetSquare(tempUpPosition).HasObstacle() && ObstacleManager.Instance.GetPriorObstacle(tempUpPosition).blockFirework)
+                    tempDownPosition = tempDownPosition + SquarePosition.Down;
+                    positionsToRemove.Add(tempDownPosition);
+                    if (BoardManager.Instance.GetSquare(tempDownPosition).HasObstacle() && ObstacleManager.Instance.GetPriorObstacle(tempDownPosition).blockFirework)
                     {
                         break;
                     }
