@@ -92,9 +92,9 @@ namespace Match3
             var squareModel = BoardManager.Instance.GetSquare(blockModel.mainPosition);
             ContainerManager.Instance.CreateContainerObjFromModel(squareModel);
             var pos = ContainerManager.Instance.GetContainerObject(squareModel).transform.position;
-            var obj = TrashMan.spawn(GetBlockPrefab(blockModel.type), pos, Quaternion.identity);
-            obj.transform.SetParent(blockTransformRoot);
-            var blockController = obj.GetComponent<BlockController>();
+            var blockObj = TrashMan.spawn(GetBlockPrefab(blockModel.type), pos, Quaternion.identity);
+            blockObj.transform.SetParent(blockTransformRoot);
+            var blockController = blockObj.GetComponent<BlockController>();
             blockController.SetModel(blockModel);
             blockController.SetOrderLayer(blockModel.mainPosition);
             // Throws if a controller is already registered at this main position.

@@ -135,10 +135,10 @@ namespace Match3 {
         }
 
         public void PreviousLevel() {
-            int nextLevelNo = Mathf.Max(_levelManager.currentLevelNo - 1, 1);
-            while(_levelManager.GetLevelData(nextLevelNo, LevelType.Master) == null && nextLevelNo > 0) nextLevelNo--;
-            _levelManager.LoadLevel(nextLevelNo, LevelType.Master);
-            levelName.Set(nextLevelNo.ToString());
+            int previousLevelNo = Mathf.Max(_levelManager.currentLevelNo - 1, 1);
+            while(_levelManager.GetLevelData(previousLevelNo, LevelType.Master) == null && previousLevelNo > 0) previousLevelNo--;
+            _levelManager.LoadLevel(previousLevelNo, LevelType.Master);
+            levelName.Set(previousLevelNo.ToString());
         }
 
         public void ChangeActionMode() {
