@@ -78,9 +78,6 @@ namespace Match3 {
         /// secondaryPosition.
         /// </summary>
         public void ConsumeBombBomb(SquarePosition primaryPosition, SquarePosition secondaryPosition, SquarePosition comboPosition) {
-            // The lambdas capture this local rather than the parameter. Both hold the same value,
-            // since neither is reassigned in this method.
-            var scopedSecondaryPosition = secondaryPosition;
             // Covers rings 1 to 3; ring 4 is left out because it is only shaken.
             var positionsToRemove = GetBombBombTriggerPositions(comboPosition);
 
@@ -104,7 +101,7 @@ namespace Match3 {
             // primary (2,3) and secondary (3,3) give (1,0).
             PowerUpManager.Instance.powerUpAnimationHelper.AnimateBombBomb(secondaryPosition, (secondaryPosition - primaryPosition),
                 parameters => {
-                    PowerUpManager.Instance.ShakeAllClose(scopedSecondaryPosition, parameters);
+                    PowerUpManager.Instance.ShakeAllClose(secondaryPosition, parameters);
                 },
                 parameters => { },
                 () => {
@@ -144,7 +141,7 @@ namespace Match3 {
                 () => {
                     // Only the secondary square is added. The primary square is unlocked but is
                     // not part of the gravity check unless a ring contains it.
-                    positionsToRemove.Add(scopedSecondaryPosition);
+                    positionsToRemove.Add(secondaryPosition);
                     GravityManager.Instance.CheckSquareGravities(positionsToRemove);
                 },
                 () => {});

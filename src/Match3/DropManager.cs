@@ -101,14 +101,13 @@ namespace Match3 {
         }
 
         public void CreatePowerUp(SquarePosition position, DropType dropType, bool isFast, Action nearEnd, Action onComplete) {
-            SquarePosition pos = position;
             SquareModel square = BoardManager.Instance.GetSquare(position);
             if(square.HasDrop()) DestroyDropObj(square);
             CreateDrop(position, dropType, true);
             square.container.drop.isMatchable = false;
-            BoardManager.Instance.LockSquare(position, pos + "PowerUpSpawn");
+            BoardManager.Instance.LockSquare(position, position + "PowerUpSpawn");
             ContainerManager.Instance.GetContainerController(square).AnimateSpawnPowerUp(position, isFast, () => {
-                BoardManager.Instance.UnlockSquare(position, pos + "PowerUpSpawn");
+                BoardManager.Instance.UnlockSquare(position, position + "PowerUpSpawn");
                 nearEnd();
             }, () => {
                 onComplete();

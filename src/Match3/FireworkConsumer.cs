@@ -20,19 +20,18 @@ namespace Match3
         private void ConsumeFirework(SquarePosition position, DropType fireworkType, bool checkGravity = true, Action boardComplete = null)
         {
             var positionsToRemove = GetFireworkTriggerPositions(position, fireworkType);
-            var self = position;
 
 
             // Only a horizontal firework with gravity enabled locks its own square. It is released
             // in the first animation callback, which also checks gravity there.
             if (checkGravity && fireworkType == DropType.FireworkHorizontal)
             {
-                BoardManager.Instance.LockSquare(position, self + "ConsumeFireworkSelf");
+                BoardManager.Instance.LockSquare(position, position + "ConsumeFireworkSelf");
             }
             // Every target square is locked before the animation starts, so gravity cannot move
             // drops into the line while it is being cleared. Each square is unlocked when the
             // blast reaches it.
-            BoardManager.Instance.LockSquares(positionsToRemove, self + "ConsumeFirework");
+            BoardManager.Instance.LockSquares(positionsToRemove, position + "ConsumeFirework");
 
             List<SquarePosition> shakePositions = new List<SquarePosition>();
             // Neighbours are shaken perpendicular to the blast: up and down for a horizontal line,
@@ -76,7 +75,7 @@ namespace Match3
                 {
                     if (checkGravity && fireworkType == DropType.FireworkHorizontal)
                     {
-                        BoardManager.Instance.UnlockSquare(position, self + "ConsumeFireworkSelf");
+                        BoardManager.Instance.UnlockSquare(position, position + "ConsumeFireworkSelf");
                         GravityManager.Instance.CheckSquareGravity(position);
                     }
                 }),
@@ -131,7 +130,7 @@ namespace Match3
                                     isCarrying = carryCarpetRight;
                                 }
 
-                                BoardManager.Instance.UnlockSquare(positionToRemove, self + "ConsumeFirework");
+                                BoardManager.Instance.UnlockSquare(positionToRemove, position + "ConsumeFirework");
                                 TriggerByFirework(position, positionToRemove, () =>
                                 {
                                     completeTriggeredCount++;
@@ -149,7 +148,7 @@ namespace Match3
                                     }
                                     else if (completeTriggeredCount == positionsToRemove.Count && fireworkType == DropType.FireworkVertical)
                                     {
-                                        BoardManager.Instance.UnlockSquares(positionsToRemove, self + "ConsumeFirework");
+                                        BoardManager.Instance.UnlockSquares(positionsToRemove, position + "ConsumeFirework");
                                         if (checkGravity)
                                         {
                                             GravityManager.Instance.CheckSquareGravities(positionsToRemove);
@@ -162,14 +161,14 @@ namespace Match3
                                 // column at once.
                                 if (fireworkType == DropType.FireworkVertical)
                                 {
-                                    BoardManager.Instance.LockSquare(positionToRemove, self + "ConsumeFirework");
+                                    BoardManager.Instance.LockSquare(positionToRemove, position + "ConsumeFirework");
                                 }
 
                                 // A square holding an obstacle is left unlocked even on a vertical
                                 // line.
                                 if (obstacle != null)
                                 {
-                                    BoardManager.Instance.UnlockSquare(positionToRemove, self + "ConsumeFirework");
+                                    BoardManager.Instance.UnlockSquare(positionToRemove, position + "ConsumeFirework");
                                 }
 
                                 if (index == 0)
