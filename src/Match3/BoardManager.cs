@@ -301,8 +301,7 @@ namespace Match3
                 boardCamera.orthographicSize = checkCameraWidthExtend / boardCamera.aspect;
             }
 
-            var newCameraPosition = cameraCenter + cameraOffset + new Vector3(0, 0, boardCamera.transform.position.z);
-            return newCameraPosition;
+            return cameraCenter + cameraOffset + new Vector3(0, 0, boardCamera.transform.position.z);
         }
 
         private bool IsGeneratorOffsetExists(LevelModel level, int height)

@@ -85,13 +85,11 @@ namespace Match3 {
         }
 
         public void PrintLocks() {
-            string lockString = BoardManager.Instance.PrintLocks();
-            locksText.text = lockString;
+            locksText.text = BoardManager.Instance.PrintLocks();
         }
 
         public void PrintAnimations() {
-            string animationString = AnimationTracker.Instance.PrintAnimations();
-            locksText.text = animationString;
+            locksText.text = AnimationTracker.Instance.PrintAnimations();
         }
 
         public void StartTutorials() {
