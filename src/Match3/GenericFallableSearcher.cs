@@ -32,12 +32,12 @@ namespace Match3
                 SquareModel traversedSquare = straightDown;
                 SquarePosition newPos = traversedSquare.pos + SquarePosition.Down;
                 SquareModel successiveSquare = BoardManager.Instance.GetSquare(newPos);
-                bool continueTraverseDown = false;
-                while (continueTraverseDown == false)
+                bool stopTraverseDown = false;
+                while (stopTraverseDown == false)
                 {
                     if(successiveSquare == null || fallabilityChecker.IsFallable(traversedSquare, successiveSquare) == false)
                     {
-                        continueTraverseDown = true;
+                        stopTraverseDown = true;
                         return traversedSquare;
                     }
                     else

@@ -547,11 +547,11 @@ namespace Match3
         private bool SearchCookie(SquarePosition position)
         {
             bool wasFound = false;
-            bool hasFoundVoid = false;
+            bool walkEnded = false;
 
             SquarePosition nextPosition = position;
 
-            while (!hasFoundVoid && !wasFound)
+            while (!walkEnded && !wasFound)
             {
                 if (BoardManager.Instance.ValidatePosition(nextPosition))
                 {
@@ -561,19 +561,19 @@ namespace Match3
                         if (square.HasDrop() && DropManager.Instance.IsCookie(square.container.drop.type))
                         {
                             wasFound = true;
-                            hasFoundVoid = true;
+                            walkEnded = true;
                         }
                     }
                     else
                     {
-                        hasFoundVoid = true;
+                        walkEnded = true;
                     }
 
                     // A spawn point ends the walk only after that square has been checked for a
                     // cookie.
                     if (square.isSpawnPoint)
                     {
-                        hasFoundVoid = true;
+                        walkEnded = true;
                     }
                     else if (SpawnManager.Instance.IsPortalOutPoint(nextPosition))
                     {
@@ -586,7 +586,7 @@ namespace Match3
                 }
                 else
                 {
-                    hasFoundVoid = true;
+                    walkEnded = true;
                 }
             }
 
