@@ -49,20 +49,19 @@ namespace Match3
             {
                 for (int y = 0; y < levelData.height; y++)
                 {
-                    SquarePosition leftSquarePosition = SquarePosition.New(levelData.width + x, y);
-                    SquarePosition rightSquarePosition = SquarePosition.New(-1 - x, y);
+                    SquarePosition rightSquarePosition = SquarePosition.New(levelData.width + x, y);
+                    SquarePosition leftSquarePosition = SquarePosition.New(-1 - x, y);
 
                     // The models given to squareModel are separate objects from those stored in
-                    // the dictionary, and the left and right names are swapped. Each still holds
-                    // its own position.
-                    SquareModel leftSquareModel = new SquareModel(SquareType.None, rightSquarePosition);
-                    SquareModel rightSquareModel = new SquareModel(SquareType.None, leftSquarePosition);
+                    // the dictionary. Each still holds its own position.
+                    SquareModel leftSquareModel = new SquareModel(SquareType.None, leftSquarePosition);
+                    SquareModel rightSquareModel = new SquareModel(SquareType.None, rightSquarePosition);
 
-                    levelModel.squares.Add(rightSquarePosition.hash, new SquareModel(SquareType.None, rightSquarePosition));
                     levelModel.squares.Add(leftSquarePosition.hash, new SquareModel(SquareType.None, leftSquarePosition));
+                    levelModel.squares.Add(rightSquarePosition.hash, new SquareModel(SquareType.None, rightSquarePosition));
 
-                    rightSquarePosition.squareModel = leftSquareModel;
-                    leftSquarePosition.squareModel = rightSquareModel;
+                    leftSquarePosition.squareModel = leftSquareModel;
+                    rightSquarePosition.squareModel = rightSquareModel;
                 }
             }
 
@@ -75,14 +74,14 @@ namespace Match3
                     SquarePosition topSquarePosition = SquarePosition.New(x, levelData.height + y);
                     SquarePosition bottomSquarePosition = SquarePosition.New(x, -1 - y);
 
-                    SquareModel topSquareModel = new SquareModel(SquareType.None, bottomSquarePosition);
-                    SquareModel bottomSquareModel = new SquareModel(SquareType.None, topSquarePosition);
+                    SquareModel bottomSquareModel = new SquareModel(SquareType.None, bottomSquarePosition);
+                    SquareModel topSquareModel = new SquareModel(SquareType.None, topSquarePosition);
 
                     levelModel.squares.Add(bottomSquarePosition.hash, new SquareModel(SquareType.None, bottomSquarePosition));
                     levelModel.squares.Add(topSquarePosition.hash, new SquareModel(SquareType.None, topSquarePosition));
 
-                    bottomSquarePosition.squareModel = topSquareModel;
-                    topSquarePosition.squareModel = bottomSquareModel;
+                    bottomSquarePosition.squareModel = bottomSquareModel;
+                    topSquarePosition.squareModel = topSquareModel;
                 }
             }
 
