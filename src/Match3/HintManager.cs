@@ -233,8 +233,8 @@ namespace Match3
         /// </summary>
         private bool AnyMovesLeft()
         {
-            SquarePosition bomberPosition = FindPowerUpHint();
-            if (BoardManager.Instance.ValidatePosition(bomberPosition))
+            SquarePosition powerUpPosition = FindPowerUpHint();
+            if (BoardManager.Instance.ValidatePosition(powerUpPosition))
             {
                 return true;
             }
@@ -256,14 +256,14 @@ namespace Match3
 
         private void AnimateSquareHint(SquarePosition position)
         {
-            GameObject prefab = TrashMan.spawn(squareHintAnimationPrefab, BoardManager.Instance.SquarePositionToRealGlobalPosition(position), Quaternion.identity);
-            prefab.transform.localScale = Vector3.one;
-            prefab.transform.SetParent(BoardManager.Instance.animationsRoot);
+            GameObject animatedSquare = TrashMan.spawn(squareHintAnimationPrefab, BoardManager.Instance.SquarePositionToRealGlobalPosition(position), Quaternion.identity);
+            animatedSquare.transform.localScale = Vector3.one;
+            animatedSquare.transform.SetParent(BoardManager.Instance.animationsRoot);
 
-            animatedSquares.Add(prefab);
+            animatedSquares.Add(animatedSquare);
 
-            prefab.GetComponent<Animator>().Play("Tip", -1, 0);
-            prefab.GetComponent<Animator>().Update(0f);
+            animatedSquare.GetComponent<Animator>().Play("Tip", -1, 0);
+            animatedSquare.GetComponent<Animator>().Update(0f);
         }
 
         private HintPositions FindSwapHintLite(List<MatchTemplate> templates)
@@ -505,7 +505,7 @@ namespace Match3
             if (!BoardManager.Instance.IsLocked(position) && square.IsSwapable())
             {
                 List<SquarePosition> matchedPositions = new List<SquarePosition>();
-                List<SquarePosition> tempPositions = new List<SquarePosition>();
+                List<SquarePosition> neighbourPositions = new List<SquarePosition>();
                 foreach (MatchTemplate template in searchTemplates)
                 {
                     foreach (SquarePosition offset in template.positions)
@@ -519,24 +519,24 @@ namespace Match3
                         {
                             // Each template cell in turn is aligned with `position`; here `offset`
                             // is the template cell that lands on `position`.
-                            SquarePosition position2 = position + next - offset;
+                            SquarePosition cellPosition = position + next - offset;
 
-                            if (BoardManager.Instance.ValidatePosition(position2))
+                            if (BoardManager.Instance.ValidatePosition(cellPosition))
                             {
-                                SquareModel square2 = BoardManager.Instance.GetSquare(position2);
-                                if (!position2.Equals(position))
+                                SquareModel cellSquare = BoardManager.Instance.GetSquare(cellPosition);
+                                if (!cellPosition.Equals(position))
                                 {
-                                    if (squareValidityCache[position2.hash])
+                                    if (squareValidityCache[cellPosition.hash])
                                     {
-                                        matchedPositions.Add(position2);
+                                        matchedPositions.Add(cellPosition);
                                         if (controlDrop == null)
                                         {
                                             // The first valid cell sets the colour; when that drop
                                             // is a power-up, any further cell ends this alignment.
-                                            controlDrop = square2.container.drop;
+                                            controlDrop = cellSquare.container.drop;
                                             ++count;
                                         }
-                                        else if (!PowerUpManager.Instance.IsPowerUp(controlDrop) && square2.container.drop.IsMatch(controlDrop))
+                                        else if (!PowerUpManager.Instance.IsPowerUp(controlDrop) && cellSquare.container.drop.IsMatch(controlDrop))
                                         {
                                             ++count;
                                         }
@@ -564,38 +564,38 @@ namespace Match3
                         // count + 1 equals the template size only when every other cell matched.
                         if (fit && count + 1 == template.positions.Count)
                         {
-                            SquarePosition pos3 = position - offset;
+                            SquarePosition templateOrigin = position - offset;
 
-                            if (BoardManager.Instance.ValidatePosition(pos3))
+                            if (BoardManager.Instance.ValidatePosition(templateOrigin))
                             {
-                                tempPositions.Clear();
-                                tempPositions.Add(position + SquarePosition.Up);
-                                tempPositions.Add(position + SquarePosition.Down);
-                                tempPositions.Add(position + SquarePosition.Left);
-                                tempPositions.Add(position + SquarePosition.Right);
+                                neighbourPositions.Clear();
+                                neighbourPositions.Add(position + SquarePosition.Up);
+                                neighbourPositions.Add(position + SquarePosition.Down);
+                                neighbourPositions.Add(position + SquarePosition.Left);
+                                neighbourPositions.Add(position + SquarePosition.Right);
 
-                                foreach (SquarePosition pos in tempPositions)
+                                foreach (SquarePosition pos in neighbourPositions)
                                 {
-                                    bool control = false;
+                                    bool inTemplate = false;
                                     foreach (SquarePosition next2 in template.positions)
                                     {
-                                        SquarePosition pos2 = position + next2 - offset;
+                                        SquarePosition cellPosition = position + next2 - offset;
                                         // Neighbours that belong to the template are skipped,
                                         // because swapping one of them would break the pattern.
-                                        if (pos2.Equals(pos))
+                                        if (cellPosition.Equals(pos))
                                         {
-                                            control = true;
+                                            inTemplate = true;
                                         }
                                     }
 
-                                    if (!control)
+                                    if (!inTemplate)
                                     {
                                         if (BoardManager.Instance.ValidatePosition(pos))
                                         {
-                                            SquareModel s2 = BoardManager.Instance.GetSquare(pos);
-                                            if (s2.HasDrop() && s2.IsSwapable() && !s2.IsEmpty() && (!s2.container.HasObstacle()
+                                            SquareModel neighbour = BoardManager.Instance.GetSquare(pos);
+                                            if (neighbour.HasDrop() && neighbour.IsSwapable() && !neighbour.IsEmpty() && (!neighbour.container.HasObstacle()
                                                     || ObstacleManager.Instance.GetPriorObstacle(pos).allowMatch)
-                                                && s2.container.drop.isMatchable && s2.container.drop.IsMatch(controlDrop))
+                                                && neighbour.container.drop.isMatchable && neighbour.container.drop.IsMatch(controlDrop))
                                             {
                                                 if (!WallManager.Instance.IsWallBlockingBetween(pos, position))
                                                 {
