@@ -354,8 +354,8 @@ namespace Match3 {
 					// Board cell = position + template cell - offsetPosition. For example, with
 					// offset Right and position (3,3), template cell Right*2 maps to (4,3) when
 					// Right is one column to the right.
-					SquarePosition squarePositionLo = position + squarePosition - fittedTemplate.offsetPosition;
-					if (!GravityManager.Instance.IsStable(squarePositionLo)) {
+					SquarePosition boardPosition = position + squarePosition - fittedTemplate.offsetPosition;
+					if (!GravityManager.Instance.IsStable(boardPosition)) {
 						return null;
 					}
 				}
@@ -466,13 +466,13 @@ namespace Match3 {
 				});
 
 				// sorting for priority tween
-				int count2 = 0;
+				int count = 0;
 				// Sorted by column, highest first, so that tweens are ordered right to left before
 				// the per-index values are assigned.
 				dropPositions.Sort((SquarePosition d1, SquarePosition d2) => d2.col.CompareTo(d1.col));
 				foreach (SquarePosition pos in dropPositions) {
-					TargetManager.Instance.CreateDropTween(pos, dropTypes[pos], (dropPositions.Count - count2) * 0.1f - 0.2f, -0.5f + count2 * 0.2f);
-					count2++;
+					TargetManager.Instance.CreateDropTween(pos, dropTypes[pos], (dropPositions.Count - count) * 0.1f - 0.2f, -0.5f + count * 0.2f);
+					count++;
 				}
 			}
 		}
