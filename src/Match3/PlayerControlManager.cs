@@ -59,7 +59,7 @@ namespace Match3 {
                     // when its Manhattan length is 1. For example, selected (3,4) and tapped (3,5)
                     // gives (0,1), d = 1, while a diagonal (4,5) gives d = 2 and just moves the
                     // selection.
-                    SquarePosition direction = SquarePosition.New((int)(pos.col - selectedPosition.col), (int)(pos.row - selectedPosition.row));
+                    SquarePosition direction = SquarePosition.New(pos.col - selectedPosition.col, pos.row - selectedPosition.row);
                     int d = Mathf.Abs(direction.col) + Mathf.Abs(direction.row);
 
                     if(d == 1) {
