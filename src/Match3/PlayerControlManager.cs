@@ -57,12 +57,12 @@ namespace Match3 {
                 if(isSelected) {
                     // Offset from the selected square to the tapped one; swapping happens only
                     // when its Manhattan length is 1. For example, selected (3,4) and tapped (3,5)
-                    // gives (0,1), d = 1, while a diagonal (4,5) gives d = 2 and just moves the
+                    // gives (0,1), distance 1, while a diagonal (4,5) gives 2 and just moves the
                     // selection.
                     SquarePosition direction = SquarePosition.New(pos.col - selectedPosition.col, pos.row - selectedPosition.row);
-                    int d = Mathf.Abs(direction.col) + Mathf.Abs(direction.row);
+                    int distance = Mathf.Abs(direction.col) + Mathf.Abs(direction.row);
 
-                    if(d == 1) {
+                    if(distance == 1) {
                         HideIndicator();
                         OnSwap(selectedPosition, direction);
                         return;
