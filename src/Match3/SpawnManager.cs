@@ -239,7 +239,7 @@ namespace Match3
                             // This flag is set when a limit rejects the pattern item's obstacle or
                             // its drop. Either case makes the square fall back to a random drop
                             // from the drop set.
-                            var allLimitsPass = false;
+                            var limitRejected = false;
                             if (item.obstacleType != ObstacleType.None)
                             {
                                 var obsType = item.obstacleType;
@@ -253,7 +253,7 @@ namespace Match3
                                     // When the obstacle is over its board or level limit, it is
                                     // dropped, and the square still gets a random drop instead of
                                     // staying empty.
-                                    allLimitsPass = true;
+                                    limitRejected = true;
                                 }
                             }
 
@@ -273,11 +273,11 @@ namespace Match3
                                 }
                                 else
                                 {
-                                    allLimitsPass = true;
+                                    limitRejected = true;
                                 }
                             }
 
-                            if (allLimitsPass)
+                            if (limitRejected)
                             {
                                 dropType = currentDropSet.GetRandomDropType(additionalDropMode);
                             }
