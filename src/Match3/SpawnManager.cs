@@ -346,7 +346,7 @@ namespace Match3
                     // The Guid is captured by both callbacks. It starts as the all-zero value and
                     // is filled in by the first callback before the second one destroys that
                     // container.
-                    var cont = new System.Guid();
+                    var removedContainerId = new System.Guid();
                     
                     containerController.AnimatePortalIn(portalModel.inPosition, () =>
                     {                        
@@ -355,7 +355,7 @@ namespace Match3
                         CreateContainerForPortalOut(portalModel.outPosition, containerIn);
                         // The incoming container is removed from the entry square here, but its
                         // object is destroyed only in the completion callback below.
-                        cont = ContainerManager.Instance.RemoveContainerAt(inSquare);
+                        removedContainerId = ContainerManager.Instance.RemoveContainerAt(inSquare);
                         GravityManager.Instance.CheckSquareGravity(portalModel.inPosition);
 
                         Action compAction = () =>
@@ -384,7 +384,7 @@ namespace Match3
                         }
                     }, () =>
                     {
-                        ContainerManager.Instance.DestroyContainerOf(cont);
+                        ContainerManager.Instance.DestroyContainerOf(removedContainerId);
                     });
 
                     return true;
