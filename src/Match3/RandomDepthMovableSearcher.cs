@@ -171,22 +171,22 @@ namespace Match3
 
             SquarePosition currentPosition = startPosition;
 
-            bool control = false;
+            bool done = false;
 
-            while(!control)
+            while(!done)
             {
                 if (!movabiltyChecker.CanMoveTo(BM.GetSquare(currentPosition + SquarePosition.Up), SquarePosition.Down) &&
                     !fallabilityChecker.IsFallable(BM.GetSquare(currentPosition + SquarePosition.Up*2), BM.GetSquare(currentPosition + SquarePosition.Up)))
                 {
-                    control = true;
+                    done = true;
                     break;
                 }
                 currentPosition += SquarePosition.Up;
             }
 
-            control = false;
+            done = false;
 
-            while (!control)
+            while (!done)
             {
                 if(UnityEngine.Random.Range(0,2) == 0)
                 {
