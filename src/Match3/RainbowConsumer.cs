@@ -663,7 +663,6 @@ namespace Match3
         public List<SquarePosition> GetRainbowTriggerPositions(DropType selectedType = DropType.None, bool discardTargets = false)
         {
             List<SquarePosition> selectedList = new List<SquarePosition>();
-            DropType selectedDropType = selectedType;
 
             Dictionary<DropType, List<SquarePosition>> dropTypePositions = new Dictionary<DropType, List<SquarePosition>>();
 
@@ -727,7 +726,6 @@ namespace Match3
                 if (dropTypePositions.ContainsKey(maxCountDropType))
                 {
                     selectedList = dropTypePositions[maxCountDropType];
-                    selectedDropType = maxCountDropType;
                 }
             }
 

@@ -73,7 +73,6 @@ namespace Match3
             {
                 for (int y = 0; y < levelData.height; y++)
                 {
-                    SquarePosition squarePosition = SquarePosition.New(levelData.width / 2, y);
                     SquareType squareType = DebugManager.Instance.emptySquareProbability > Random.Range(0, 100) ? SquareType.None : SquareType.Ground;
                     levelData.squares.Add(new SquareData(levelData.width / 2, y, squareType));
                 }
@@ -84,7 +83,6 @@ namespace Match3
                 for (int y = 0; y < levelData.height; y++)
                 {
                     SquarePosition helperPosition = SquarePosition.New(x, y);
-                    SquarePosition squarePosition = SquarePosition.New(levelData.width - x - 1, y);
                     SquareType squareType = levelMapHelper[helperPosition];
                     levelData.squares.Add(new SquareData(levelData.width - x - 1, y, squareType));
                 }
