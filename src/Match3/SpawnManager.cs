@@ -239,7 +239,7 @@ namespace Match3
                             // This flag is set when a limit rejects the pattern item's obstacle or
                             // its drop. Either case makes the square fall back to a random drop
                             // from the drop set.
-                            var allLimitsPass = false;
+                            var limitRejected = false;
                             if (item.obstacleType != ObstacleType.None)
                             {
                                 var obsType = item.obstacleType;
@@ -253,7 +253,7 @@ namespace Match3
                                     // When the obstacle is over its board or level limit, it is
                                     // dropped, and the square still gets a random drop instead of
                                     // staying empty.
-                                    allLimitsPass = true;
+                                    limitRejected = true;
                                 }
                             }
 
@@ -273,11 +273,11 @@ namespace Match3
                                 }
                                 else
                                 {
-                                    allLimitsPass = true;
+                                    limitRejected = true;
                                 }
                             }
 
-                            if (allLimitsPass)
+                            if (limitRejected)
                             {
                                 dropType = currentDropSet.GetRandomDropType(additionalDropMode);
                             }
@@ -346,7 +346,7 @@ namespace Match3
                     // The Guid is captured by both callbacks. It starts as the all-zero value and
                     // is filled in by the first callback before the second one destroys that
                     // container.
-                    var cont = new System.Guid();
+                    var removedContainerId = new System.Guid();
                     
                     containerController.AnimatePortalIn(portalModel.inPosition, () =>
                     {                        
@@ -355,7 +355,7 @@ namespace Match3
                         CreateContainerForPortalOut(portalModel.outPosition, containerIn);
                         // The incoming container is removed from the entry square here, but its
                         // object is destroyed only in the completion callback below.
-                        cont = ContainerManager.Instance.RemoveContainerAt(inSquare);
+                        removedContainerId = ContainerManager.Instance.RemoveContainerAt(inSquare);
                         GravityManager.Instance.CheckSquareGravity(portalModel.inPosition);
 
                         Action compAction = () =>
@@ -384,7 +384,7 @@ namespace Match3
                         }
                     }, () =>
                     {
-                        ContainerManager.Instance.DestroyContainerOf(cont);
+                        ContainerManager.Instance.DestroyContainerOf(removedContainerId);
                     });
 
                     return true;
