@@ -121,7 +121,7 @@ public class BrunoAI : CharacterAI
         // The callback runs whatever the path result is, so a failed path still leads to the next
         // action.
         Character.MoveTo(target.GetMoveLocation(), 
-        (bool a, UnityEngine.AI.NavMeshPathStatus b)=>{
+        (bool hasPath, UnityEngine.AI.NavMeshPathStatus status)=>{
             DecideItemAction(target);
         });
     }

@@ -17,7 +17,7 @@ public class CharacterCustomWalkTo : CutsceneCommand
         CharacterControl character = _characterManager.CreateOrGetCharacter(_characterName);
         // Completes whatever the path result is; the success flag and NavMeshPathStatus are
         // ignored, so a failed path still ends the step.
-        character.MoveToCustomAnimation(_locator.transform, _stateName, _speed, (bool b, NavMeshPathStatus status) =>
+        character.MoveToCustomAnimation(_locator.transform, _stateName, _speed, (bool hasPath, NavMeshPathStatus status) =>
         {
             Complete();
         });

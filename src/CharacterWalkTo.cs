@@ -15,7 +15,7 @@ public class CharacterWalkTo : CutsceneCommand
         CharacterControl character = _characterManager.CreateOrGetCharacter(_characterName);
         // Completes regardless of path result, so an unreachable locator still lets the cutscene
         // continue.
-        character.MoveTo(_locator.transform, (bool b, NavMeshPathStatus status) =>
+        character.MoveTo(_locator.transform, (bool hasPath, NavMeshPathStatus status) =>
         {
             Complete();
         });

@@ -22,7 +22,7 @@ public class CharacterWalkToWithCamera : CutsceneCommand
         // The camera follows the walker for the whole move and is released in the callback before
         // completing, so follow mode never outlives the step.
         cameraController.StartFallowMode(character.transform);
-        character.MoveTo(_target.transform, (bool b, NavMeshPathStatus status) =>
+        character.MoveTo(_target.transform, (bool hasPath, NavMeshPathStatus status) =>
         {
             cameraController.StoptFallowMode();
             Complete();

@@ -93,7 +93,7 @@ public class CustomerAI : CharacterAI {
 		_state = State.Exiting;
 		RemoveCurrentLocator();
 		var locator = SpawnLocators.GetRandomElement().transform;
-		Character.MoveTo(locator, (a, b) => {
+		Character.MoveTo(locator, (hasPath, status) => {
 			customerManager.DestroyCustomer(Character);
 		});
 	}
@@ -127,8 +127,8 @@ public class CustomerAI : CharacterAI {
 		SetCurrentLocator(target);
 		// The callback fires on Stop whether or not the path completed, so the guest then tries to
 		// sit where it stopped.
-		Character.MoveTo(target.GetMoveLocation(), (a, b) => {
-			UnityEngine.Debug.Log(this.name + " finished moving to " + target+" "+ a + " " + b);
+		Character.MoveTo(target.GetMoveLocation(), (hasPath, status) => {
+			UnityEngine.Debug.Log(this.name + " finished moving to " + target+" "+ hasPath + " " + status);
 			DecideItemAction(target);
 		});
 	}

@@ -98,8 +98,8 @@ public class CutsceneCharacterAI : CharacterAI
         // The character is destroyed through the manager once it arrives, which also removes its
         // entry from the manager's dictionary.
         Transform target = SpawnLocators.GetRandomElement().transform;
-        Character.MoveTo(target, (a, b) => {
-            Debug.Log(name + " finished moving to " + target + " " + a + " " + b);
+        Character.MoveTo(target, (hasPath, status) => {
+            Debug.Log(name + " finished moving to " + target + " " + hasPath + " " + status);
             characterManager.DestroyCharacter(name); });
     }
 
@@ -135,7 +135,7 @@ public class CutsceneCharacterAI : CharacterAI
         MapLocatorGroupComponent locatorGroup = locator.GetComponentInParent<MapLocatorGroupComponent>();
         SetCurrentLocator(locatorGroup);
         ItemPreSitMapLocator preSitLocator = locatorGroup.GetPreSitLocator();
-        Character.MoveTo(preSitLocator.transform, (a, b) =>
+        Character.MoveTo(preSitLocator.transform, (hasPath, status) =>
         {
             ItemSitMapLocator targetSitLocator = locatorGroup.GetSitLocator();
             Character.Sit(targetSitLocator.transform.position, targetSitLocator.transform.rotation.eulerAngles);
@@ -147,7 +147,7 @@ public class CutsceneCharacterAI : CharacterAI
     {
         SetCurrentLocator(locatorGroup);
         ItemPreSitMapLocator preSitLocator = locatorGroup.GetPreSitLocator();
-        Character.MoveTo(preSitLocator.transform, (a, b) =>
+        Character.MoveTo(preSitLocator.transform, (hasPath, status) =>
         {
             ItemSitMapLocator targetSitLocator = locatorGroup.GetSitLocator();
             Character.Sit(targetSitLocator.transform.position, targetSitLocator.transform.eulerAngles);
