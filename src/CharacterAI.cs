@@ -41,8 +41,8 @@ public class CharacterAI : MonoBehaviour {
 	/// Resolves the clicked item to its last active locator group and forwards it to the
 	/// overridable handler.
 	/// </summary>
-	private void OnItemClick(ItemInteractionData obj) {
-		this.OnItemClick(obj.itemRegister.mainController.GetLastActiveGroupComponent(obj.itemRegister.lastActiveVisual));
+	private void OnItemClick(ItemInteractionData interaction) {
+		this.OnItemClick(interaction.itemRegister.mainController.GetLastActiveGroupComponent(interaction.itemRegister.lastActiveVisual));
 	}
 
 	protected virtual void OnItemClick(MapLocatorGroupComponent clickedLocator) { }

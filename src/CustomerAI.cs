@@ -101,7 +101,7 @@ public class CustomerAI : CharacterAI {
 	/// <summary>
 	/// A seated guest survives cutscenes; any other guest is removed.
 	/// </summary>
-	protected override void OnCutscene(bool obj) {
+	protected override void OnCutscene(bool started) {
 		if(_state != State.ItemSitAction) {
 			customerManager.DestroyCustomer(Character);
 		}
