@@ -6,12 +6,12 @@ public class CutsceneEditorUIHelper
     /// <summary>
     /// Returns options.Count when no option matches, which is one past the last valid index.
     /// </summary>
-    public static int GetDropdownIndex(Dropdown dd, string value)
+    public static int GetDropdownIndex(Dropdown dropdown, string value)
     {
         int index = 0;
-        foreach(Dropdown.OptionData cd in dd.options)
+        foreach(Dropdown.OptionData option in dropdown.options)
         {
-            if(cd.text == value)
+            if(option.text == value)
                 break;
             ++index;
         }

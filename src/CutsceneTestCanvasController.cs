@@ -172,7 +172,7 @@ public class CutsceneTestCanvasController : MonoBehaviour
     {
         foreach (var cs in cutsceneManager.GetCutsceneDataList ()) 
         {
-            _cutsceneApiRequester.Create(cs, (CutsceneData a) => Debug.Log(a), (string b) => Debug.LogError(b));
+            _cutsceneApiRequester.Create(cs, (CutsceneData data) => Debug.Log(data), (string error) => Debug.LogError(error));
         }
     }
 
@@ -180,7 +180,7 @@ public class CutsceneTestCanvasController : MonoBehaviour
     {
         foreach (var cs in cutsceneManager.GetCutsceneDataList ()) 
         {
-            _cutsceneApiRequester.Update(cs, (CutsceneData a) => Debug.Log(a), (string b) => Debug.LogError(b));
+            _cutsceneApiRequester.Update(cs, (CutsceneData data) => Debug.Log(data), (string error) => Debug.LogError(error));
         }
     }
 
@@ -189,13 +189,13 @@ public class CutsceneTestCanvasController : MonoBehaviour
     /// </summary>
     private void WipePanel()
     {
-        _cutsceneApiRequester.Read ((List<CutsceneData> a) => 
+        _cutsceneApiRequester.Read ((List<CutsceneData> cutscenes) => 
         {
-            Debug.Log (a);
-            a.ForEach(cd => 
+            Debug.Log (cutscenes);
+            cutscenes.ForEach(cutscene => 
             {
-                _cutsceneApiRequester.Delete(cd.id, (CutsceneData x) => Debug.Log(x), (string y) => Debug.LogError(y));;
+                _cutsceneApiRequester.Delete(cutscene.id, (CutsceneData data) => Debug.Log(data), (string error) => Debug.LogError(error));;
             });
-        }, (string b) => Debug.LogError(b));
+        }, (string error) => Debug.LogError(error));
     }
 }
