@@ -78,9 +78,7 @@ public class CutsceneCommand
         {
             // The type name must be resolvable by Type.GetType and bound in the container;
             // otherwise the lookup fails or the cast yields null.
-            CutsceneCommand command = _container.Resolve(Type.GetType(type)) as CutsceneCommand;
-
-            return command;
+            return _container.Resolve(Type.GetType(type)) as CutsceneCommand;
         }
     }
 }

@@ -54,8 +54,7 @@ public class CutsceneManager : BaseManager<CutsceneManager>
     {
         // Names are matched exactly; with duplicate names the first record wins. Returns null when
         // none match.
-        CutsceneData data = cutsceneDataCollection.Cutscenes.FirstOrDefault(cs => cs.name == cutsceneName);
-        return data;
+        return cutsceneDataCollection.Cutscenes.FirstOrDefault(cs => cs.name == cutsceneName);
     }
 
     /// <summary>
@@ -70,11 +69,11 @@ public class CutsceneManager : BaseManager<CutsceneManager>
         {
             cutscene = new Cutscene ();
             cutscene.CutSceneId = data.name;
-            foreach (var cutsceneData in data.data)
+            foreach (var commandData in data.data)
             {
                 // The command name must be known to the factory.
-                CutsceneCommand command = _cutsceneCommandFactory.Create (cutsceneData.commandName);
-                command.commandData = cutsceneData;
+                CutsceneCommand command = _cutsceneCommandFactory.Create (commandData.commandName);
+                command.commandData = commandData;
                 command.cutsceneName = cutsceneName;
                 cutscene.commandList.Add (command);
             }
@@ -85,17 +84,15 @@ public class CutsceneManager : BaseManager<CutsceneManager>
 
     public Cutscene GetCutscene(CutsceneData cutsceneData)
     {
-        CutsceneData data = cutsceneData;
-
         Cutscene cutscene = null;
-        if (data != null)
+        if (cutsceneData != null)
         {
             cutscene = new Cutscene ();
-            cutscene.CutSceneId = data.name;
-            foreach (var cutsceneData1 in data.data)
+            cutscene.CutSceneId = cutsceneData.name;
+            foreach (var commandData in cutsceneData.data)
             {
-                CutsceneCommand command = _cutsceneCommandFactory.Create (cutsceneData1.commandName);
-                command.commandData = cutsceneData1;
+                CutsceneCommand command = _cutsceneCommandFactory.Create (commandData.commandName);
+                command.commandData = commandData;
                 command.cutsceneName = cutsceneData.name;
                 cutscene.commandList.Add (command);
             }
