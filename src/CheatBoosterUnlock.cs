@@ -1,4 +1,5 @@
 using com.calnero.managers.cheatManager;
+using Match3;
 using Zenject;
 
 public class CheatBoosterUnlock : BaseCheat {
@@ -13,10 +14,10 @@ public class CheatBoosterUnlock : BaseCheat {
     /// Unlocks boosters 1 to 5 in the order given.
     /// </summary>
     public override void ApplyCheat() {
-        unlockManager.Unlock(UnlockType.Booster, 4);
-        unlockManager.Unlock(UnlockType.Booster, 3);
-        unlockManager.Unlock(UnlockType.Booster, 5);
-        unlockManager.Unlock(UnlockType.Booster, 1);
-        unlockManager.Unlock(UnlockType.Booster, 2);
+        unlockManager.Unlock(UnlockType.Booster, (int)BoosterType.Hammer);
+        unlockManager.Unlock(UnlockType.Booster, (int)BoosterType.DoublePlanes);
+        unlockManager.Unlock(UnlockType.Booster, (int)BoosterType.RainbowHammer);
+        unlockManager.Unlock(UnlockType.Booster, (int)BoosterType.BombAndFirework);
+        unlockManager.Unlock(UnlockType.Booster, (int)BoosterType.Rainbow);
     }
 }
