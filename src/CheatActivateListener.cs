@@ -75,12 +75,12 @@ public class CheatActivateListener : MonoBehaviour {
                 // 2), which is number 8 counting from 1 at the bottom-left.
                 touchPosition.Scale(CheatRegion);
 
-                var vector2Int = Vector2Int.FloorToInt(touchPosition);
+                var cell = Vector2Int.FloorToInt(touchPosition);
 
-                var x = vector2Int.y * CheatRegion.x + vector2Int.x;
-                x += 1;
+                var cellNumber = cell.y * CheatRegion.x + cell.x;
+                cellNumber += 1;
 
-                if (CheatKey[_iterator] == x) {
+                if (CheatKey[_iterator] == cellNumber) {
 
                     _iterator++;
                     _lastInputTime = Time.realtimeSinceStartup;
