@@ -158,8 +158,8 @@ public class CharacterControl : MonoBehaviour {
 	}
 
 	public void PlayAction(string stateName, float? duration = null, Action finishCallback = null) {
-		var state = new List<GenericAnimationStateBehaviour>(Animator.GetBehaviours<GenericAnimationStateBehaviour>());
-		var action = state.Find(b => b.EnterParameter == stateName);
+		var behaviours = new List<GenericAnimationStateBehaviour>(Animator.GetBehaviours<GenericAnimationStateBehaviour>());
+		var action = behaviours.Find(b => b.EnterParameter == stateName);
 		if (action) {
 			action.FinishCallback = finishCallback;
 			if (action is LoopableAnimationStateBehaviour && duration.HasValue) {
@@ -170,16 +170,16 @@ public class CharacterControl : MonoBehaviour {
 	}
 
 	public void StopLoopAction(string stateName) {
-		var state = new List<LoopableAnimationStateBehaviour>(Animator.GetBehaviours<LoopableAnimationStateBehaviour>());
-		var action = state.Find(b => b.EnterParameter == stateName);
+		var behaviours = new List<LoopableAnimationStateBehaviour>(Animator.GetBehaviours<LoopableAnimationStateBehaviour>());
+		var action = behaviours.Find(b => b.EnterParameter == stateName);
 		if (action) {
 			action.Exit();
 		}
 	}
 
 	public void CancelAction(string stateName) {
-		var state = new List<GenericAnimationStateBehaviour>(Animator.GetBehaviours<GenericAnimationStateBehaviour>());
-		var action = state.Find(b => b.EnterParameter == stateName);
+		var behaviours = new List<GenericAnimationStateBehaviour>(Animator.GetBehaviours<GenericAnimationStateBehaviour>());
+		var action = behaviours.Find(b => b.EnterParameter == stateName);
 		if (action && !(action is LoopableAnimationStateBehaviour)) {
 			Animator.SetBool(action.EnterParameter, false);
 			if (!Animator.GetCurrentAnimatorStateInfo(0).IsName("Idle")) {
