@@ -11,8 +11,7 @@ public class ItemDataCollection : ScriptableObject, ISerializationCallbackReceiv
     /// </summary>
     public ItemData GetItemById(int id)
     {
-        var itemData = itemList.FirstOrDefault(it => it.id == id);
-        return itemData;
+        return itemList.FirstOrDefault(it => it.id == id);
     }
     /// <summary>
     /// Matches on template name only, ignoring area, so the same template in two areas returns the
@@ -20,8 +19,7 @@ public class ItemDataCollection : ScriptableObject, ISerializationCallbackReceiv
     /// </summary>
     public ItemData GetItemByTemplateName(string templateName)
     {
-        var itemData = itemList.FirstOrDefault(it => it.templateName == templateName);
-        return itemData;
+        return itemList.FirstOrDefault(it => it.templateName == templateName);
     }
 
     public void OnAfterDeserialize()

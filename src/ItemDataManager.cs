@@ -43,8 +43,7 @@ public class ItemDataManager : BaseManager<ItemDataManager>
     /// </summary>
     public ItemData GetItemById(int id)
     {
-        var itemData = _itemDataCollection.itemList.Find(i=>i.id == id);
-        return itemData;
+        return _itemDataCollection.itemList.Find(i=>i.id == id);
     }
     
     /// <summary>
@@ -52,8 +51,7 @@ public class ItemDataManager : BaseManager<ItemDataManager>
     /// </summary>
     public ItemData GetItemByTemplateName(string templateName, int areaId)
     {
-        var itemData = _itemDataCollection.itemList.Find(i => i.templateName == templateName && i.areaId == areaId);
-        return itemData;
+        return _itemDataCollection.itemList.Find(i => i.templateName == templateName && i.areaId == areaId);
     }
     
     /// <summary>
@@ -61,7 +59,6 @@ public class ItemDataManager : BaseManager<ItemDataManager>
     /// </summary>
     public List<ItemData> GetItemListByAreaId(int areaId)
     {
-        var items = _itemDataCollection.itemList.FindAll(i => i.areaId == areaId);
-        return items;
+        return _itemDataCollection.itemList.FindAll(i => i.areaId == areaId);
     }
 }

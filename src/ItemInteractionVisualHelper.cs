@@ -28,7 +28,7 @@ public static class ItemInteractionVisualHelper
             .Append(item.InteractionGameObject.transform.DOMoveY(item.OriginalPosition.y, 0.1f));
 
         // The completion callback fires once, after both tweens end.
-        Sequence joinSequence = DOTween.Sequence().Join(sequence).Join(seq).OnComplete(item.OnAnimationComplete);
+        DOTween.Sequence().Join(sequence).Join(seq).OnComplete(item.OnAnimationComplete);
     }
 
     public static void EnterSkinSelectionMode(ItemVisualBase item)

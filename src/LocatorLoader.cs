@@ -27,7 +27,7 @@ public class LocatorLoader
             return;
         }
         
-        GameObject go = GameObject.Instantiate(locator) as GameObject;
+        GameObject go = GameObject.Instantiate(locator);
         // The instance is named "<template>_Locators" for the scene hierarchy.
         go.name = templateName;
         // Loading the same area again replaces the entry, but the earlier instance stays in the
@@ -61,8 +61,7 @@ public class LocatorLoader
         AreaData data = areaDataManager.GetAreaById(areaId);
         MapAreaLocatorController controller = GetLocatorGroup(data);
         // An unloaded area gives no locator, as a missing name does.
-        MapLocator locator = controller != null ? controller.GetLocator(locatorName) : null;
-        return locator;
+        return controller != null ? controller.GetLocator(locatorName) : null;
     }
 
     public List<MapLocator> GetLocators(int areaId)
