@@ -80,23 +80,23 @@ public class DialogManager : BaseManager<DialogManager>
     /// </summary>
     private void ShowSpeechList(string id, List<Speech> list, Action endCallback)
     {
-        List<Speech> tmpList = new List<Speech>();
-        tmpList.AddRange(list);
+        List<Speech> remaining = new List<Speech>();
+        remaining.AddRange(list);
         // Every speech but the last gets a next-callback that recurses on the rest; the last gets
         // null, so tapping it closes with the end callback.
-        if (tmpList.Count > 1)
+        if (remaining.Count > 1)
         {
-            Speech tmpSp = tmpList.PopAt(0);
-            ShowSpeech(tmpSp, id, () =>
+            Speech speech = remaining.PopAt(0);
+            ShowSpeech(speech, id, () =>
             {
                 if (OnSpeechPassed != null)
-                    OnSpeechPassed(tmpSp);
-                ShowSpeechList(id, tmpList, endCallback);
+                    OnSpeechPassed(speech);
+                ShowSpeechList(id, remaining, endCallback);
             },endCallback);
         }
         else
         {
-            ShowSpeech(tmpList.PopAt(0), id, null, endCallback);
+            ShowSpeech(remaining.PopAt(0), id, null, endCallback);
         }
     }
 

@@ -57,8 +57,8 @@ public class ItemInteractionManager : SingletonComponent<ItemInteractionManager>
             return;
         }
 
-        ItemVisualBase iv = null;
-        InteractionItemRegister mok = null;
+        ItemVisualBase hitVisual = null;
+        InteractionItemRegister hitRegister = null;
 
         // Only the first touch is used; other fingers are ignored.
         if (InputHelper.TouchCount == 0)
@@ -98,14 +98,14 @@ public class ItemInteractionManager : SingletonComponent<ItemInteractionManager>
 
             if (coll != null)
             {
-                foreach (InteractionItemRegister mo in intereactionItemList)
+                foreach (InteractionItemRegister register in intereactionItemList)
                 {
                     // The first register in list order that owns the hit collider wins.
-                    iv = mo.GetVisualColliders(coll);
-                    if (iv != null)
+                    hitVisual = register.GetVisualColliders(coll);
+                    if (hitVisual != null)
                     {
-                        mok = mo;
-                        mok.lastActiveVisual = iv;
+                        hitRegister = register;
+                        hitRegister.lastActiveVisual = hitVisual;
                         break;
                     }
                 }
@@ -115,15 +115,15 @@ public class ItemInteractionManager : SingletonComponent<ItemInteractionManager>
             // fresh _holdTime.
             if (CurrentActive == null)
             {
-                CurrentActive = mok;
+                CurrentActive = hitRegister;
                 _holdTime = 0f;
                 
                 if (CurrentActive != null && CurrentActive.OnPressedDown != null)
                 {
-                    CurrentActive.OnPressedDown(iv);
+                    CurrentActive.OnPressedDown(hitVisual);
                 }
             }
-            else if (CurrentActive == mok)
+            else if (CurrentActive == hitRegister)
             {
                 if (!_holdAborted)
                 {
@@ -198,7 +198,7 @@ public class ItemInteractionManager : SingletonComponent<ItemInteractionManager>
                 _mouseUpRequired = true;
                 // The new item becomes current without a press-down, and _mouseUpRequired blocks
                 // it until release.
-                CurrentActive = mok; 
+                CurrentActive = hitRegister; 
             }
         }
         
