@@ -21,7 +21,7 @@ public class DialogWindow : MonoBehaviour
     public NextElement NextButton;
     public Button SkipButton;
 
-    private Side mode;
+    private Side speakingSide;
     private Action callback;
     private Action endCallback;
 
@@ -97,7 +97,7 @@ public class DialogWindow : MonoBehaviour
             }
         }
 
-        instance.mode = speech.side;
+        instance.speakingSide = speech.side;
 
         instance.callback = null;
         instance.endCallback = null;
@@ -195,7 +195,7 @@ public class DialogWindow : MonoBehaviour
         // Only the speaking side is highlighted; every other side steps back.
         foreach (var item in speakerDic)
         {
-            if (item.Key == mode)
+            if (item.Key == speakingSide)
                 item.Value.Activate();
             else
                 item.Value.Deactivate();

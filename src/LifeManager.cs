@@ -288,8 +288,8 @@ public class LifeManager : BaseManager<LifeManager>, ITimeRegister {
         int remainingUpdateForMaxLife = MaxLife - GetLife() - 1;
         float secondsForFullLife = remainingUpdateForMaxLife * LifeAddPeriod;
         // Phase in seconds is taken from the wall clock, not from _lastKnownTimerStart.
-        int remainingMinuteForNextUpdate = Global.GetCurrentUnixTimestamp() % (int) LifeAddPeriod;
-        float daysForFullLife = (secondsForFullLife + remainingMinuteForNextUpdate) / (60f * 60 * 24);
+        int secondsIntoPeriod = Global.GetCurrentUnixTimestamp() % (int) LifeAddPeriod;
+        float daysForFullLife = (secondsForFullLife + secondsIntoPeriod) / (60f * 60 * 24);
         var filledDate = today.AddDays(daysForFullLife);
 
         // The reminder is set for 7 days after lives would fill.

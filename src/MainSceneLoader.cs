@@ -153,16 +153,16 @@ public class MainSceneLoader : MonoBehaviour
 	private void CreateCharacters()
 	{
 		CharacterControl characterControl = _characterManager.CreateOrGetCharacter("MegFinal").SetPosition(new Vector3(0f, 0f, 0f), new Vector3(0f, 135f, 0f));
-		Quest quest = _questManager.questCollection.FindQuestById(29);
+		Quest brunoQuest = _questManager.questCollection.FindQuestById(29);
 		// Bruno appears once quest 29 is accepted or completed, and Duck once quest 94 is.
 		// FindQuestById is assumed to return a quest for these ids, since its result is
 		// dereferenced without a null check.
-		if (quest.isCompleted || quest.isAccepted)
+		if (brunoQuest.isCompleted || brunoQuest.isAccepted)
 		{
 			_characterManager.CreateOrGetCharacter("Bruno").SetPosition(new Vector3(1f, 0f, 3f), new Vector3(0f, 180f, 0f));
 		}
-		Quest quest2 = _questManager.questCollection.FindQuestById(94);
-		if (quest2.isCompleted || quest2.isAccepted)
+		Quest duckQuest = _questManager.questCollection.FindQuestById(94);
+		if (duckQuest.isCompleted || duckQuest.isAccepted)
 		{
 			_characterManager.CreateOrGetCharacter("Duck").SetPosition(new Vector3(-14f, -1f, -8f), new Vector3(0f, 0f, 0f));
 		}
@@ -239,16 +239,16 @@ public class MainSceneLoader : MonoBehaviour
 
 	private void CheckTutorialBoosterAdd(BoosterType booster, TutorialDataType tutorialDataType = TutorialDataType.None)
 	{
-		int intConfiguration = _gameConfigurationManager.GetIntConfiguration("UnlockLevel.Booster." + booster);
+		int unlockLevel = _gameConfigurationManager.GetIntConfiguration("UnlockLevel.Booster." + booster);
 		// Unlocking covers every level at or above the configured one, so a player who skipped
 		// past it still gets the booster unlocked.
-		if (_mockScoreManager.GetLevel() >= intConfiguration && !_unlockManager.IsUnlocked(UnlockType.Booster, (int)booster))
+		if (_mockScoreManager.GetLevel() >= unlockLevel && !_unlockManager.IsUnlocked(UnlockType.Booster, (int)booster))
 		{
 			_unlockManager.Unlock(UnlockType.Booster, (int)booster);
 		}
 		// A free booster is granted only on exactly the unlock level, only when the inventory
 		// holds none and the tutorial is unfinished, so a revisit does not stack grants.
-		if (_mockScoreManager.GetLevel() == intConfiguration && (tutorialDataType == TutorialDataType.None || !_tutorialManager.IsTutorialComplete(tutorialDataType)) && _inventoryManager.GetValue(ExchangeType.Booster, (int)booster) == 0)
+		if (_mockScoreManager.GetLevel() == unlockLevel && (tutorialDataType == TutorialDataType.None || !_tutorialManager.IsTutorialComplete(tutorialDataType)) && _inventoryManager.GetValue(ExchangeType.Booster, (int)booster) == 0)
 		{
 			_inventoryManager.Process(new ExchangeData(ExchangeType.Booster, (int)booster), 100015, (int)booster);
 		}
