@@ -298,8 +298,7 @@ public class LifeManager : BaseManager<LifeManager>, ITimeRegister {
         if (_notification == null) {
             _notification = new NotificationInformationGeneral();
             _notification.NotificationId = NotificationIds.LifeFull;
-            int number = UnityEngine.Random.Range(1, 4);
-            _notification.NotificationIndex = number;
+            _notification.NotificationIndex = UnityEngine.Random.Range(1, 4);
         }
 
         // Moves the reminder to hour 9 on that day while keeping minutes and seconds.
