@@ -28,12 +28,12 @@ public class OfflineConflictResolver : SingletonComponent<OfflineConflictResolve
     /// The callback is passed on to the popup, so the choice between local and remote data is made
     /// only once the main scene is free.
     /// </summary>
-    private void OnDataConflict(Dictionary<string, SerializableData> lc, Dictionary<string, SerializableData> rc, Action<bool> callback)
+    private void OnDataConflict(Dictionary<string, SerializableData> localData, Dictionary<string, SerializableData> cloudData, Action<bool> callback)
     {
         StartCoroutine(WaitScene(() =>
         {
             popupManager.Show<LoadDataSelectionPopup>(
-                new LoadDataSelectionPopupData("LoadDataSelectionPopup", lc, rc, callback));
+                new LoadDataSelectionPopupData("LoadDataSelectionPopup", localData, cloudData, callback));
         }));
     }
 

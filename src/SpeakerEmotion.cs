@@ -35,9 +35,9 @@ public class SpeakerEmotion : BaseDialogElement
 
     public static SpeakerEmotion Create(string emotionName, SpeakerImage owner)
     {
-        var obj = EmotionsDictionary[emotionName];
-        var emotion = GameObject.Instantiate(GetEmotionParent(obj.EmotionParent), owner.EmotionLocater.transform);
-        emotion.EmotionParent = obj.EmotionParent;
+        var emotionData = EmotionsDictionary[emotionName];
+        var emotion = GameObject.Instantiate(GetEmotionParent(emotionData.EmotionParent), owner.EmotionLocater.transform);
+        emotion.EmotionParent = emotionData.EmotionParent;
         emotion.transform.localEulerAngles = Vector3.zero;
         // Sides 30 and up (Rightin, Right) are mirrored. The Item is rotated here before the null
         // check, so a prefab without Item throws.
@@ -51,7 +51,7 @@ public class SpeakerEmotion : BaseDialogElement
         if (emotion.Item != null)
         {
             // SpriteOrder must be within the prefab's SpriteList or this throws.
-            emotion.Item.sprite = emotion.SpriteList[obj.SpriteOrder];
+            emotion.Item.sprite = emotion.SpriteList[emotionData.SpriteOrder];
             emotion.Item.transform.localEulerAngles = Vector3.zero;
             if ((int)owner.side >= 30)
             {

@@ -30,8 +30,8 @@ public class StartSkinSelection : CutsceneCommand, IExecuteOnStartup
         // ItemId is stored as a string and parsed here; a non-integer value throws.
         GameObject itemObj = _areaLoader.GetItem(_itemDataManager.GetItemById(int.Parse(itemId))).gameObject;
         // Searches inactive children too, so a hidden visual controller is still found.
-        MapItemVisualController com = itemObj.GetComponentInChildren<MapItemVisualController>(true);
-        MapItemSkinController skinController = com.SkinController;
+        MapItemVisualController visualController = itemObj.GetComponentInChildren<MapItemVisualController>(true);
+        MapItemSkinController skinController = visualController.SkinController;
         _skinSelectionUiHelper.StartSkinSelection(skinController);
         _skinSelectionSignal.Listen(OnSkinSelectionSignal);
     }

@@ -34,19 +34,19 @@ public class SubCutscene : CutsceneCommand, IExecuteOnStartup
 
     public void ExecuteInstant()
     {
-        var cs = _cutsceneManager.GetCutscene (SubCutsceneName);
-        if (cs == null || cs.commandList == null)
+        var cutscene = _cutsceneManager.GetCutscene (SubCutsceneName);
+        if (cutscene == null || cutscene.commandList == null)
         {
             Debug.LogWarning ("Could not find subcutscene named " + SubCutsceneName);
             return;
         }
 
         // Commands that are not IExecuteOnStartup are silently skipped.
-        foreach (var c in cs.commandList)
+        foreach (var command in cutscene.commandList)
         {
-            if(c is IExecuteOnStartup) {
-                c.ProcessCommandData ();
-                (c as IExecuteOnStartup).ExecuteInstant ();
+            if(command is IExecuteOnStartup) {
+                command.ProcessCommandData ();
+                (command as IExecuteOnStartup).ExecuteInstant ();
             }
         }
     }
