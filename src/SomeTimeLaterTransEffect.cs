@@ -159,8 +159,8 @@ public class SomeTimeLaterTransEffect : MonoBehaviour
         // initially set your scale to 1,1,1, but revert back to your own scale if you don't want the sprite to initially resize
         // Resize to fit the screen size
         if (fitToScreenWidth != 0)
-            theSprite.transform.localScale = new Vector2((float)worldScreenWidth / width / fitToScreenWidth, theSprite.transform.localScale.y);
+            theSprite.transform.localScale = new Vector2(worldScreenWidth / width / fitToScreenWidth, theSprite.transform.localScale.y);
         if (fitToScreenHeight != 0)
-            theSprite.transform.localScale = new Vector2(theSprite.transform.localScale.x, (float)worldScreenHeight / height / fitToScreenHeight);
+            theSprite.transform.localScale = new Vector2(theSprite.transform.localScale.x, worldScreenHeight / height / fitToScreenHeight);
     }
 }

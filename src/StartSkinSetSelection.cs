@@ -114,7 +114,7 @@ public class StartSkinSetSelection : CutsceneCommand, IExecuteOnStartup
                 itemId = itemData.id.ToString(),
                 parameters = new Dictionary<string, string>(){ {"index", index.ToString()} }
             });
-            (state as TransitionState).executeInstantly = true;
+            state.executeInstantly = true;
 
             // Looks the item up by area template name and item template name, so both must match a
             // loaded map area and item.
