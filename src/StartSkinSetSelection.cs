@@ -129,9 +129,7 @@ public class StartSkinSetSelection : CutsceneCommand, IExecuteOnStartup
     /// </summary>
     private void ReportSkinSelectionMismatches(int skinnedItemId)
     {
-        var result = _skinInfoManager.IsItemSkinned (skinnedItemId);
-
-        if (!result) {
+        if (!_skinInfoManager.IsItemSkinned (skinnedItemId)) {
             LogManager.sendLogErrorEvent ("SkinnedItem (in skin data) not exists in task info anymore , itemId : " + skinnedItemId, FluxCore.LogPriority.Critical, "AreaLoader", "ReportSkinSelectionMismatches", null, 0);
             return;
         }

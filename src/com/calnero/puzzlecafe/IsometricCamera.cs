@@ -338,8 +338,7 @@ namespace com.calnero.puzzlecafe
         public Vector3 GetPointData(Vector3 screenPoint)
         {
             Vector3 worldCoord = WorldToIsometricPoint(Camera.ScreenToWorldPoint(screenPoint));
-            Vector3 resultVector = ProjectOnXZ(worldCoord);
-            return resultVector;
+            return ProjectOnXZ(worldCoord);
         }
         void DoMouseWorkarounds()
         {
