@@ -34,19 +34,13 @@ internal class ScoreInventoryHandler : IInventoryHandler {
         return result;
     }
 
-    /// <summary>
-    /// Subtype numbers 1, 2 and 3 must stay in step with the ScoreType values.
-    /// </summary>
     public int GetDiffType(int subType) {
         switch (subType) {
-            // Coin
-            case 1:
+            case (int) ScoreType.Coin:
                 return (int) DiffChosenElement.Coin;
-            // Gem
-            case 2:
+            case (int) ScoreType.Gem:
                 return (int) DiffChosenElement.Gem;
-            // Life
-            case 3:
+            case (int) ScoreType.Life:
                 return (int) DiffChosenElement.Life;
             default:
                 return (int) DiffChosenElement.None;

@@ -1,6 +1,5 @@
 /// <summary>
-/// Subtypes of ExchangeType.Score. Coin, Gem and Life are matched by number in
-/// ScoreInventoryHandler.GetDiffType.
+/// Subtypes of ExchangeType.Score.
 /// </summary>
 public enum ScoreType
 {
