@@ -385,8 +385,7 @@ public class Preloader : MonoBehaviour
 
     private void PreparePushNotification()
     {
-        // Push is on unless the setting is exactly the string "true" being absent; any other value
-        // turns it off.
+        // Push is on when the setting is "true" or absent; any other value turns it off.
         bool isPostEnabled = _fluxManager.getSettings("playerPushEnabled", "true") == "true";
 
         // Translations are loaded first because notification texts are looked up through
