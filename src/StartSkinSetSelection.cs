@@ -114,7 +114,7 @@ public class StartSkinSetSelection : CutsceneCommand, IExecuteOnStartup
                 itemId = itemData.id.ToString(),
                 parameters = new Dictionary<string, string>(){ {"index", index.ToString()} }
             });
-            (state as TransitionState).executeInstantly = true;
+            state.executeInstantly = true;
 
             // Looks the item up by area template name and item template name, so both must match a
             // loaded map area and item.
@@ -129,9 +129,7 @@ public class StartSkinSetSelection : CutsceneCommand, IExecuteOnStartup
     /// </summary>
     private void ReportSkinSelectionMismatches(int skinnedItemId)
     {
-        var result = _skinInfoManager.IsItemSkinned (skinnedItemId);
-
-        if (!result) {
+        if (!_skinInfoManager.IsItemSkinned (skinnedItemId)) {
             LogManager.sendLogErrorEvent ("SkinnedItem (in skin data) not exists in task info anymore , itemId : " + skinnedItemId, FluxCore.LogPriority.Critical, "AreaLoader", "ReportSkinSelectionMismatches", null, 0);
             return;
         }
