@@ -153,11 +153,11 @@ namespace Match3 {
         }
 
         public void UnlockBoosters() {
-            _unlockManager.Unlock(UnlockType.Booster, 4);
-            _unlockManager.Unlock(UnlockType.Booster, 3);
-            _unlockManager.Unlock(UnlockType.Booster, 5);
-            _unlockManager.Unlock(UnlockType.Booster, 1);
-            _unlockManager.Unlock(UnlockType.Booster, 2);
+            _unlockManager.Unlock(UnlockType.Booster, (int)BoosterType.Hammer);
+            _unlockManager.Unlock(UnlockType.Booster, (int)BoosterType.DoublePlanes);
+            _unlockManager.Unlock(UnlockType.Booster, (int)BoosterType.RainbowHammer);
+            _unlockManager.Unlock(UnlockType.Booster, (int)BoosterType.BombAndFirework);
+            _unlockManager.Unlock(UnlockType.Booster, (int)BoosterType.Rainbow);
         }
 
         public void LoadTestLevel() {
