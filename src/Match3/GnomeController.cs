@@ -27,7 +27,7 @@ namespace Match3
         public void Animate(Action onStartTween)
         {
             Animator activeGnomeAnimator = gnomeView.activeSprite.GetComponent<Animator>();
-            GnomeAnimationComponent activeGnomeSprite = gnomeView.activeSprite.GetComponent<GnomeAnimationComponent>();
+            GnomeAnimationComponent activeGnomeAnimation = gnomeView.activeSprite.GetComponent<GnomeAnimationComponent>();
 
             if(gnomeView.IsHorizontal())
             {
@@ -38,7 +38,7 @@ namespace Match3
                 activeGnomeAnimator.Play("Vertical");
             }
 
-            activeGnomeSprite.RegisterStartTweenEvent(onStartTween);
+            activeGnomeAnimation.RegisterStartTweenEvent(onStartTween);
         }
 
         public void Clear()
