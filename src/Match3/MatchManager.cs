@@ -550,11 +550,11 @@ namespace Match3 {
 								// anchor taken as Right, the cells checked are position-Right,
 								// position and position+Right.
 								foreach (MatchTemplate template in searchTemplates) {
-									foreach (SquarePosition squarePositionLo in template.positions) {
+									foreach (SquarePosition anchorCell in template.positions) {
 										// check current template load position
 										int count = 0;
-										foreach (SquarePosition squarePositionHi in template.positions) {
-											SquarePosition lookUpPosition = position + squarePositionHi - squarePositionLo;
+										foreach (SquarePosition templateCell in template.positions) {
+											SquarePosition lookUpPosition = position + templateCell - anchorCell;
 
 											if (CheckLookUpPosition(selfSquare, lookUpPosition)) {
 												count++;
@@ -570,7 +570,7 @@ namespace Match3 {
 										if (count == template.positions.Count) {
 											return new FittedTemplate() {
 												template = template,
-												offsetPosition = squarePositionLo
+												offsetPosition = anchorCell
 											};
 										}
 
