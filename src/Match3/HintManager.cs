@@ -515,11 +515,11 @@ namespace Match3
 
                         matchedPositions.Clear();
                         int count = 0;
-                        foreach (SquarePosition next in template.positions)
+                        foreach (SquarePosition templateCell in template.positions)
                         {
                             // Each template cell in turn is aligned with `position`; here `offset`
                             // is the template cell that lands on `position`.
-                            SquarePosition cellPosition = position + next - offset;
+                            SquarePosition cellPosition = position + templateCell - offset;
 
                             if (BoardManager.Instance.ValidatePosition(cellPosition))
                             {
@@ -577,9 +577,9 @@ namespace Match3
                                 foreach (SquarePosition pos in neighbourPositions)
                                 {
                                     bool inTemplate = false;
-                                    foreach (SquarePosition next2 in template.positions)
+                                    foreach (SquarePosition templateCell in template.positions)
                                     {
-                                        SquarePosition cellPosition = position + next2 - offset;
+                                        SquarePosition cellPosition = position + templateCell - offset;
                                         // Neighbours that belong to the template are skipped,
                                         // because swapping one of them would break the pattern.
                                         if (cellPosition.Equals(pos))
