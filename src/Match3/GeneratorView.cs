@@ -91,7 +91,7 @@ namespace Match3
             // drops: with one drop and two obstacles the drop sits in slot 0 and the obstacles in
             // slots 1 and 2.
             int layoutIndex = 0;
-            GameObject targetDropPrefab = null;
+            GameObject thumbnailObj = null;
 
             foreach(var dropType in droppedDrops)
             {
@@ -100,28 +100,28 @@ namespace Match3
                     case DropType.Bomb:
                         // The parent is passed in, then the local position is zeroed so the
                         // thumbnail sits right on its slot.
-                        targetDropPrefab = GameObject.Instantiate(bomb, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
-                        targetDropPrefab.transform.localPosition = Vector3.zero;
+                        thumbnailObj = GameObject.Instantiate(bomb, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
+                        thumbnailObj.transform.localPosition = Vector3.zero;
                         layoutIndex++;
                         break;
                     case DropType.FireworkHorizontal:
-                        targetDropPrefab = GameObject.Instantiate(fireworkH, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
-                        targetDropPrefab.transform.localPosition = Vector3.zero;
+                        thumbnailObj = GameObject.Instantiate(fireworkH, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
+                        thumbnailObj.transform.localPosition = Vector3.zero;
                         layoutIndex++;
                         break;
                     case DropType.FireworkVertical:
-                        targetDropPrefab = GameObject.Instantiate(fireworkV, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
-                        targetDropPrefab.transform.localPosition = Vector3.zero;
+                        thumbnailObj = GameObject.Instantiate(fireworkV, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
+                        thumbnailObj.transform.localPosition = Vector3.zero;
                         layoutIndex++;
                         break;
                     case DropType.Plane:
-                        targetDropPrefab = GameObject.Instantiate(plane, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
-                        targetDropPrefab.transform.localPosition = Vector3.zero;
+                        thumbnailObj = GameObject.Instantiate(plane, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
+                        thumbnailObj.transform.localPosition = Vector3.zero;
                         layoutIndex++;
                         break;
                     case DropType.Rainbow:
-                        targetDropPrefab = GameObject.Instantiate(rainbow, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
-                        targetDropPrefab.transform.localPosition = Vector3.zero;
+                        thumbnailObj = GameObject.Instantiate(rainbow, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
+                        thumbnailObj.transform.localPosition = Vector3.zero;
                         layoutIndex++;
                         break;
                     default:
@@ -130,7 +130,7 @@ namespace Match3
 
                 // Add throws on a duplicate key, which cannot happen here because the source is a
                 // set.
-                dropThumbnails.Add(dropType, targetDropPrefab);
+                dropThumbnails.Add(dropType, thumbnailObj);
             }
 
             foreach (var obstacleType in droppedObstacles)
@@ -138,30 +138,30 @@ namespace Match3
                 switch (obstacleType)
                 {
                     case ObstacleType.IceCream1:
-                        targetDropPrefab = GameObject.Instantiate(icecream1, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
-                        targetDropPrefab.transform.localPosition = Vector3.zero;
+                        thumbnailObj = GameObject.Instantiate(icecream1, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
+                        thumbnailObj.transform.localPosition = Vector3.zero;
                         layoutIndex++;
                         break;
                     case ObstacleType.Coconut1:
-                        targetDropPrefab = GameObject.Instantiate(coconut1, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
-                        targetDropPrefab.transform.localPosition = Vector3.zero;
+                        thumbnailObj = GameObject.Instantiate(coconut1, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
+                        thumbnailObj.transform.localPosition = Vector3.zero;
                         layoutIndex++;
                         break;
                     case ObstacleType.Coconut2:
-                        targetDropPrefab = GameObject.Instantiate(coconut2, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
-                        targetDropPrefab.transform.localPosition = Vector3.zero;
+                        thumbnailObj = GameObject.Instantiate(coconut2, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
+                        thumbnailObj.transform.localPosition = Vector3.zero;
                         layoutIndex++;
                         break;
                     case ObstacleType.Coconut3:
-                        targetDropPrefab = GameObject.Instantiate(coconut3, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
-                        targetDropPrefab.transform.localPosition = Vector3.zero;
+                        thumbnailObj = GameObject.Instantiate(coconut3, Vector3.zero, Quaternion.identity, targetLayout[layoutIndex]);
+                        thumbnailObj.transform.localPosition = Vector3.zero;
                         layoutIndex++;
                         break;
                     default:
                         break;
                 }
 
-                obstacleThumbnails.Add(obstacleType, targetDropPrefab);
+                obstacleThumbnails.Add(obstacleType, thumbnailObj);
             }
         }
 
