@@ -44,8 +44,8 @@ namespace Match3
             // Pads the grid with three columns of None tiles on each side and three rows above and
             // below, so neighbour lookups near the edge find a tile and not a missing key. For
             // width 10 the columns run from -3 to 12.
-            int isolatedTileHeight = 3; 
-            for (int x = 0; x < isolatedTileHeight; x++)
+            int paddingDepth = 3; 
+            for (int x = 0; x < paddingDepth; x++)
             {
                 for (int y = 0; y < levelData.height; y++)
                 {
@@ -65,11 +65,11 @@ namespace Match3
                 }
             }
 
-            for (int y = 0; y < isolatedTileHeight; y++)
+            for (int y = 0; y < paddingDepth; y++)
             {
                 // This pass covers x from -3 to width+2, so the corners are padded too. The side
                 // pass only covered rows 0 to height-1, so no key is added twice.
-                for (int x = -isolatedTileHeight; x < levelData.width + isolatedTileHeight; x++)
+                for (int x = -paddingDepth; x < levelData.width + paddingDepth; x++)
                 {
                     SquarePosition topSquarePosition = SquarePosition.New(x, levelData.height + y);
                     SquarePosition bottomSquarePosition = SquarePosition.New(x, -1 - y);
@@ -213,7 +213,7 @@ namespace Match3
         /// </summary>
         public static LevelModel CreateObstacles(LevelModel levelModel, LevelData levelData)
         {
-            bool isWall = false;
+            bool anyWall = false;
             foreach(SquareData squareData in levelData.squares)
             {
                 SquarePosition squarePosition = SquarePosition.New(squareData.x, squareData.y);
@@ -233,7 +233,7 @@ namespace Match3
                             if (wallModel != null)
                             {
                                 levelModel.walls.Add(wallModel);
-                                isWall = true;
+                                anyWall = true;
                             }
                         }
                         else if (IsCarpet(obstacleData.obstacleType))
@@ -248,7 +248,7 @@ namespace Match3
                 }
             }
 
-            if (isWall)
+            if (anyWall)
             {
                 WallManager.Instance.InjectWallChecker();
             }
