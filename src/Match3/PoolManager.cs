@@ -41,21 +41,21 @@ namespace Match3 {
             // Counts every non-empty square. At most one colour drop, container and highlight can
             // exist per playable square, so this number becomes the preallocation size for those
             // bins.
-            int maxDiamondDropCount = 0;
+            int maxColorDropCount = 0;
 
             foreach(SquareData squareData in levelData.squares) {
                 if(squareData.squareType != SquareType.Empty) {
-                    maxDiamondDropCount++;
+                    maxColorDropCount++;
 
                     if(squareData.obstacles != null) {
-                        foreach(ObstacleData od in squareData.obstacles) {
+                        foreach(ObstacleData obstacleData in squareData.obstacles) {
                             // Obstacle counts are grouped by base type so that all layers of an
                             // obstacle share a single particle pool.
-                            if(!obstacleCounts.ContainsKey(od.obstacleType.GetBaseType())) {
-                                obstacleCounts.Add(od.obstacleType.GetBaseType(), 0);
+                            if(!obstacleCounts.ContainsKey(obstacleData.obstacleType.GetBaseType())) {
+                                obstacleCounts.Add(obstacleData.obstacleType.GetBaseType(), 0);
                             }
 
-                            obstacleCounts[od.obstacleType.GetBaseType()]++;
+                            obstacleCounts[obstacleData.obstacleType.GetBaseType()]++;
                         }
                     }
                 }
@@ -63,17 +63,17 @@ namespace Match3 {
 
             TrashManRecycleBin colorDropPool = TrashMan.recycleBinForGameObjectName("ColorDrop");
             colorDropPool.clearBin(true);
-            colorDropPool.instancesToPreallocate = maxDiamondDropCount;
+            colorDropPool.instancesToPreallocate = maxColorDropCount;
             colorDropPool.initialize();
 
             TrashManRecycleBin containerPool = TrashMan.recycleBinForGameObjectName("Container");
             containerPool.clearBin(true);
-            containerPool.instancesToPreallocate = maxDiamondDropCount;
+            containerPool.instancesToPreallocate = maxColorDropCount;
             containerPool.initialize();
 
             TrashManRecycleBin squareHighlightPool = TrashMan.recycleBinForGameObjectName("SquareHighlightAnimation");
             squareHighlightPool.clearBin(true);
-            squareHighlightPool.instancesToPreallocate = maxDiamondDropCount;
+            squareHighlightPool.instancesToPreallocate = maxColorDropCount;
             squareHighlightPool.initialize();
 
             InitObstacleParticlePool(ObstacleType.Biscuit1, "IceParticle");
