@@ -362,7 +362,7 @@ namespace Match3
 
             // Reason id 100014 with item id 4. The booster is spent before the hit lands, so it is
             // gone even if the square changes in the meantime.
-            SpendBooster(BoosterType.Hammer, 100014, 4);
+            SpendBooster(BoosterType.Hammer, 100014, (int) BoosterType.Hammer);
 
             SetHammerSelection(false);
             RefreshViews();
@@ -520,7 +520,7 @@ namespace Match3
             BoardManager.Instance.AnimateSquareView(position);
 
             // Reason id 100014 with item id 5.
-            SpendBooster(BoosterType.RainbowHammer, 100014, 5);
+            SpendBooster(BoosterType.RainbowHammer, 100014, (int) BoosterType.RainbowHammer);
 
             SetRainbowHammerSelection(false);
             RefreshViews();
