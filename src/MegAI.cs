@@ -174,8 +174,8 @@ public class MegAI : CharacterAI
 
     private void FindAnAction()
     {
-        float wantsIdle = Random.Range(0f, 1f);
-        if (wantsIdle < IdlePercentage) //doing nothing
+        float idleRoll = Random.Range(0f, 1f);
+        if (idleRoll < IdlePercentage) //doing nothing
         {
             DoItemlessAction();
         }
@@ -202,7 +202,7 @@ public class MegAI : CharacterAI
         _state = State.MovingATarget;
         SetCurrentLocator(target);
         Transform targetTransform = target.GetMoveLocation();
-        Character.MoveTo(targetTransform, (a,b) => { DecideItemAction(target); });
+        Character.MoveTo(targetTransform, (hasPath, status) => { DecideItemAction(target); });
     }
 
     /// <summary>
