@@ -31,7 +31,7 @@ public class InteractionItemRegister
     /// <summary>
     /// The shown visual that owns the collider, or null.
     /// </summary>
-    public ItemVisualBase GetVisualColliders(Collider collider)
+    public ItemVisualBase GetVisualByCollider(Collider collider)
     {
         return _visuals.FirstOrDefault(v => v.gameObject.activeInHierarchy && v.VisualColliders.Contains(collider));
     }

@@ -101,7 +101,7 @@ public class ItemInteractionManager : SingletonComponent<ItemInteractionManager>
                 foreach (InteractionItemRegister register in intereactionItemList)
                 {
                     // The first register in list order that owns the hit collider wins.
-                    hitVisual = register.GetVisualColliders(coll);
+                    hitVisual = register.GetVisualByCollider(coll);
                     if (hitVisual != null)
                     {
                         hitRegister = register;

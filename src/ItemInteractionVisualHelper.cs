@@ -13,22 +13,22 @@ public static class ItemInteractionVisualHelper
             return;
         }
 
-        Sequence sequence = DOTween.Sequence();
+        Sequence squash = DOTween.Sequence();
         
         // Squashes height to 98% and back within 0.2 seconds.
-        sequence.Append(item.InteractionGameObject.transform.DOScaleY(0.98f, 0.10f))
+        squash.Append(item.InteractionGameObject.transform.DOScaleY(0.98f, 0.10f))
             .Append(item.InteractionGameObject.transform.DOScaleY(1f, 0.10f));
 
-        Sequence seq = DOTween.Sequence();
+        Sequence lift = DOTween.Sequence();
         
         // Moves up 0.08 from the stored original position and back, in time with the squash; it
         // works from the original position rather than the current one, so repeated taps do not
         // drift.
-        seq.Append(item.InteractionGameObject.transform.DOMoveY(item.OriginalPosition.y + 0.08f, 0.1f))
+        lift.Append(item.InteractionGameObject.transform.DOMoveY(item.OriginalPosition.y + 0.08f, 0.1f))
             .Append(item.InteractionGameObject.transform.DOMoveY(item.OriginalPosition.y, 0.1f));
 
         // The completion callback fires once, after both tweens end.
-        DOTween.Sequence().Join(sequence).Join(seq).OnComplete(item.OnAnimationComplete);
+        DOTween.Sequence().Join(squash).Join(lift).OnComplete(item.OnAnimationComplete);
     }
 
     public static void EnterSkinSelectionMode(ItemVisualBase item)
