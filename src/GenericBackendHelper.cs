@@ -52,8 +52,8 @@ public class GenericBackendHelper {
             request.AddQueryParameter(ITEMID, itemId);
         }
 
-        restClient.ExecuteAsync(request, (IRestResponse rr) => {
-            callback(rr.Content);
+        restClient.ExecuteAsync(request, (IRestResponse response) => {
+            callback(response.Content);
         });
     }
 
@@ -65,8 +65,8 @@ public class GenericBackendHelper {
         if (PostBody != null)
             request.AddParameter("application/json", PostBody, ParameterType.RequestBody);
 
-        restClient.ExecuteAsync(request, (IRestResponse rr) => {
-            callback(rr.Content);
+        restClient.ExecuteAsync(request, (IRestResponse response) => {
+            callback(response.Content);
         });
     }
 
@@ -78,8 +78,8 @@ public class GenericBackendHelper {
         if (PostBody != null)
             request.AddParameter("application/json", PostBody, ParameterType.RequestBody);
 
-        restClient.ExecuteAsync(request, (IRestResponse rr) => {
-            callback(rr.Content);
+        restClient.ExecuteAsync(request, (IRestResponse response) => {
+            callback(response.Content);
         });
     }
 
@@ -91,8 +91,8 @@ public class GenericBackendHelper {
         request.AddQueryParameter(TYPE, type);
         request.AddQueryParameter(ITEMID, itemId);
 
-        restClient.ExecuteAsync(request, (IRestResponse rr) => {
-            callback(rr.Content);
+        restClient.ExecuteAsync(request, (IRestResponse response) => {
+            callback(response.Content);
         });
     }
 }
