@@ -245,9 +245,9 @@ public class LifeManager : BaseManager<LifeManager>, ITimeRegister {
     /// </summary>
     public int GetLimitlessRemainTime() {
         if (_isLimitless && _timeManager.activeEntryLogExists(this.gameObject, LimitlessModeKey)) {
-            var result = _timeManager.getActiveEntryLog(this.gameObject, LimitlessModeKey);
+            var entryLog = _timeManager.getActiveEntryLog(this.gameObject, LimitlessModeKey);
             // Can go negative if the end time has already passed.
-            return (int) (result.beginDate.AddSeconds(result.durationSeconds) - Timestamp.GetServerDateTime()).TotalSeconds;
+            return (int) (entryLog.beginDate.AddSeconds(entryLog.durationSeconds) - Timestamp.GetServerDateTime()).TotalSeconds;
         }
 
         return 0;
@@ -279,7 +279,7 @@ public class LifeManager : BaseManager<LifeManager>, ITimeRegister {
             yield break;
         }
 
-        int daysLeft = 7;
+        int reminderDelayDays = 7;
         int hour = 9;
 
         // Find which day will be when life is max
@@ -293,7 +293,7 @@ public class LifeManager : BaseManager<LifeManager>, ITimeRegister {
         var filledDate = today.AddDays(daysForFullLife);
 
         // The reminder is set for 7 days after lives would fill.
-        var notificationDate = filledDate.AddDays(daysLeft);
+        var notificationDate = filledDate.AddDays(reminderDelayDays);
 
         if (_notification == null) {
             _notification = new NotificationInformationGeneral();
