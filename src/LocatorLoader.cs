@@ -16,7 +16,7 @@ public class LocatorLoader
 
     public void LoadLocators(AreaData area)
     {
-        string templateName = area.templateName + postFix;
+        string instanceName = area.templateName + postFix;
 
         // An area without a locator prefab is skipped, and later lookups then return null or
         // empty.
@@ -29,7 +29,7 @@ public class LocatorLoader
         
         GameObject go = GameObject.Instantiate(locator);
         // The instance is named "<template>_Locators" for the scene hierarchy.
-        go.name = templateName;
+        go.name = instanceName;
         // Loading the same area again replaces the entry, but the earlier instance stays in the
         // scene.
         mapLocatorGroupDict[area.templateName] = go.GetComponent<MapAreaLocatorController>();

@@ -42,10 +42,10 @@ public class Monologue
     {
         // Draws from 1 to _totalWeight inclusive, because the int overload of Range excludes its
         // maximum. An empty Sentences list throws on the fallback return.
-        int randomWeightedIndex = UnityEngine.Random.Range(1, _totalWeight + 1);
+        int randomWeight = UnityEngine.Random.Range(1, _totalWeight + 1);
         for (int i = 0; i < Sentences.Count; ++i)
         {
-            if (randomWeightedIndex <= Sentences[i].CumulativeWeight)
+            if (randomWeight <= Sentences[i].CumulativeWeight)
             {
                 return Sentences[i];
             }
