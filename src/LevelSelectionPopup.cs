@@ -51,14 +51,14 @@ public class LevelSelectionPopup : BasePopup
 
         // Last level number seen, used to find gaps. Starting at 0 means a list beginning at level
         // 3 gets a placeholder before it.
-        var currentLevelNo = 0;
+        var lastLevelNo = 0;
         foreach (var levelInfos in _levelManager.levelMap.Get(selectedLevelType).map.Values)
         {
             foreach (var levelInfo in levelInfos.list)
             {
                 // Gaps are marked only for Master levels. A jump from 5 to 9 adds a single
                 // placeholder, not three.
-                if (levelInfo.levelNo-currentLevelNo>1 && selectedLevelType == LevelType.Master)
+                if (levelInfo.levelNo-lastLevelNo>1 && selectedLevelType == LevelType.Master)
                 {
                     var missingLevelItem =
                         Instantiate(LevelSelectionItemPrefab, itemRoot, false);
@@ -66,7 +66,7 @@ public class LevelSelectionPopup : BasePopup
                 }
                 var item = Instantiate(LevelSelectionItemPrefab, itemRoot, false);
                 item.Init(levelInfo, PopupManager);
-                currentLevelNo = levelInfo.levelNo;
+                lastLevelNo = levelInfo.levelNo;
             }
         }
     }
