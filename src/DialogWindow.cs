@@ -200,7 +200,7 @@ public class DialogWindow : MonoBehaviour
             else
                 item.Value.Deactivate();
         }
-        // Reorders children, presumably by the z positions set in Activate and Deactivate.
+        // Reorders the children by the z positions that Activate and Deactivate set.
         Canvas.gameObject.SortChildren();
     }
 }
