@@ -246,8 +246,7 @@ namespace com.calnero.puzzlecafe
         }
         /// <summary>
         /// Computes how far the view overhangs each soft edge on the ground axes and tweens back by
-        /// that amount. A lower-edge overhang overrides an upper one on the same axis, and y here
-        /// holds the z offset.
+        /// that amount. A lower-edge overhang overrides an upper one on the same axis.
         /// </summary>
         void StartPanLimitTween()
         {
@@ -256,24 +255,24 @@ namespace com.calnero.puzzlecafe
             var camSize = GetCameraHalfSize();
 
             float x = 0;
-            float y = 0;
+            float z = 0;
 
             if (ProjectionVector.x + camSize.x > WorldSoftUpperBound.x)
                 x = ProjectionVector.x + camSize.x - WorldSoftUpperBound.x;
             if (ProjectionVector.z + camSize.z > WorldSoftUpperBound.z)
-                y = ProjectionVector.z + camSize.z - WorldSoftUpperBound.z;
+                z = ProjectionVector.z + camSize.z - WorldSoftUpperBound.z;
 
             if (ProjectionVector.x - camSize.x < WorldSoftLowerBound.x)
                 x = ProjectionVector.x - WorldSoftLowerBound.x - camSize.x;
             if (ProjectionVector.z - camSize.z < WorldSoftLowerBound.z)
-                y = ProjectionVector.z - WorldSoftLowerBound.z - camSize.z;
+                z = ProjectionVector.z - WorldSoftLowerBound.z - camSize.z;
 
             // Stops a flick still gliding, so only the spring-back moves the camera.
             Camera.transform.DOKill();
             DOTween.To(
                 () => ProjectionVector,
                 pos => ProjectionVector = pos,
-                ProjectionVector - new Vector3(x, 0, y),
+                ProjectionVector - new Vector3(x, 0, z),
                 PanLimitTweenSpeed
             ).SetSpeedBased()
             .SetEase(Ease.InOutQuad)
@@ -364,12 +363,12 @@ namespace com.calnero.puzzlecafe
         [ContextMenu("SetHereLowerBound")]
         void SetHereLowerBound()
         {
-            Vector3 size = WorldToIsometricPoint(
+            Vector3 corner = WorldToIsometricPoint(
                 Camera.ScreenToWorldPoint(new Vector3(0, 0, 0)));
             WorldSoftLowerBound = new Vector3(
-                    size.x + size.z,
+                    corner.x + corner.z,
                     0,
-                    size.z - size.x) / 2;
+                    corner.z - corner.x) / 2;
 
             // Hard lower bound is placed 2 units beyond the soft one, leaving room to overshoot
             // before spring-back.
