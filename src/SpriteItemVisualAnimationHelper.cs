@@ -14,7 +14,7 @@ public class SpriteItemVisualAnimationHelper : MonoBehaviour
     /// </summary>
     public Promise animPromise = new Promise();
 
-    private SpriteItemVisual siv;
+    private SpriteItemVisual spriteItemVisual;
     private Transform container;
     private Transform containerParent;
     private Animator animator;
@@ -23,18 +23,18 @@ public class SpriteItemVisualAnimationHelper : MonoBehaviour
 
     private void Awake()
     {
-        siv = gameObject.GetComponent<SpriteItemVisual>();
+        spriteItemVisual = gameObject.GetComponent<SpriteItemVisual>();
         container = transform.Find("Container");
     }
 
     private SpriteItemVisual GetSpriteItemVisual()
     {
-        if (siv == null)
+        if (spriteItemVisual == null)
         {
-            siv = GetComponent<SpriteItemVisual>();
+            spriteItemVisual = GetComponent<SpriteItemVisual>();
         }
 
-        return siv;
+        return spriteItemVisual;
     }
 
     public IPromise WaitFor(float time)
