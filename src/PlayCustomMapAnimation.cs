@@ -10,8 +10,8 @@ public class PlayCustomMapAnimation : CutsceneCommand
         base.Start();
         // The prefab must contain DestroyAfterParticleEmitComplete in its children or the next
         // line throws.
-        GameObject animationPrefab = GameObject.Instantiate(Resources.Load<GameObject>($"Animations/MapItemAnimations/{_prefabName}"));
-        DestroyAfterParticleEmitComplete destroyAfterParticleEmitComplete = animationPrefab.GetComponentInChildren<DestroyAfterParticleEmitComplete>();
+        GameObject animationObject = GameObject.Instantiate(Resources.Load<GameObject>($"Animations/MapItemAnimations/{_prefabName}"));
+        DestroyAfterParticleEmitComplete destroyAfterParticleEmitComplete = animationObject.GetComponentInChildren<DestroyAfterParticleEmitComplete>();
         destroyAfterParticleEmitComplete.SetDuration(_duration);
         destroyAfterParticleEmitComplete.OnComplete = Complete;
     }

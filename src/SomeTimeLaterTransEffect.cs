@@ -82,12 +82,12 @@ public class SomeTimeLaterTransEffect : MonoBehaviour
             textTweenContainer.gameObject.SetActive (true);
             // The prefab must exist under Resources at this path and carry a
             // TextFadeInOutTweenComponent.
-            GameObject tweenPrefab = Instantiate(Resources.Load("Prefabs/Tween/SomeTimeLaterTween")) as GameObject;
-            tweenPrefab.transform.SetParent(textTweenContainer);
-            tweenPrefab.transform.localScale = new Vector3(1,1,1);
-            tweenPrefab.transform.localPosition = Vector3.zero;
+            GameObject tweenObject = Instantiate(Resources.Load("Prefabs/Tween/SomeTimeLaterTween")) as GameObject;
+            tweenObject.transform.SetParent(textTweenContainer);
+            tweenObject.transform.localScale = new Vector3(1,1,1);
+            tweenObject.transform.localPosition = Vector3.zero;
 
-            TextFadeInOutTweenComponent effect = tweenPrefab.GetComponent<TextFadeInOutTweenComponent>();
+            TextFadeInOutTweenComponent effect = tweenObject.GetComponent<TextFadeInOutTweenComponent>();
             effect.SetTween(SingletonComponent<LocalizationManager>.Instance.GetLocalizedString("ui.tween.sometimelater"),
                 textTweenDuration, () =>
                 {

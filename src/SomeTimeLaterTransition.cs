@@ -25,8 +25,8 @@ public class SomeTimeLaterTransition : CutsceneCommand
         // scene by an earlier hide.
         if (_isHideMode)
         {
-            GameObject someTimeLaterPrefab = Object.Instantiate(Resources.Load("Prefabs/TransitionEffect/SomeTimeLater")) as GameObject;
-            var effect = someTimeLaterPrefab.GetComponentInChildren<SomeTimeLaterTransEffect>();
+            GameObject someTimeLater = Object.Instantiate(Resources.Load("Prefabs/TransitionEffect/SomeTimeLater")) as GameObject;
+            var effect = someTimeLater.GetComponentInChildren<SomeTimeLaterTransEffect>();
             effect.Initialize(Camera.main.transform,
                 SomeTimeLaterTransEffect.Mode.Hide, _transitionDuration, _textDuration);
             effect.StartSequence().Then(() => { Complete(); });
@@ -35,8 +35,8 @@ public class SomeTimeLaterTransition : CutsceneCommand
         {
             // GameObject.Find returns null when no active object has this name, and the effect is
             // then null too.
-            GameObject someTimeLaterPrefab = GameObject.Find("SomeTimeLaterCanvas");
-            var effect = someTimeLaterPrefab != null ? someTimeLaterPrefab.GetComponentInChildren<SomeTimeLaterTransEffect>(true) : null;
+            GameObject someTimeLaterCanvas = GameObject.Find("SomeTimeLaterCanvas");
+            var effect = someTimeLaterCanvas != null ? someTimeLaterCanvas.GetComponentInChildren<SomeTimeLaterTransEffect>(true) : null;
 
             if (effect != null)
             {
