@@ -12,7 +12,7 @@ public class StartFoodUnlockProcess : CutsceneCommand
         base.Start();
         // Opens the tasks popup on the asset tab for this food; the step ends when the popup's
         // callback runs.
-        _popupManager.Show<TasksPopup>(new TasksPopupData("TasksPopup", "AssetTab",_foodId,()=>{Complete();}));
+        _popupManager.Show<TasksPopup>(new TasksPopupData("TasksPopup", TasksPopup.AssetTab,_foodId,()=>{Complete();}));
     }
 
     public override void ProcessCommandData()
