@@ -145,7 +145,7 @@ public class CharacterControl : MonoBehaviour {
 		if (IsMoving) {
 			Animator.SetTrigger("StopWalk");
 			Agent.isStopped = true;
-			if (OnTargetReached != null) { OnTargetReached((Agent).hasPath, Agent.pathStatus); }
+			if (OnTargetReached != null) { OnTargetReached(Agent.hasPath, Agent.pathStatus); }
 		}
 	}
 #endregion //Movement
