@@ -169,11 +169,11 @@ public class BrunoAI : CharacterAI
 
     MapLocatorGroupComponent FindItemTarget()
     {
-        List<MapLocatorGroupComponent> tempWalkLocators = new List<MapLocatorGroupComponent>(WalkLocators);
+        List<MapLocatorGroupComponent> candidates = new List<MapLocatorGroupComponent>(WalkLocators);
         // Excludes reserved spots and the current one, so the character never picks where it
         // already stands.
-        tempWalkLocators = tempWalkLocators.FindAll(l => !l.IsReserved() && l != GetCurrentLocator());
-        if (tempWalkLocators.Count > 0) return tempWalkLocators[UnityEngine.Random.Range(0, tempWalkLocators.Count)];
+        candidates = candidates.FindAll(l => !l.IsReserved() && l != GetCurrentLocator());
+        if (candidates.Count > 0) return candidates[UnityEngine.Random.Range(0, candidates.Count)];
         else
         {
             Debug.LogError("ai find target has no target");
