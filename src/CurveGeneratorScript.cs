@@ -11,7 +11,7 @@ public class CurveGeneratorScript : MonoBehaviour
     public AnimationCurve output;
     public float totalTime = 0.9f;
     public int keyAmount = 10;
-    private float E = 0.00001f;
+    private float tolerance = 0.00001f;
 
     public void Generate()
     {
@@ -36,7 +36,7 @@ public class CurveGeneratorScript : MonoBehaviour
         var middle = (right + left) / 2;
         var middleValue = GetValue(middle);
 
-        if (Mathf.Abs(middleValue - y) <= E)
+        if (Mathf.Abs(middleValue - y) <= tolerance)
         {
             Debug.Log(middle);
             return middle;
