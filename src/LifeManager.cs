@@ -245,9 +245,9 @@ public class LifeManager : BaseManager<LifeManager>, ITimeRegister {
     /// </summary>
     public int GetLimitlessRemainTime() {
         if (_isLimitless && _timeManager.activeEntryLogExists(this.gameObject, LimitlessModeKey)) {
-            var entryLog = _timeManager.getActiveEntryLog(this.gameObject, LimitlessModeKey);
+            var result = _timeManager.getActiveEntryLog(this.gameObject, LimitlessModeKey);
             // Can go negative if the end time has already passed.
-            return (int) (entryLog.beginDate.AddSeconds(entryLog.durationSeconds) - Timestamp.GetServerDateTime()).TotalSeconds;
+            return (int) (result.beginDate.AddSeconds(result.durationSeconds) - Timestamp.GetServerDateTime()).TotalSeconds;
         }
 
         return 0;
